@@ -409,14 +409,9 @@ namespace ProTitration
 			else
 			if (purpose==enum_Update_peakList_Purposes.Add_PeakList)
 			{
-				// Adding is skipped when the peak is already in the list or has Function.check,
-				// and each skip releases the mutex before returning.
+				// Adding is skipped when the peak is already in the list, and the skip releases the
+				// mutex before returning.
 				if (peakList.Contains(peak)) 
-				{
-					detectorDataList.tobeExclusivelyUsed.ReleaseMutex();
-					return;
-				}
-				if (peak.function==Function.check) 
 				{
 					detectorDataList.tobeExclusivelyUsed.ReleaseMutex();
 					return;
@@ -429,11 +424,6 @@ namespace ProTitration
 			if (purpose==enum_Update_peakList_Purposes.Insert_PeakList)
 			{
 				if (peakList.Contains(peak)) 
-				{
-					detectorDataList.tobeExclusivelyUsed.ReleaseMutex();
-					return;
-				}
-				if (peak.function==Function.check) 
 				{
 					detectorDataList.tobeExclusivelyUsed.ReleaseMutex();
 					return;

@@ -132,6 +132,18 @@ namespace ProTitration
 
 		SampleRunForm sampleRunForm = null;
 
+		/// <summary>
+		/// minimum/maximum are neither serialized nor copied, so a curve read back from a file or
+		/// copied keeps this pH range.
+		/// </summary>
+		public DisplayedCurve(object parent) : base(parent)
+		{
+			tobeExclusivelyUsed = new System.Threading.Mutex();
+			haveToFillGraphPathOfPeaks = new System.Threading.ManualResetEvent(true);
+			minimum = -16f;
+			maximum = 16f;
+		}
+
 		public void OnRecordChanged()
 		{
 			if (this.OwnerList != null)

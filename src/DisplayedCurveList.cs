@@ -35,6 +35,15 @@ public class DisplayedCurveList : CC_CollectionBase, DevExpress.Data.IXtraListNo
     // Evenement
     public event ListChangedEventHandler ListChanged;
 
+	/////////////////////////////////////////////////////////////////////////////
+	public DisplayedCurveList(object parent) : base(parent)
+		{
+		displayedTimeAxis	= new DisplayedTimeAxis(this)		;
+		backColor			= Color.White						;
+		timeAxisDisplayed	= true								;
+		font				= new Font("Arial", 9f, FontStyle.Regular, GraphicsUnit.Point, (byte)136)	;
+		}
+
 	public bool DisplayedRangeSaved
 		{
 		get
@@ -167,7 +176,8 @@ public class DisplayedCurveList : CC_CollectionBase, DevExpress.Data.IXtraListNo
 	public enum enum_Purposes_CopyFrom
 		{
 		ForImage,
-		ForPrint
+		ForPrint,
+		Default
 		} // End of  Enum " enum_Purposes_CopyFrom"
 	/////////////////////////////////////////////////////////////////////////////
 	public void CopyFrom(DisplayedCurveList displayedCurveList,

@@ -10,7 +10,7 @@ namespace ProTitration
     {
         public enum enum_FileFormats
         {
-            ASCII, Excel
+            ASCII, Excel, Txt = ASCII
         }
 
         #region Excel IO operations

@@ -275,7 +275,7 @@ namespace ProTitration
                 {
                     return;
                 }
-                DisplayedPeakPropertyData tPL = tPLL[view.FocusedRowHandle];
+                DisplayedPeakProperty tPL = tPLL[view.FocusedRowHandle];
 
                 if (view.FocusedColumn.FieldName == "TotalCharacters")
                 {

@@ -42,6 +42,10 @@ namespace ProTitration
 
         public RectangleF locationRectangle_Prev_displayedPeakProperty_Moving;
         public bool drawed_locationRectangle_Prev_displayedPeakProperty_Moving;
+
+        public DisplayedPeakPropertyList(object parent) : base(parent)
+        {
+        }
         /// <summary>
         /// Clears every selection flag first, then marks the standard Generic column set. Names not
         /// present in the list are skipped, so the result depends on which preset built the list.

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Reflection;
 using System.Threading;
 using System.Drawing.Drawing2D;
-using ProTitration.Properties;
 
 using DevExpress.Data;
 using System.Runtime.CompilerServices;

@@ -8,7 +8,6 @@ using DevExpress.Data;
 using DevExpress.XtraEditors.Controls;
 using System.Windows.Forms;
 
-using ProCapacity;
 
 namespace ProTitration
 {
