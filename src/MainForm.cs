@@ -707,8 +707,9 @@ namespace ProTitration
 
         private void barButtonItem_Manuals_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
-            // A relative path, resolved against the current directory.
-            System.Diagnostics.Process.Start(@"Manuals\ProTitration 1.0 user manuals.htm");
+            // A relative path, resolved against the current directory; Mono cannot shell-open a document, so there the desktop's opener gets it.
+            if (Environment.OSVersion.Platform == PlatformID.Unix) System.Diagnostics.Process.Start("xdg-open", "\"" + System.IO.Path.GetFullPath(@"Manuals/ProTitration 1.0 user manuals.htm") + "\"");
+            else System.Diagnostics.Process.Start(@"Manuals\ProTitration 1.0 user manuals.htm");
         }
 
 
