@@ -934,8 +934,10 @@ namespace ProTitration
 			if (genericListForMultiSelectionForm.dataSource != null && genericListForMultiSelectionForm.ShowDialog() ==DialogResult.OK)
 			{
 				detectorData.Export_peakList(fdlg.FileName, GenericIOs.enum_FileFormats.ASCII, displayedPeakPropertyList);
-				// The exported file is opened with the shell's default handler for .txt.
-				Process.Start(fdlg.FileName);
+				// The exported file is opened with the shell's default handler for .txt; Mono cannot
+				// shell-open a document, so there the desktop's opener gets it.
+				if (Environment.OSVersion.Platform == PlatformID.Unix) Process.Start("xdg-open", "\"" + fdlg.FileName + "\"");
+				else Process.Start(fdlg.FileName);
 			}
 		}
 

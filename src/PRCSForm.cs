@@ -606,7 +606,7 @@ namespace ProTitration
             updateControls_Delegate = new UpdateControls_Delegate(UpdateControls);
             UpdateControls();
 
-            Sequence sequence = (Sequence)pRCS.Get_ParentObject("Sequence");
+            Sequence sequence = (Sequence)detectorData.Get_ParentObject("Sequence");
             // Apply to all walks the sequence's sample runs, so it is disabled when no Sequence
             // parent is found.
             if (sequence == null)
@@ -1096,7 +1096,7 @@ namespace ProTitration
 
         private void barButtonItem_ApplyToAllSamples_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
-            Sequence sequence = (Sequence)pRCS.Get_ParentObject("Sequence");
+            Sequence sequence = (Sequence)detectorData.Get_ParentObject("Sequence");
             // Every run in the current sample run list is changed, which includes the one this
             // dialog was opened for.
             for (int n = 0; n < sequenceForm.curSampleRunList.Count; n++)

@@ -54,7 +54,7 @@ namespace ProTitration
         //=======
         // 工具列
         //=======
-        public DevExpress.XtraBars.BarDockControl barDockControlTop                     = null;         // DevExpress.XtraBars.BarDockControl
+        public DevExpress.XtraBars.BarDockControl barDockControlTop                     = new DevExpress.XtraBars.BarDockControl();         // DevExpress.XtraBars.BarDockControl
    
 
         private DevExpress.XtraBars.Docking.DockPanel curDP                             = null;         // 現下的 DockPanel
@@ -142,6 +142,7 @@ namespace ProTitration
                     dpUC.sampleRunForm                      = this.sampleRunForm;
                     dpUC.detectorDataList                   = this.detectorDataList;
                     dpUC.detectorData                       = this.detectorDataList[i];
+                    dpUC.detectorCurve_UserControl          = this.sampleRunForm.detectorCurve_UC;
                     dpUC.dockPanel                          = dP;
                     dP.SizeChanged                          += new System.EventHandler(dpUC.dockPanel_SizeChanged);
                 }

@@ -43,6 +43,8 @@ namespace DevExpress.XtraBars.Docking
         public string TabText { get => tabText ?? Text; set { tabText = value; if (page != null) page.Text = TabText; } }
         /// <summary>Position among the pages of its tab group, or among the manager's panels.</summary>
         public int Index => ParentPanel != null ? ParentPanel.tabs.TabPages.IndexOf(page) : Manager?.panels.IndexOf(this) ?? -1;
+        /// <summary>A page has its tab group's size: sizing a page sizes the group.</summary>
+        public new System.Drawing.Size Size { get => base.Size; set { if (ParentPanel != null) ParentPanel.Size = value; else base.Size = value; } }
 
         /// <summary>Makes this panel page `index` of target's tab group, turning target into a group's first page if needed.</summary>
         public void DockAsTab(DockPanel target, int index)
