@@ -452,10 +452,11 @@ namespace ProTitration
             else if (this.focusedRowName == "PHBasic_Votage")
               this.calibrationDataList[i].pHBasic_Votage = microVoltValue;
 
-            // Pads the text toward integer digits plus 3 characters, e.g. 12.5 becomes "12.50" and
-            // -12.5 becomes "-12.50".
+            // Pads the text toward integer digits plus 3 characters, after the decimal point that a
+            // whole number lacks, e.g. 12.5 becomes "12.50", -12.5 "-12.50" and 12 "12.00".
             microVoltValue = (float) Math.Round(microVoltValue, 3);
             string digital_string = microVoltValue.ToString();
+            if (digital_string.IndexOf('.') < 0) digital_string += ".";
             int digital_length_expect = (int) microVoltValue;
             while ((digital_string.Length < (digital_length_expect.ToString().Length + 3))) digital_string += "0";
 

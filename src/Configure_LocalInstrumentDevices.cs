@@ -347,6 +347,10 @@ namespace ProTitration
 			gridView_DeviceList.Columns["CalibrationData"].Width						=	150;
 			gridView_DeviceList.Columns["CalibrationData"].Caption					=	"校正資料及滴定設定";
 
+			gridView_DeviceList.Columns["AdvanceSetting"].VisibleIndex				=	7;
+			gridView_DeviceList.Columns["AdvanceSetting"].Width						=	100;
+			gridView_DeviceList.Columns["AdvanceSetting"].Caption					=	"AD/DA 進階設定";
+
 
 			gridView_DeviceList.CustomRowCellEdit		+=	new DevExpress.XtraGrid.Views.Grid.CustomRowCellEditEventHandler(this.On_CustomRowCellEdit_gridView_DeviceList);
 			gridView_DeviceList.ValidatingEditor		+=	new DevExpress.XtraEditors.Controls.BaseContainerValidateEditorEventHandler(this.On_ValidatingEditor_gridView_DeviceList);
@@ -434,6 +438,7 @@ namespace ProTitration
 				if  (!comboBoxEdit.Items.Contains(e.Value))	{
 					e.ErrorText = "The specified Device Sub type is not supported, use available one instead";
 					e.Valid = false;
+					return;
 				}
 				device.SubType  =  System.Convert.ToString(e.Value);
 				device.SetSubTypeData();
@@ -447,6 +452,7 @@ namespace ProTitration
 				if  (!this.repositoryItemComboBox_PCInterfacePos.Items.Contains(e.Value))	{
 					e.ErrorText = "The specified PC Interface Position is not supported, use available one instead";
 					e.Valid = false;
+					return;
 				}
 				device.PCInterfacePos_1_Based  =  System.Convert.ToInt32(e.Value);
 			} else {
@@ -477,6 +483,9 @@ namespace ProTitration
 			if (gridHitInfo.Column.FieldName == "CalibrationData") {
 				CalibrationDataForm calibrationDataForm  =  new CalibrationDataForm(this.used_DeviceList[gridHitInfo.RowHandle].calibrationDataList, mainForm);
 				calibrationDataForm.ShowDialog();
+			} else if (gridHitInfo.Column.FieldName == "AdvanceSetting") {
+				AD_DA_AdvanceSettingForm aD_DA_AdvanceSettingForm  =  new AD_DA_AdvanceSettingForm(this.used_DeviceList[gridHitInfo.RowHandle], mainForm);
+				aD_DA_AdvanceSettingForm.ShowDialog();
 			}
 		}
 		
@@ -519,7 +528,7 @@ namespace ProTitration
         
 		
 		void gridView_DeviceList_ShowingEditor(object sender, CancelEventArgs e) {
-			if (gridView_DeviceList.FocusedColumn.FieldName == "CalibrationData")
+			if (gridView_DeviceList.FocusedColumn.FieldName == "CalibrationData" || gridView_DeviceList.FocusedColumn.FieldName == "AdvanceSetting")
 				e.Cancel = true;
 		}
 			

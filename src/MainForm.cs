@@ -881,8 +881,9 @@ namespace ProTitration
                         float pH = calibrationDataList[i].GetPH(fAD);
                         pH = (float)System.Math.Round(pH, 4);
                         string s = pH.ToString();
-                        // Pads with trailing zeros to six characters. For example, 7.1 becomes
-                        // "7.1000".
+                        // Pads with trailing zeros to six characters, after the decimal point that a
+                        // whole number lacks. For example, 7.1 becomes "7.1000" and 7 "7.0000".
+                        if (s.IndexOf('.') < 0) s += ".";
                         for (; s.Length < 6; s += "0") ;
                         str += s + ",   ";
                     }

@@ -846,7 +846,7 @@ namespace ProTitration
             {
                 if ( ( MP401.enum_SubType )this.subType == MP401.enum_SubType.ch6_24bit )
                 {
-                    numberOfItem = 2;
+                    numberOfItem = 6;
                 }
             }
 
