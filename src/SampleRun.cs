@@ -277,6 +277,7 @@ namespace ProTitration
             base.DeSerialize(fileStream, formatter);
             usedDetectorList.DeSerialize(fileStream, formatter);
             detectorDataList.DeSerialize(fileStream, formatter);
+            this.runDateTime = detectorDataList.dateTimeRun;
             this.theoreticalPlateNumberStandard = (enum_TheoreticalPlateNumberStandard)formatter.Deserialize(fileStream);
             this.runTime = (float)formatter.Deserialize(fileStream);
             this.quantitationSettings.DeSerialize(fileStream, formatter);
@@ -332,7 +333,7 @@ namespace ProTitration
             if (count_CheckToLoadedFormFile == 1 && this.MemberModified ==false)
             {
                 Sequence aSequence = (Sequence)Get_ParentObject("Sequence");
-                bool bakupValue = aSequence.MemberModified;
+                bool bakupValue = aSequence != null && aSequence.MemberModified;
                 for ( int i=0 ; i<this.detectorDataList.Count; i++)
                 {
                     DetectorData aDetectorData = this.detectorDataList[i];
@@ -341,7 +342,7 @@ namespace ProTitration
                     aDetectorData.displayedCurveList.Clear();
                 }
                 this.detectorDataList.Clear();
-                aSequence.MemberModified = bakupValue;
+                if (aSequence != null) aSequence.MemberModified = bakupValue;
                 MemberModified = false;
             }
             this.count_CheckToLoadedFormFile --;
@@ -407,7 +408,6 @@ namespace ProTitration
                 }
                 aSequence.Serialize();
                 aSequenceForm.gridControl_Sequence.RefreshDataSource();
-                MemberModified = true;
             }
         }
         //--------设置 ---------------------
@@ -416,10 +416,15 @@ namespace ProTitration
             get { return curSample.RunTime; }
             set 
             {
-                this.CheckToLoadedFormFile();
+                for (int i = 0; i < curSample.sampleRunList.Count; i++)
+                    curSample.sampleRunList[i].CheckToLoadedFormFile();
                 curSample.RunTime = value;
                 SequenceForm aSeqForm = (SequenceForm)curSample.Get_ParentObject("SequenceForm") ;
-                MemberModified = true;
+                for (int i = 0; i < curSample.sampleRunList.Count; i++)
+                {   //每個樣品測試都要存入新的體積上限
+                    curSample.sampleRunList[i].MemberModified = true;
+                    curSample.sampleRunList[i].CheckToReleaseFromFile();
+                }
                 aSeqForm.gridControl_Sequence.RefreshDataSource();   
                 MemberModified = true;   
             }

@@ -774,6 +774,10 @@ namespace ProTitration
 
 			band.Width = band.MinWidth;
 
+			this.bandedGridView_Sequence.CustomRowCellEdit -= new DevExpress.XtraGrid.Views.Grid.CustomRowCellEditEventHandler(this.On_CustomRowCellEdit_bandedGridView_Sequence);
+			this.bandedGridView_Sequence.CustomDrawCell -= new RowCellCustomDrawEventHandler(this.bandedGridView_Sequence_CustomDrawCell);
+			this.bandedGridView_Sequence.ValidatingEditor -= new BaseContainerValidateEditorEventHandler(this.On_ValidatingEditor_bandedGridView_Sequence);
+			this.bandedGridView_Sequence.ShowingEditor -= new System.ComponentModel.CancelEventHandler(this.bandedGridView_Sequence_ShowingEditor);
 			this.bandedGridView_Sequence.CustomRowCellEdit += new DevExpress.XtraGrid.Views.Grid.CustomRowCellEditEventHandler(this.On_CustomRowCellEdit_bandedGridView_Sequence);
 			this.bandedGridView_Sequence.CustomDrawCell += new RowCellCustomDrawEventHandler(this.bandedGridView_Sequence_CustomDrawCell);
 			this.bandedGridView_Sequence.ValidatingEditor += new BaseContainerValidateEditorEventHandler(this.On_ValidatingEditor_bandedGridView_Sequence);
@@ -967,6 +971,7 @@ namespace ProTitration
 				if(this.curSequence.startToRun != null)
 				{
 					MessageBox.Show("尚有序列或樣品測試進行中");
+					e.Cancel = true;
 					return;
 				}
 				if(this.curSequence.MemberModified == true)
@@ -1520,7 +1525,10 @@ namespace ProTitration
 			string fileTodelete = this.curSequence.FolderToSaveTo + "\\" + selectedSample.Name + "_R" + sampleRunToDelete.IndexInList_1_Based + ".sru"; 
 			File.Delete(fileTodelete);
 
+			int indexDeleted = sampleRunToDelete.IndexInList_1_Based;
 			selectedSample.sampleRunList.Remove(sampleRunToDelete);
+			for( int i=indexDeleted; i<=selectedSample.sampleRunList.Count; i++)//後面的樣品測試檔名往前移
+				File.Move(this.curSequence.FolderToSaveTo + "\\" + selectedSample.Name + "_R" + (i+1) + ".sru", this.curSequence.FolderToSaveTo + "\\" + selectedSample.Name + "_R" + i + ".sru");
 			MessageBox.Show(" 請至資料夾檢查是否已移除 ");
 
 			this.curSequence.Serialize();
