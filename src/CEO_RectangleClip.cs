@@ -5,8 +5,9 @@ namespace ProTitration
 {
 	/// <summary>
 	/// Clips the segments DisplayedCurve draws or adds to peak paths to the clipped rectangle, so
-	/// huge zoomed coordinates never reach GDI+. A segment wholly outside comes back on the border
-	/// (the callers always draw or add the result, and the peak boundaries must stay closed).
+	/// huge zoomed coordinates never reach GDI+. A segment wholly outside comes back as one point
+	/// on the border (the callers always draw or add the result, and the peak boundaries must stay
+	/// closed; two points would draw a line along the border).
 	/// </summary>
 	public class CEO_RectangleClip
 	{
@@ -29,9 +30,9 @@ namespace ProTitration
 
 		/// <summary>
 		/// Liang-Barsky clipping of point0-point1. Returns false, and sets toEndDrawing, when the
-		/// segment lies wholly outside; both ends are then moved onto the border. For the
-		/// BaseLineSection usages the handle end is put on the border point nearest to it, not
-		/// moved along the line.
+		/// segment lies wholly outside; both ends then become the border point nearest the handle
+		/// end (point1 for Generics). For the BaseLineSection usages the handle end is put on the
+		/// border point nearest to it, not moved along the line.
 		/// </summary>
 		public bool GetClippedLineToDraw(ref PointF point0, ref PointF point1, ref bool toEndDrawing, ref PointF pointTemp, enum_GetClippedLineToDraw_Usages usage)
 		{
@@ -59,11 +60,13 @@ namespace ProTitration
 			if (inside)
 			{
 				pointTemp = point0;
-				point0 = new PointF(pointTemp.X + t0 * dx, pointTemp.Y + t0 * dy);
-				point1 = new PointF(pointTemp.X + t1 * dx, pointTemp.Y + t1 * dy);
+				point0 = Clamp(new PointF(pointTemp.X + t0 * dx, pointTemp.Y + t0 * dy));
+				point1 = Clamp(new PointF(pointTemp.X + t1 * dx, pointTemp.Y + t1 * dy));
 			}
-			point0 = Clamp(point0);
-			point1 = Clamp(point1);
+			else
+			{
+				point0 = point1 = Clamp(handle);
+			}
 			if (usage == enum_GetClippedLineToDraw_Usages.BaseLineSection_Left) point0 = Clamp(handle);
 			if (usage == enum_GetClippedLineToDraw_Usages.BaseLineSection_Right) point1 = Clamp(handle);
 			toEndDrawing = !inside;

@@ -106,6 +106,7 @@ namespace ProTitration
                 DisplayedCurve displayedCurve = new DisplayedCurve(displayedCurveList);
                 displayedCurve.axisText = "PH(channel: " + (i + 1).ToString() + ")";
                 displayedCurve.AxisLocatedLeft = axisLocatedLeft;
+                displayedCurve.AxisDisplayed = true;
                 if (i == 0)
                 {
                     displayedCurve.AxisColor = System.Drawing.Color.Black;
@@ -1409,6 +1410,7 @@ namespace ProTitration
                 displayedCurve.usage = DisplayedCurve.enum_Usages.DetectorCurve;
                 displayedCurve.minimum = -16f;
                 displayedCurve.maximum = 16f;
+                displayedCurve.AxisDisplayed = true;
                 // Even indices put the axis on the left and odd ones on the right, so neighbouring
                 // channels alternate sides.
                 if (i / 2 * 2 == i)
@@ -1800,10 +1802,12 @@ namespace ProTitration
             Initial_DO_PeakIdentification();
             DO_PeakIdentification();
             Finallize_DO_PeakIdentification();
+            peakList.CalcPercentAreaAndPercentHeightOfFilteredPeaks();
             dataList.tobeExclusivelyUsed.ReleaseMutex();
             toUse_DO_PeakIdentificationProcess.ReleaseMutex();
             if (sampleRun.sampleRunForm != null)
             {
+                sampleRun.sampleRunForm.detectorCurve_UC.detectorCurve_DPB.detectorData.displayedCurveList.SetAll_haveToFillGraphPathOfPeaks();
                 sampleRun.sampleRunForm.detectorCurve_UC.detectorCurve_DPB.Refresh();
                 sampleRun.sampleRunForm.titrationData_UC.gridControl_TitrationData.RefreshDataSource();
             }

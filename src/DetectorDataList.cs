@@ -611,7 +611,7 @@ namespace ProTitration
 			Sequence sequence = (Sequence)sampleRun.Get_ParentObject("Sequence");
 
 			Sequence.enum_StartType startType = Sequence.enum_StartType.Titration;
-			if (sequence.startToRun != null)
+			if (sequence != null && sequence.startToRun != null)
 			{
 				startType = sequence.startType;
 			}
@@ -667,7 +667,8 @@ namespace ProTitration
 					titrationStr = "開始量測(不滴定)";
 				}
 
-				DialogResult result = MessageBox.Show(titrationStr, "請確認", MessageBoxButtons.YesNo);
+				// Asked on the run window's thread: a message box looping on this thread takes X events the window waits for (Mono).
+				DialogResult result = (DialogResult)sampleRun.sampleRunForm.Invoke(new Func<string, string, MessageBoxButtons, DialogResult>(MessageBox.Show), titrationStr, "請確認", MessageBoxButtons.YesNo);
 				if (result == DialogResult.No)
 				{
 					isNotAskedToStop.Set();
@@ -831,6 +832,10 @@ namespace ProTitration
 						if (ts.TotalSeconds > 2)								// 2 second to repaint
 						{
 							sampleRunForm.detectorCurve_UC.detectorCurve_DPB.BeginInvoke(sampleRunForm.detectorCurve_UC.detectorCurve_DPB.update_DPB_Delegate, n, this[0].detectorPointList.Count - 1);
+							if (this[0].endPointDetected == true)				// the strip follows detector 1 only: once it is done, repaint all
+							{
+								sampleRunForm.detectorCurve_UC.detectorCurve_DPB.BeginInvoke(sampleRunForm.detectorCurve_UC.detectorCurve_DPB.update_DPB_Delegate, -1, -1);
+							}
 							n = this[0].detectorPointList.Count - 1;
 
 							dtLastUpdating = System.DateTime.Now;
@@ -914,6 +919,14 @@ namespace ProTitration
 						detectorData.detectorPointList_Simulation.Clear();
 						detectorData.detectorPointList_Simulation = null;
 					}
+				}
+			}
+			else													// measure only: pH_Original is read, the AI thread is asked to stop
+			{
+				StopToRun();
+				while (startToRun_AI != null)
+				{
+					Thread.Sleep(200);
 				}
 			}
 
@@ -1075,7 +1088,7 @@ namespace ProTitration
 
 			sampleRunForm.BeginInvoke(sampleRunForm.status_barStaticItemCaptionChange_Delegate, "準備");
 
-			if (sample.allowNextSampleRunToRun.WaitOne(0, true) == true)				// Do not close because MessageBox & ^C
+			if (sample != null && sample.allowNextSampleRunToRun.WaitOne(0, true) == true)				// Do not close because MessageBox & ^C
 			{
 				sequenceForm.BeginInvoke(sequenceForm.openOrCloseSampleRunForm_Delegate, sampleRun, false);
 			}

@@ -680,7 +680,7 @@ namespace ProTitration
 					bool drawn_Current = false;
 					if (region_Displayed.IsEmpty(gf))
 					{
-						gf.DrawString(baseLineString, fontLevel_NumberFont, solidBrush, rectf_Current, new StringFormat(StringFormatFlags.DirectionVertical | StringFormatFlags.NoClip));
+						GraphicRelateds.DrawString_Vertical(gf, baseLineString, fontLevel_NumberFont, solidBrush, rectf_Current, new StringFormat(StringFormatFlags.DirectionVertical | StringFormatFlags.NoClip));
 						region_Displayed = region_Current;
 
 						count++;
@@ -707,7 +707,7 @@ namespace ProTitration
 						region_Current.Intersect(region_Displayed);
 						if (region_Current.IsEmpty(gf))
 						{
-							gf.DrawString(baseLineString, fontLevel_NumberFont, solidBrush, rectf_Current, new StringFormat(StringFormatFlags.DirectionVertical));
+							GraphicRelateds.DrawString_Vertical(gf, baseLineString, fontLevel_NumberFont, solidBrush, rectf_Current, new StringFormat(StringFormatFlags.DirectionVertical));
 							region_Displayed.Union(new Region(rectf_Current_Centering));
 
 							count++;
@@ -769,7 +769,7 @@ namespace ProTitration
 			strSizef = gf.MeasureString(baseLineString, fontLevel_axisTextFont);
 
 			RectangleF rectf_Test1 = new RectangleF((int)sub_Partition_Length, (float)(rectangle.Height / 2 - strSizef.Width / 2), strSizef.Height, (float)strSizef.Width);
-			gf.DrawString(baseLineString, fontLevel_axisTextFont, solidBrush, rectf_Test1, new StringFormat(StringFormatFlags.DirectionVertical));
+			GraphicRelateds.DrawString_Vertical(gf, baseLineString, fontLevel_axisTextFont, solidBrush, rectf_Test1, new StringFormat(StringFormatFlags.DirectionVertical));
 
 			// Restores the caller's clip and transform, which were replaced above.
 			gf.Clip = regionBackup;
@@ -840,7 +840,7 @@ namespace ProTitration
 				{
 					this.pictureBox_Slider_Font = GraphicRelateds.CalculateFontHeightAndWidth(g, float_value.ToString(),
 						rect.Height, rect.Width);
-					g.DrawString(float_value.ToString(), pictureBox_Slider_Font,
+					GraphicRelateds.DrawString_Vertical(g, float_value.ToString(), pictureBox_Slider_Font,
 						brush_Rect, rect, new StringFormat(StringFormatFlags.DirectionVertical));
 				}
 			}
@@ -1803,6 +1803,7 @@ namespace ProTitration
 										detectorData.peakList.Remove(temNextPeak);
 										temNextPeak.ClearGraphicsPaths();
 										peakList_Remove_MoveBaseLine.Add_MoveBaseLine(temNextPeak);
+										j--;
 										continue;
 									}
 									else if (nearestIndex >= temNextPeak.indexInMatrix_Begin && nearestIndex < temNextPeak.indexInMatrix_End)
@@ -1853,6 +1854,7 @@ namespace ProTitration
 											detectorData.peakList.Remove(temNextPeak);
 											temNextPeak.ClearGraphicsPaths();
 											peakList_Remove_MoveBaseLine.Add_MoveBaseLine(temNextPeak);
+											j--;
 											continue;
 										}
 										else if (nearestIndex >= temNextPeak.indexInMatrix_Begin && nearestIndex < temNextPeak.indexInMatrix_End)
@@ -2143,7 +2145,7 @@ namespace ProTitration
 		/// </summary>
 		public void CheckToUpdatePeak(Graphics gf, Rectangle clippedRectangle, DetectorData mainDetectorData, Peak peakToBeUpdated, Rectangle primaryScreen_Bounds)
 		{
-			SampleRunForm sampleRunForm = (SampleRunForm)this.Get_ParentObject("SampleRunForm");
+			SampleRunForm sampleRunForm = ((SampleRun)this.Get_ParentObject("SampleRun")).sampleRunForm;
 			DetectorCurvePictureBox detectorCurve_DPB = sampleRunForm.detectorCurve_UC.detectorCurve_DPB;
 			DetectorDataList detectorDataList = (DetectorDataList)mainDetectorData.Get_ParentObject("DetectorDataList");
 			detectorDataList.tobeExclusivelyUsed.WaitOne();

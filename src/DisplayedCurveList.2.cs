@@ -870,7 +870,7 @@ namespace ProTitration
                 if((int)((Range_ForDisplayed)/10)/1>1) this.hScrollBar.SmallChange=(int)((Range_ForDisplayed)/10);
                 else this.hScrollBar.SmallChange=1; 
                 if((int)((Range_ForDisplayed)/(3*1))>1) this.hScrollBar.LargeChange=(int)(Range_ForDisplayed/(3*1));
-                this.hScrollBar.LargeChange=1; 
+                else this.hScrollBar.LargeChange=1; 
                 
                 
                 float maximumTime=-1;

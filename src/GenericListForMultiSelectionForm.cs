@@ -223,7 +223,7 @@ namespace ProTitration
                     gridView_Selection.Columns["IndexInList_1_Based"].VisibleIndex = 0;
                     gridView_Selection.Columns["IndexInList_1_Based"].Width = 80;
                     gridView_Selection.Columns["IndexInList_1_Based"].Caption = "通道號碼";
-                    gridView_Selection.Columns["IndexInList_1_Based"].OptionsColumn.AllowEdit = false;
+                    gridView_Selection.Columns["IndexInList_1_Based"].OptionsColumn.AllowEdit = true;
 
                     this.Text = "請選擇一個通道";
 

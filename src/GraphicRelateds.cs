@@ -372,6 +372,21 @@ namespace ProTitration
 			return font;
 		}
 
+		/// <summary>
+		/// DrawString with StringFormatFlags.DirectionVertical (text turned a quarter clockwise in
+		/// the rectangle), drawn through a rotation, because libgdiplus (Mono) places such text
+		/// wrongly or not at all.
+		/// </summary>
+		public static void DrawString_Vertical(Graphics gf, string text, Font font, Brush brush, RectangleF rectangle, StringFormat format)
+		{
+			GraphicsState state = gf.Save();
+			gf.TranslateTransform(rectangle.Right, rectangle.Top);
+			gf.RotateTransform(90f);
+			format.FormatFlags &= ~StringFormatFlags.DirectionVertical;
+			gf.DrawString(text, font, brush, new RectangleF(0, 0, rectangle.Height, rectangle.Width), format);
+			gf.Restore(state);
+		}
+
 		public static Font CalculateVerticalPeakFontHeight(Graphics gf, Peak peak, int allowedLength, ref int y_Beg, ref int y_Fin, Rectangle primaryScreen_Bounds, DisplayedCurve displayedCurve, ref string text)
 		{
 			return CalculateVerticalFontHeightFrom_PrimaryScreen_Bounds_And_AllowedLength(gf, peak, allowedLength, ref y_Beg, ref y_Fin, primaryScreen_Bounds, displayedCurve, ref text);

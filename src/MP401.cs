@@ -230,9 +230,12 @@ namespace ProTitration
 				if (mainForm != null)
 				{
 					Used_Device used_Device = mainForm.used_DeviceList[device.IndexInList];
-					// channel also indexes calibrationDataList, so that list needs an entry for
-					// every DA channel used.
-					used_Device.calibrationDataList[channel].flowRate_Latest = used_Device.calibrationDataList[channel].GetFlowRate(titrationMoterSpeed);
+					// The one motor feeds every AD channel, so each channel's entry takes its own
+					// flow rate at the speed set.
+					for (int i = 0; i < used_Device.calibrationDataList.Count; i++)
+					{
+						used_Device.calibrationDataList[i].flowRate_Latest = used_Device.calibrationDataList[i].GetFlowRate(titrationMoterSpeed);
+					}
 				}
 			}
 		}

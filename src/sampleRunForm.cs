@@ -624,6 +624,20 @@ namespace ProTitration
             this.titrationData_UC.Size = new Size(titrationData_dP.ClientSize.Width, titrationData_dP.ClientSize.Height );
             this.titrationData_dP.Controls.Add(this.titrationData_UC); // 加入dock panel
 
+            //
+            // peakList_UC
+            //
+            DockPanel peakList_dP = dm.AddPanel(DockingStyle.Bottom);
+            peakList_dP.Text = "成分峰列表";
+            peakList_dP.TabText = "成分峰";
+            PeakList_UserControl peakList_UC = new PeakList_UserControl();
+            peakList_UC.dockPanel = peakList_dP;
+            peakList_UC.sampleRunForm = this;
+            peakList_UC.detectorDataList = sampleRun.detectorDataList;
+            peakList_dP.SizeChanged += peakList_UC.peakList_dP_SizeChanged;
+            peakList_dP.Controls.Add(peakList_UC); // 加入dock panel
+            peakList_dP.DockAsTab(titrationData_dP, 1);
+
             this.status_barStaticItemCaptionChange_Delegate = new Status_barStaticItemCaptionChange_Delegate(this.Status_barStaticItemCaptionChange);
 
             this.SimplePrint.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.detectorCurve_UC.SimplePrint_ItemClick);
@@ -995,7 +1009,9 @@ namespace ProTitration
                 return;
             }
             curDetectorData.ExportRawData_Txt(saveFileDialog.FileName, GenericIOs.enum_FileFormats.ASCII);
-            System.Diagnostics.Process.Start(saveFileDialog.FileName);
+            // Mono cannot shell-open a document, so there the desktop's opener gets it.
+            if (Environment.OSVersion.Platform == PlatformID.Unix) System.Diagnostics.Process.Start("xdg-open", "\"" + saveFileDialog.FileName + "\"");
+            else System.Diagnostics.Process.Start(saveFileDialog.FileName);
             saveFileDialog.Dispose();
         }
 

@@ -2,8 +2,9 @@
  * Simulated device: boards 0..MP401_BOARDS-1 (default 1); 6 AD channels, each a pH electrode in a beaker of
  * MP401_SAMPLE_ML mL (default 20) HCl (MP401_ACID_M per channel, comma list, last value repeating; default 0.01)
  * fed by motor 0 (DA channel 0, code/204.75 mL/min over wall-clock time) with NaOH (MP401_BASE_M, default 0.1).
- * A 0->1 edge of output bit 1 (electrode lowered) starts fresh samples at 0 mL. The electrode mV is the inverse
- * of CalibrationData's default calibration. MP401_LOG=file appends one line per DO and DA call. */
+ * A 0->1 edge of output bit 1 (electrode lowered) starts fresh samples at 0 mL and re-reads this environment, so one
+ * process can titrate different samples. The electrode mV is the inverse of CalibrationData's default calibration.
+ * MP401_LOG=file appends one line per DO and DA call. */
 #include <math.h>
 #include <pthread.h>
 #include <stdio.h>
@@ -125,7 +126,7 @@ int MP401_DO(int h, int dodata)
 {
 	Board *b = lock(h);
 	if (!b) return -1;
-	if (!(b->dout & 2) && (dodata & 2)) { b->ml = 0; b->t0 = now_min(); }
+	if (!(b->dout & 2) && (dodata & 2)) { init(); b->ml = 0; b->t0 = now_min(); }
 	b->dout = dodata;
 	logline("DO %d\n", dodata, 0);
 	pthread_mutex_unlock(&mu);
