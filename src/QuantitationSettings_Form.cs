@@ -154,7 +154,7 @@ namespace ProTitration
 			this.label_Formula.Font = new System.Drawing.Font("PMingLiU", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(136)));
 			this.label_Formula.Location = new System.Drawing.Point(56, 232);
 			this.label_Formula.Name = "label_Formula";
-			this.label_Formula.Size = new System.Drawing.Size(848, 23);
+			this.label_Formula.Size = new System.Drawing.Size(848, 24);
 			this.label_Formula.TabIndex = 102;
 			this.label_Formula.Text = "定量結果 = (滴定液濃度 x 滴定液F值 x 滴定量)  /  樣品量(體積) x %(100) x 運算係數 x 換算種類(係數" +
 				")";
@@ -178,7 +178,7 @@ namespace ProTitration
 			this.label_Assay_MaxLimit.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(136)));
 			this.label_Assay_MaxLimit.Location = new System.Drawing.Point(56, 304);
 			this.label_Assay_MaxLimit.Name = "label_Assay_MaxLimit";
-			this.label_Assay_MaxLimit.Size = new System.Drawing.Size(128, 20);
+			this.label_Assay_MaxLimit.Size = new System.Drawing.Size(128, 24);
 			this.label_Assay_MaxLimit.TabIndex = 100;
 			this.label_Assay_MaxLimit.Text = "定量上限";
 			// 
@@ -215,7 +215,7 @@ namespace ProTitration
 			this.label_Assay_MinLimit.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(136)));
 			this.label_Assay_MinLimit.Location = new System.Drawing.Point(56, 272);
 			this.label_Assay_MinLimit.Name = "label_Assay_MinLimit";
-			this.label_Assay_MinLimit.Size = new System.Drawing.Size(128, 20);
+			this.label_Assay_MinLimit.Size = new System.Drawing.Size(128, 24);
 			this.label_Assay_MinLimit.TabIndex = 97;
 			this.label_Assay_MinLimit.Text = "定量下限";
 			// 
@@ -238,7 +238,7 @@ namespace ProTitration
 			this.label_CalculationFactor.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(136)));
 			this.label_CalculationFactor.Location = new System.Drawing.Point(56, 176);
 			this.label_CalculationFactor.Name = "label_CalculationFactor";
-			this.label_CalculationFactor.Size = new System.Drawing.Size(128, 20);
+			this.label_CalculationFactor.Size = new System.Drawing.Size(128, 24);
 			this.label_CalculationFactor.TabIndex = 95;
 			this.label_CalculationFactor.Text = "運算係數";
 			// 
@@ -261,7 +261,7 @@ namespace ProTitration
 			this.label_ConversionFactor.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(136)));
 			this.label_ConversionFactor.Location = new System.Drawing.Point(56, 144);
 			this.label_ConversionFactor.Name = "label_ConversionFactor";
-			this.label_ConversionFactor.Size = new System.Drawing.Size(128, 20);
+			this.label_ConversionFactor.Size = new System.Drawing.Size(128, 24);
 			this.label_ConversionFactor.TabIndex = 93;
 			this.label_ConversionFactor.Text = "換算種類係數";
 			// 
@@ -284,7 +284,7 @@ namespace ProTitration
 			this.label_TiratorFactor.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(136)));
 			this.label_TiratorFactor.Location = new System.Drawing.Point(56, 104);
 			this.label_TiratorFactor.Name = "label_TiratorFactor";
-			this.label_TiratorFactor.Size = new System.Drawing.Size(128, 20);
+			this.label_TiratorFactor.Size = new System.Drawing.Size(128, 24);
 			this.label_TiratorFactor.TabIndex = 91;
 			this.label_TiratorFactor.Text = "滴定液 F 值";
 			// 
@@ -321,7 +321,7 @@ namespace ProTitration
 			this.label_SampleAmount.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(136)));
 			this.label_SampleAmount.Location = new System.Drawing.Point(56, 32);
 			this.label_SampleAmount.Name = "label_SampleAmount";
-			this.label_SampleAmount.Size = new System.Drawing.Size(128, 20);
+			this.label_SampleAmount.Size = new System.Drawing.Size(128, 24);
 			this.label_SampleAmount.TabIndex = 88;
 			this.label_SampleAmount.Text = "樣品量";
 			// 
@@ -358,7 +358,7 @@ namespace ProTitration
 			this.label_TiratorConc.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(136)));
 			this.label_TiratorConc.Location = new System.Drawing.Point(56, 63);
 			this.label_TiratorConc.Name = "label_TiratorConc";
-			this.label_TiratorConc.Size = new System.Drawing.Size(128, 20);
+			this.label_TiratorConc.Size = new System.Drawing.Size(128, 24);
 			this.label_TiratorConc.TabIndex = 82;
 			this.label_TiratorConc.Text = "滴定液濃度";
 			// 

@@ -30,18 +30,25 @@ namespace ProTitration.Tests
 			folder.Dispose();
 		}
 
-		/// <summary>Answers the modal dialogs opened by the code under test, in turn (the last answer also answers any further one); a dialog its answer does not fit is closed.</summary>
+		/// <summary>Answers the modal dialogs opened by the code under test, in turn (the last answer also answers any further one); a dialog its answer does not fit or close is closed.</summary>
 		void Answer(params Action<Form>[] answers)
 		{
 			timer?.Stop();
 			var queue = new Queue<Action<Form>>(answers);
 			Form last = null;
+			int waited = 0;
 			timer = new System.Windows.Forms.Timer { Interval = 50 };
 			timer.Tick += (s, e) =>
 			{
 				Form f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal && x.Visible);
-				if (f == null || f == last) return;
+				if (f == null) return;
+				if (f == last)
+				{
+					if (++waited == 40) f.Close();
+					return;
+				}
 				last = f;
+				waited = 0;
 				try { (queue.Count > 1 ? queue.Dequeue() : queue.Peek())(f); }
 				catch (Exception) { f.Close(); }
 			};
@@ -79,7 +86,7 @@ namespace ProTitration.Tests
 			return string.Format(CultureInfo.InvariantCulture, "{0:0.0}, {1:0.000}\n", v, -Math.Log10(h));
 		}));
 
-		/// <summary>A saved sequence of one sample with the given runs, and the first run's window opened from the grid's 開啟 cell.</summary>
+		/// <summary>A saved sequence of one sample with the given runs, and the first run's window opened as the grid's 開啟 cell opens it.</summary>
 		SampleRunForm OpenRun(int runs = 1)
 		{
 			foreach (string dialogFolder in new[] { "RawDataFiles_TXT_ToBeImported", "ExportedRawDataFiles_TXT", "UserSettings" })
@@ -124,6 +131,7 @@ namespace ProTitration.Tests
 			Assert.InRange(d.EndPointTitrationVolume, 3.4f, 3.7f);
 			Assert.Equal(Assay(run, d.EndPointTitrationVolume), d.Assay, 5);
 		}
+
 		static void Mouse(DetectorCurvePictureBox box, string what, MouseButtons button, int x, int y, int delta = 0) =>
 			Call(box, "DetectorCurvePictureBox_" + what, box, new MouseEventArgs(button, 1, x, y, delta));
 
