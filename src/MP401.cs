@@ -184,7 +184,10 @@ namespace ProTitration
 		/// </summary>
 		~MP401()
 		{
-			DisConnect();
+			// Finalized only once no run uses the board, and its events may be finalized already:
+			// waiting on them here throws on the finalizer thread, so only the board is closed.
+			if (this.hDevice != -1)
+				MP401_CloseDevice(this.hDevice);
 		}
 		public static bool GetDefault_Auto_DoPeakIdentification()
 		{
