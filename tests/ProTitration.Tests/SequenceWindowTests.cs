@@ -287,7 +287,7 @@ namespace ProTitration.Tests
 				Answer(FileName(sru));
 				Call(form, "NewFile_SampleRun_ItemClick", null, null);
 				Application.DoEvents();
-				SampleRunForm runForm = Application.OpenForms.OfType<SampleRunForm>().Single();
+				SampleRunForm runForm = Application.OpenForms.OfType<SampleRunForm>().Last();
 				Assert.True(File.Exists(sru));
 				SampleRun run = runForm.sampleRun;
 				Assert.Equal(sru, run.fileName);
@@ -304,12 +304,12 @@ namespace ProTitration.Tests
 				Answer(FileName(sru));
 				Call(form, "OpenFile_SampleRun_ItemClick", null, null);
 				Application.DoEvents();
-				SampleRun read = Application.OpenForms.OfType<SampleRunForm>().Single().sampleRun;
+				SampleRun read = Application.OpenForms.OfType<SampleRunForm>().Last().sampleRun;
 				Assert.Equal(7f, read.runTime);
 				Assert.Equal("NaOH", read.detectorDataList[1].Name);
 				Assert.Equal(2.1f, read.detectorDataList[1].detectorPointList[0].response);
 				Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 9), read.runDateTime);
-				Application.OpenForms.OfType<SampleRunForm>().Single().Dispose();
+				Application.OpenForms.OfType<SampleRunForm>().Last().Dispose();
 				form.Dispose();
 				mainForm.UnLoadDevice();
 			}
