@@ -224,8 +224,9 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (vNeed)
             {
                 v.SetBounds(viewW, 0, sw, viewH);
-                v.Maximum = RowCount - 1; v.LargeChange = rowsShown; v.SmallChange = 1;
-                if (v.Value != first) v.Value = first;
+                // the program's worker threads may empty the list between the layout and this
+                v.Maximum = Math.Max(0, RowCount - 1); v.LargeChange = rowsShown; v.SmallChange = 1;
+                if (v.Value != first) v.Value = Math.Min(first, v.Maximum);
             }
             v.Visible = vNeed;
             if (hNeed)
@@ -245,7 +246,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             CalcLayout(); SyncScrollBars();
             if (!vNeed) return;
             int v = row < first ? row : row >= first + rowsShown ? row - rowsShown + 1 : first;
-            grid.VScroll.Value = Math.Max(0, Math.Min(v, RowCount - rowsShown));
+            grid.VScroll.Value = Math.Max(0, Math.Min(v, Math.Min(RowCount - rowsShown, grid.VScroll.Maximum)));
         }
         #endregion
 
@@ -269,7 +270,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             using (var line = new Pen(SystemColors.ControlLight))
                 for (int r = first; r < n && r <= first + rowsShown; r++)
                 {
-                    object row = List[r];
+                    object row = GetRow(r);
+                    if (row == null) break; // emptied meanwhile by a worker thread
                     bool focused = r == focusedRow;
                     ViewStyle st = focused ? ss : rs;
                     Color back = st != null && !st.BackColor.IsEmpty ? st.BackColor : focused ? SystemColors.Highlight : SystemColors.Window;
@@ -388,7 +390,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         {
             if (!vNeed) return;
             ScrollBar v = grid.VScroll;
-            v.Value = Math.Max(0, Math.Min(v.Value - e.Delta / 120 * 3, RowCount - rowsShown));
+            v.Value = Math.Max(0, Math.Min(v.Value - e.Delta / 120 * 3, Math.Min(RowCount - rowsShown, v.Maximum)));
         }
 
         /// <summary>Arrows and page keys move the focused cell, Enter and F2 open its editor.</summary>
