@@ -1112,7 +1112,8 @@ namespace ProTitration
             int row = -1;
 
             line = "Export Data: ";
-            line = line + "SequenceName: " + sequence.Name;
+            if (sequence != null)
+                line = line + "SequenceName: " + sequence.Name;
             row++;
             if (fileFormat == GenericIOs.enum_FileFormats.Txt)
             {
@@ -1123,11 +1124,16 @@ namespace ProTitration
                 GenericIOs.WriteExcelCell(worksheet, 0, row, line);
             }
 
-            line = "SampleName: " + sample.Name;
-            line = line + "(" + sample.IndexInList_1_Based.ToString() + ")";
-            if (sampleRun != null)
+            if (sample == null)         // a run of no sample: its file
+                line = sampleRun.SampleRumINF;
+            else
             {
-                line = line + ", Section(" + sampleRun.IndexInList_1_Based.ToString() + ")";
+                line = "SampleName: " + sample.Name;
+                line = line + "(" + sample.IndexInList_1_Based.ToString() + ")";
+                if (sampleRun != null)
+                {
+                    line = line + ", Section(" + sampleRun.IndexInList_1_Based.ToString() + ")";
+                }
             }
             line = line + ", Channel: " + IndexInList_1_Based.ToString();
             row++;
@@ -1231,7 +1237,8 @@ namespace ProTitration
             int row = -1;
 
             line = "Export Data: ";
-            line = line + "SequenceName: " + sequence.Name;
+            if (sequence != null)
+                line = line + "SequenceName: " + sequence.Name;
             row++;
             if (fileFormat == GenericIOs.enum_FileFormats.Txt)
             {
@@ -1242,11 +1249,16 @@ namespace ProTitration
                 GenericIOs.WriteExcelCell(worksheet, 0, row, line);
             }
 
-            line = "SampleName: " + sample.Name;
-            line = line + "(" + sample.IndexInList_1_Based.ToString() + ")";
-            if (sampleRun != null)
+            if (sample == null)         // a run of no sample: its file
+                line = sampleRun.SampleRumINF;
+            else
             {
-                line = line + ", Section(" + sampleRun.IndexInList_1_Based.ToString() + ")";
+                line = "SampleName: " + sample.Name;
+                line = line + "(" + sample.IndexInList_1_Based.ToString() + ")";
+                if (sampleRun != null)
+                {
+                    line = line + ", Section(" + sampleRun.IndexInList_1_Based.ToString() + ")";
+                }
             }
             line = line + ", Channel: " + IndexInList_1_Based.ToString();
             row++;

@@ -671,12 +671,18 @@ namespace ProTitration
 				DialogResult result = (DialogResult)sampleRun.sampleRunForm.Invoke(new Func<string, string, MessageBoxButtons, DialogResult>(MessageBox.Show), titrationStr, "請確認", MessageBoxButtons.YesNo);
 				if (result == DialogResult.No)
 				{
+					if (sample == null || sample.startToRun == null)
+					{
+						sequenceForm.deviceIsRunning = false;
+					}
 					isNotAskedToStop.Set();
 					startToRun = null;
 					
 					sampleRun.image = null;
 					
 					sampleRun.CheckToReleaseFromFile();
+
+					sampleRun.sampleRunForm.BeginInvoke(sampleRun.sampleRunForm.status_barStaticItemCaptionChange_Delegate, "準備");
 					
 					return;
 				}

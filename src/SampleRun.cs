@@ -390,7 +390,7 @@ namespace ProTitration
         public int IndexInList { get { return ((SampleRunList)this.parent).IndexOf(this); } }
         public int IndexInList_1_Based { get { return ((SampleRunList)this.parent).IndexOf(this) +1 ; } }
         public string SampleName { get 
-                                 { return curSample.Name; } 
+                                 { return curSample == null ? "" : curSample.Name; } 
             
 		    set{
                 curSample.Name = value ;
