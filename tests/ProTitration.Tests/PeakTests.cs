@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid;
@@ -15,31 +14,13 @@ namespace ProTitration.Tests
 {
 	/// <summary>J27, the run window's peak pane: its grid, the PRCS dialog and the peak export, on a curve of two jumps each
 	/// followed by an electrode overshoot (peaks at 1.16 and 3.18 mL, areas 13.5 and 4.5, heights 1.24 and 0.46).</summary>
-	public sealed class PeakTests : IDisposable
+	public sealed class PeakTests : WindowTests
 	{
-		readonly TestFolder folder = new TestFolder();
-		readonly MainForm mainForm = new MainForm();
-		readonly Sequence sequence;
-		System.Windows.Forms.Timer timer;
+		readonly SequenceForm sequenceForm;
 
-		public PeakTests()
-		{
-			var sequenceForm = new SequenceForm(mainForm, SequenceForm.enum_OpenOrNew.New);
-			sequence = SequenceFileTests.NewSequence(sequenceForm, folder.Path, 1, 2, 15f);
-			sequenceForm.curSequence = sequence;
-			sequenceForm.curSampleRunList = sequence.GetCollectedSampleRunList();
-			sequence.Serialize();
-		}
+		public PeakTests() { sequenceForm = NewSequence(seq, 1, 2, 15); }
 
-		public void Dispose()
-		{
-			timer?.Stop();
-			foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Dispose();
-			mainForm.UnLoadDevice();
-			folder.Dispose();
-		}
-
-		SampleRun Run(int i) => sequence.sampleList[0].sampleRunList[i];
+		SampleRun Run(int i) => sequenceForm.curSampleRunList[i];
 
 		/// <summary>The points as the raw-data import adds them: volume (as time) and pH.</summary>
 		static DetectorData AddCurve(DetectorData d)
@@ -53,40 +34,22 @@ namespace ProTitration.Tests
 			return d;
 		}
 
-		SampleRunForm Open(int run)
+		/// <summary>The run's window, from its 開啟 cell.</summary>
+		SampleRunForm Open(int run) => OpenRun(sequenceForm, run);
+
+		/// <summary>The peak pane's tab of the detector (of the first run's window).</summary>
+		DetectorPeak_UserControl Pane(int detector) =>
+			(DetectorPeak_UserControl)All<PeakList_UserControl>(Run(0).sampleRunForm).Single().detectorPeak_UserControlList[detector];
+
+		/// <summary>The PRCS dialog from the detector's peak tab, answered by answer.</summary>
+		void Prcs(int detector, Action<PRCSForm> answer)
 		{
-			sequence.sequenceForm.OpenOrCloseSampleRunForm(Run(run), true);
-			Application.DoEvents();
-			return Run(run).sampleRunForm;
+			Answer(f => answer((PRCSForm)f));
+			Ui.ClickMenu(Pane(detector), "PRCS");
 		}
 
 		static IEnumerable<T> All<T>(Control c) =>
 			c.Controls.Cast<Control>().SelectMany(x => (x is T t ? new[] { t } : new T[0]).Concat(All<T>(x)));
-
-		static object Call(object target, string method, params object[] args) =>
-			target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
-
-		static T Field<T>(object target, string name) =>
-			(T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
-
-		/// <summary>Answers every modal dialog the code under test opens.</summary>
-		void Answer(Action<Form> answer)
-		{
-			timer = new System.Windows.Forms.Timer { Interval = 50 };
-			timer.Tick += (s, e) =>
-			{
-				Form f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal && x.Visible);
-				if (f != null) { timer.Stop(); answer(f); }
-			};
-			timer.Start();
-		}
-
-		static PRCSForm Dialog(DetectorData d)
-		{
-			var f = new PRCSForm(d);
-			f.Show();
-			return f;
-		}
 
 		/// <summary>Picks the item shown as text from a PRCS editor's list, as the user does.</summary>
 		static void Pick(PRCSForm f, string editor, string text)
@@ -96,15 +59,6 @@ namespace ProTitration.Tests
 		}
 
 		static string Functions(DetectorData d) => string.Join(" ", d.peakList.Cast<Peak>().Select(p => p.function + "@" + p.Time.ToString(CultureInfo.InvariantCulture)));
-
-		/// <summary>A mouse-down on the grid cell of the given row and field, as a user's click (it opens the cell's editor).</summary>
-		static void ClickCell(GridControl grid, int row, string field)
-		{
-			var view = (GridView)grid.MainView;
-			Point p = Enumerable.Range(0, 400).SelectMany(x => Enumerable.Range(0, 100).Select(y => new Point(x * 3, y * 3)))
-				.First(q => { var hi = view.CalcHitInfo(q); return hi.InRowCell && hi.RowHandle == row && hi.Column.FieldName == field; });
-			Call(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
-		}
 
 		/// <summary>Whether the control, painted now, shows the colour.</summary>
 		static bool Painted(Control c, Color color)
@@ -131,13 +85,11 @@ namespace ProTitration.Tests
 			Assert.Equal(2, form.indexDetectorData);
 
 			DetectorData d = AddCurve(Run(0).detectorDataList[0]);
-			var pane1 = (DetectorPeak_UserControl)pane.detectorPeak_UserControlList[0];
 			PRCSForm shown = null;
-			Answer(f => { shown = (PRCSForm)f; Call(f, "Apply_simpleButton_Click", null, null); f.Close(); });
-			Call(pane1, "barButtonItem_PRCS_ItemClick", null, null);
+			Prcs(0, f => { shown = f; Press("套用")(f); f.Close(); });
 			Assert.Same(d, shown.detectorData);
 			Assert.Equal("Filtered@1.16 Filtered@3.18", Functions(d));
-			var view = (GridView)pane1.gridControl_DetectorPeak.MainView;
+			var view = (GridView)Pane(0).gridControl_DetectorPeak.MainView;
 			Assert.Same(d.peakList[1], view.GetRow(1));
 			Assert.Null(view.GetRow(2));
 			Assert.Equal(75.0f, d.peakList[0].PercentArea, 0);
@@ -149,12 +101,14 @@ namespace ProTitration.Tests
 		{
 			Open(0);
 			DetectorData d = AddCurve(Run(0).detectorDataList[0]);
-			Call(Dialog(d), "OK_simpleButton_Click", null, null);
+			Prcs(0, Press("確定"));
 			Assert.Empty(d.peakList);
 
-			PRCSForm f = Dialog(d);
-			Pick(f, "comboBoxEdit_MinPeakArea", "5");
-			Call(f, "OK_simpleButton_Click", null, null);
+			Prcs(0, f =>
+			{
+				Pick(f, "comboBoxEdit_MinPeakArea", "5");
+				Press("確定")(f);
+			});
 			Assert.Equal(5f, d.pRCS.MinPeakArea);
 			Assert.Equal("Filtered@1.16 Original@3.18", Functions(d));
 		}
@@ -162,21 +116,30 @@ namespace ProTitration.Tests
 		[Fact]
 		public void PrcsForm_CopyPasteGoThroughNoiseLevelsBin_ApplyToAllReachesTheSameDetectorOfEveryRun()
 		{
+			Run(1).CheckToLoadedFormFile();
 			AddCurve(Run(1).detectorDataList[1]);
 			Run(1).MemberModified = true; // as the raw-data import leaves it
-			sequence.Serialize(); // the second run's curve is on file, as runs not open are
+			Ui.ClickMenu(sequenceForm, "檔案", "儲存");
+			Run(1).CheckToReleaseFromFile(); // the second run's curve is on file, as runs not open are
 			Open(0);
 			DetectorData d = AddCurve(Run(0).detectorDataList[1]);
-			PRCSForm copied = Dialog(Run(0).detectorDataList[0]);
-			Pick(copied, "comboBoxEdit_MinPeakArea", "5");
-			Call(copied, "barButtonItem_Copy_ItemClick", null, null);
+			Prcs(0, f =>
+			{
+				Pick(f, "comboBoxEdit_MinPeakArea", "5");
+				Ui.ClickMenu(f, "編輯", "複製");
+				f.Close();
+			});
 			Assert.True(File.Exists(Path.Combine(folder.Path, "NoiseLevels.bin")));
 
-			PRCSForm f = Dialog(d);
-			Call(f, "barButtonItem_Paste_ItemClick", null, null);
-			Assert.Equal("5", Field<ComboBoxEdit>(f, "comboBoxEdit_MinPeakArea").Controls[0].Text);
-			Assert.True(Field<DevExpress.XtraBars.BarButtonItem>(f, "ApplyToAllSamples_barButtonItem").Enabled);
-			Call(f, "barButtonItem_ApplyToAllSamples_ItemClick", null, null);
+			string pasted = null;
+			Prcs(1, f =>
+			{
+				Ui.ClickMenu(f, "編輯", "貼上");
+				pasted = Field<ComboBoxEdit>(f, "comboBoxEdit_MinPeakArea").Controls[0].Text;
+				Ui.ClickMenu(f, "編輯", "套用到全部");
+				f.Close();
+			});
+			Assert.Equal("5", pasted);
 			foreach (DetectorData each in new[] { d, Run(1).detectorDataList[1] })
 			{
 				Assert.Equal(5f, each.pRCS.MinPeakArea);
@@ -189,6 +152,7 @@ namespace ProTitration.Tests
 		[Fact]
 		public void PeakIdentification_NoiseSetsTheSlopeThreshold_AreaAndHeightFiltersMarkPeaksOriginal()
 		{
+			Run(0).CheckToLoadedFormFile();
 			DetectorData d = AddCurve(Run(0).detectorDataList[0]);
 			string Identify(Action<PRCS> set)
 			{
@@ -207,17 +171,16 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J27_PeakExport_Text_HasAPaddedLineOfTheSelectedPropertiesPerPeak()
+		public void J27_PeakExport_Text_HasAPaddedLineOfTheSelectedPropertiesPerPeak_AndOpensTheFile()
 		{
+			Open(0);
 			DetectorData d = AddCurve(Run(0).detectorDataList[0]);
 			d.UpdatePeakIdentification();
 			d.peakList[0].Name = "HCl";
-			// the column picker's list, as barButtonItem_TextFile_ItemClick builds it
-			var properties = new DisplayedPeakPropertyList(null);
-			properties.UpdateDefaultList(PeakList.enum_Usage.Generic_All);
-			properties.Select(PeakList.enum_Usage.Generic);
 			string file = Path.Combine(folder.Path, "peaks.txt");
-			d.Export_peakList(file, GenericIOs.enum_FileFormats.ASCII, properties);
+			Func<string> opened = FakeOpener();
+			Answer(FileName(file), Press("OK")); // the column picker as it opens: the generic properties
+			Ui.ClickMenu(Pane(0), "轉出成分峰數據", ".txt 檔");
 			Assert.Equal(new[]
 			{
 				"SampleName: Batch 1(1), Section(1), Channel: 1",
@@ -226,6 +189,7 @@ namespace ProTitration.Tests
 				"         1,             HCl,     1.16,     13.546,  74.97,    0.000",
 				"         2,                ,     3.18,      4.523,  25.03,    0.000",
 			}, File.ReadAllLines(file).Skip(1));
+			Assert.Equal(file, opened());
 		}
 
 		[Fact]
@@ -244,16 +208,13 @@ namespace ProTitration.Tests
 			Assert.False(Painted(form.detectorCurve_UC.detectorCurve_DPB, d.peakList[0].Color));
 
 			ClickCell(grid, 0, "Name");
-			view.ActiveEditor.Controls[0].Text = "HCl";
-			Assert.True(view.ValidateEditor());
+			Assert.True(Post(view, "HCl"));
 			Assert.Equal("HCl", d.peakList[0].Name);
 			Assert.NotEmpty(repainted);
 
 			ClickCell(grid, 1, "Name"); // a name another peak has is refused
-			view.ActiveEditor.Controls[0].Text = "HCl";
-			Assert.False(view.ValidateEditor());
+			Assert.False(Post(view, "HCl"));
 			Assert.Equal("", d.peakList[1].Name);
-			Call(view, "CloseEditor", false);
 
 			repainted.Clear();
 			ClickCell(grid, 0, "Colored");

@@ -5,7 +5,6 @@ using System.Drawing.Printing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
@@ -13,70 +12,11 @@ using Xunit;
 
 namespace ProTitration.Tests
 {
-	/// <summary>Run window jobs J19, J21-J26, J28 through SampleRunForm's own handlers, on a titration curve imported from text.</summary>
-	public sealed class RunWindowTests : IDisposable
+	/// <summary>Run window jobs J19, J21-J26, J28 from its menus, on a titration curve imported from text.</summary>
+	public sealed class RunWindowTests : WindowTests
 	{
-		readonly TestFolder folder = new TestFolder();
-		MainForm mainForm;
 		Sequence sequence;
 		SampleRun run;
-		System.Windows.Forms.Timer timer;
-
-		public void Dispose()
-		{
-			timer?.Stop();
-			foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Dispose();
-			mainForm?.UnLoadDevice();
-			folder.Dispose();
-		}
-
-		/// <summary>Answers the modal dialogs opened by the code under test, in turn (the last answer also answers any further one); a dialog its answer does not fit or close is closed.</summary>
-		void Answer(params Action<Form>[] answers)
-		{
-			timer?.Stop();
-			var queue = new Queue<Action<Form>>(answers);
-			Form last = null;
-			int waited = 0;
-			timer = new System.Windows.Forms.Timer { Interval = 50 };
-			timer.Tick += (s, e) =>
-			{
-				Form f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal && x.Visible);
-				if (f == null) return;
-				if (f == last)
-				{
-					if (++waited == 40) f.Close();
-					return;
-				}
-				last = f;
-				waited = 0;
-				try { (queue.Count > 1 ? queue.Dequeue() : queue.Peek())(f); }
-				catch (Exception) { f.Close(); }
-			};
-			timer.Start();
-		}
-
-		static Action<Form> Press(string text) => f => f.Controls.OfType<Button>().First(b => b.Text == text).PerformClick();
-
-		static Action<Form> FileName(string path) => f =>
-		{
-			f.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
-			f.AcceptButton.PerformClick();
-		};
-
-		static object Call(object target, string method, params object[] args) =>
-			target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
-
-		static object Field(object target, string name) =>
-			target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
-
-		/// <summary>A mouse-down on the grid cell of the given row and field, as a user's click.</summary>
-		static void ClickCell(GridControl grid, int row, string field)
-		{
-			var view = (GridView)grid.MainView;
-			Point p = Enumerable.Range(0, 400).SelectMany(x => Enumerable.Range(0, 100).Select(y => new Point(x * 3, y * 3)))
-				.First(q => { var hi = view.CalcHitInfo(q); return hi.InRowCell && hi.RowHandle == row && hi.Column.FieldName == field; });
-			Call(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
-		}
 
 		/// <summary>"volume, pH" lines of 20 mL 0.0175 M strong acid titrated with 0.1 M base: its jump is at 3.5 mL.</summary>
 		static string Titration() => string.Concat(Enumerable.Range(0, 71).Select(i =>
@@ -86,19 +26,13 @@ namespace ProTitration.Tests
 			return string.Format(CultureInfo.InvariantCulture, "{0:0.0}, {1:0.000}\n", v, -Math.Log10(h));
 		}));
 
-		/// <summary>A saved sequence of one sample with the given runs, and the first run's window opened as the grid's 開啟 cell opens it.</summary>
+		/// <summary>A new sequence of one sample with the given runs, and the first run's window opened from its 開啟 cell.</summary>
 		SampleRunForm OpenRun(int runs = 1)
 		{
-			foreach (string dialogFolder in new[] { "RawDataFiles_TXT_ToBeImported", "ExportedRawDataFiles_TXT", "UserSettings" })
-				Directory.CreateDirectory(Path.Combine(folder.Path, dialogFolder));
-			mainForm = new MainForm();
-			var sequenceForm = new SequenceForm(mainForm, SequenceForm.enum_OpenOrNew.New);
-			sequence = SequenceFileTests.NewSequence(sequenceForm, folder.Path, 1, runs, 15f);
-			sequenceForm.curSequence = sequence;
-			sequence.Serialize();
-			run = sequence.sampleList[0].sampleRunList[0];
-			sequenceForm.OpenOrCloseSampleRunForm(run, true);
-			return run.sampleRunForm;
+			SequenceForm form = NewSequence(seq, 1, runs, 15);
+			sequence = form.curSequence;
+			run = form.curSampleRunList[0];
+			return OpenRun(form, 0);
 		}
 
 		/// <summary>檔案 > 原始數據 > 轉入: the channel picked in the picker, the text file, and "No" to the seconds question.</summary>
@@ -107,8 +41,7 @@ namespace ProTitration.Tests
 			string file = Path.Combine(folder.Path, "curve.txt");
 			File.WriteAllText(file, text);
 			Answer(f => ClickCell(f.Controls.OfType<GridControl>().Single(), channel - 1, "IndexInList_1_Based"), FileName(file), Press("No"));
-			Call(form, "ImportRawData_ItemClick", null, null);
-			timer.Stop();
+			Ui.ClickMenu(form, "檔案", "原始數據", "轉入原始數據");
 		}
 
 		static float Assay(SampleRun run, float volume)
@@ -133,7 +66,7 @@ namespace ProTitration.Tests
 		}
 
 		static void Mouse(DetectorCurvePictureBox box, string what, MouseButtons button, int x, int y, int delta = 0) =>
-			Call(box, "DetectorCurvePictureBox_" + what, box, new MouseEventArgs(button, 1, x, y, delta));
+			Call(box, "On" + what, new MouseEventArgs(button, 1, x, y, delta));
 
 		[Fact]
 		public void J19_DragZoomsBothAxes_WheelScalesVertically_DoubleClickRestores()
@@ -156,7 +89,7 @@ namespace ProTitration.Tests
 
 			Mouse(box, "MouseWheel", MouseButtons.None, x0, 40, 120);
 			Assert.Equal((top - bottom) / 2, ph.displayedEnd - ph.displayedBegin, 4);
-			Call(box, "DetectorCurvePictureBox_DoubleClick", box, EventArgs.Empty);
+			Call(box, "OnDoubleClick", EventArgs.Empty);
 			Assert.Equal(full, new[] { axis.displayedBegin, axis.displayedEnd, ph.displayedBegin, ph.displayedEnd });
 		}
 
@@ -174,21 +107,21 @@ namespace ProTitration.Tests
 
 			axis.simpleButton_ZoomIn.PerformClick();
 			axis.hScrollBar.Value = 2;
-			axis.hScrollBar_Scroll(axis.hScrollBar, new ScrollEventArgs(ScrollEventType.LargeIncrement, 2));
+			Call(axis.hScrollBar, "OnScroll", new ScrollEventArgs(ScrollEventType.LargeIncrement, 2));
 			Assert.Equal(new[] { 2f, 5.5f }, new[] { axis.displayedBegin, axis.displayedEnd });
 
 			float span = ph.displayedEnd - ph.displayedBegin;
 			ph.simpleButton_ZoomIn.PerformClick();
 			Assert.Equal(span / 2, ph.displayedEnd - ph.displayedBegin, 4);
 			ph.vScrollBar.Value = -3;
-			ph.vScrollBar_Scroll(ph.vScrollBar, new ScrollEventArgs(ScrollEventType.SmallDecrement, -3));
+			Call(ph.vScrollBar, "OnScroll", new ScrollEventArgs(ScrollEventType.SmallDecrement, -3));
 			Assert.Equal(3f, ph.displayedBegin);
 			Assert.Equal(span / 2, ph.displayedEnd - ph.displayedBegin, 4);
 
 			Mouse(box, "MouseMove", MouseButtons.None, axis.locatedRectangle.Left + 50, 100);
 			Mouse(box, "MouseMove", MouseButtons.None, axis.locatedRectangle.Left + 60, 100);
 			Assert.True(ph.pictureBox_Slider.Visible && axis.pictureBox_Slider.Visible);
-			Call(box, "DetectorCurvePictureBox_MouseLeave", box, EventArgs.Empty);
+			Call(box, "OnMouseLeave", EventArgs.Empty);
 			Assert.False(ph.pictureBox_Slider.Visible || axis.pictureBox_Slider.Visible);
 		}
 
@@ -199,20 +132,15 @@ namespace ProTitration.Tests
 		public void J19_CurveReadBackFromItsFile_HasARealRange_InTheWindowAndTheGridThumbnail()
 		{
 			Import(OpenRun(), 1, Titration());
-			sequence.Serialize();
+			Ui.ClickMenu(sequence.sequenceForm, "檔案", "儲存");
 			run.sampleRunForm.Dispose();
-			var readBack = new Sequence(sequence.sequenceForm);
-			using (Stream stream = File.OpenRead(Path.Combine(folder.Path, "sequence_structure.bin")))
-				readBack.DeSerialize(stream, new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter());
-			readBack.FolderToSaveTo = folder.Path; // as 開啟 > 批次序列 sets it
-			SampleRun again = readBack.sampleList[0].sampleRunList[0];
+			sequence.sequenceForm.Dispose();
 
-			var thumbnail = (Bitmap)again.GetImage(new Rectangle(0, 0, 160, 80));
+			SequenceForm again = OpenSequence(seq);
+			var thumbnail = (Bitmap)again.curSampleRunList[0].GetImage(new Rectangle(0, 0, 160, 80)); // as the grid's cell asks for it
 			Assert.True(DarkPixels(thumbnail, new Rectangle(0, 0, 160, 20)) > 10 && DarkPixels(thumbnail, new Rectangle(0, 60, 160, 20)) > 10);
 
-			sequence.sequenceForm.curSequence = readBack;
-			sequence.sequenceForm.OpenOrCloseSampleRunForm(again, true);
-			DisplayedCurve ph = again.detectorDataList[0].displayedCurveList[0];
+			DisplayedCurve ph = OpenRun(again, 0).sampleRun.detectorDataList[0].displayedCurveList[0];
 			Assert.InRange(ph.displayedBegin, -2f, 1.7f);
 			Assert.InRange(ph.displayedEnd, 12.3f, 16f);
 		}
@@ -226,7 +154,7 @@ namespace ProTitration.Tests
 			float found = d.EndPointTitrationVolume;
 			d.EndPointTitrationVolume = 9f;
 			d.Assay = 0f;
-			Call(form, "barButtonItem_UpdateEndPoint_ItemClick", null, null);
+			Ui.ClickMenu(form, "進行", "重新計算滴定當量點");
 			Assert.Equal(found, d.EndPointTitrationVolume);
 			Assert.Equal(Assay(run, found), d.Assay, 5);
 		}
@@ -246,36 +174,26 @@ namespace ProTitration.Tests
 			Assert.Equal(1.5f, run.runTime);
 		}
 
-		/// <summary>An xdg-open on PATH that notes what it was asked to open.</summary>
-		string FakeOpener()
-		{
-			string noted = Path.Combine(folder.Path, "opened.txt"), script = Path.Combine(folder.Path, "xdg-open");
-			File.WriteAllText(script, "#!/bin/sh\necho \"$@\" > '" + noted + "'\n");
-			File.SetAttributes(script, (FileAttributes)((int)FileAttributes.Normal | unchecked((int)0x80000000) | (0x1ED << 16)));
-			Environment.SetEnvironmentVariable("PATH", folder.Path + ":" + Environment.GetEnvironmentVariable("PATH"));
-			return noted;
-		}
-
 		[Fact]
-		public void J23_ExportTxt_WritesTheChannelsPointsAfterAHeader_AndOpensTheFile()
+		public void J23_ExportTxt_OfARunOfNoSample_WritesTheChannelsPointsAfterAHeader_AndOpensTheFile()
 		{
-			SampleRunForm form = OpenRun();
+			string sru = Path.Combine(folder.Path, "single.sru"), file = Path.Combine(folder.Path, "out.txt");
+			SampleRunForm form = NewSingleRun(NewSequence(seq, 1, 1, 15), sru);
+			run = form.sampleRun;
 			Import(form, 1, Titration());
-			string path = Environment.GetEnvironmentVariable("PATH"), opened = FakeOpener(), file = Path.Combine(folder.Path, "out.txt");
+			Func<string> opened = FakeOpener();
 			Answer(FileName(file));
-			try { Call(form, "ExportRawDataByNote_ItemClick", null, null); }
-			finally { Environment.SetEnvironmentVariable("PATH", path); }
+			Ui.ClickMenu(form, "檔案", "原始數據", "轉出原始數據", ".txt 檔");
 			string[] lines = File.ReadAllLines(file);
-			Assert.Equal("SampleName: Batch 1(1), Section(1), Channel: 1", lines[1]);
+			Assert.Equal(new[] { "Export Data: ", sru + ", Channel: 1", "" }, lines.Take(3));
 			Assert.Equal(run.detectorDataList[0].detectorPointList.Cast<DetectorPoint>().Select(p => Math.Round(p.time, 3) + ", " + Math.Round(p.response, 4)), lines.Skip(3));
 			Assert.Equal("0, 1.757", lines[3]);
-			for (int i = 0; i < 100 && !File.Exists(opened); i++) System.Threading.Thread.Sleep(50);
-			Assert.Equal(file, File.ReadAllText(opened).Trim());
+			Assert.Equal(file, opened());
 		}
 
 		static void Set(QuantitationSettings_Form form, string combo, string value)
 		{
-			var edit = (DevExpress.XtraEditors.ComboBoxEdit)Field(form, "comboBoxEdit_" + combo);
+			var edit = Field<DevExpress.XtraEditors.ComboBoxEdit>(form, "comboBoxEdit_" + combo);
 			edit.EditValue = value;
 			edit.DoValidate();
 		}
@@ -295,7 +213,7 @@ namespace ProTitration.Tests
 				Set(q, "ConversionFactor", "0.5");
 				Press("OK")(f);
 			});
-			Call(form, "barButtonItem_QuantitationSettings_ItemClick", null, null);
+			Ui.ClickMenu(form, "定量運算數據設定");
 			DetectorData d = run.detectorDataList[0];
 			Assert.Equal(0.2f * 1.5f * d.EndPointTitrationVolume / 20f * 100f * 2f * 0.5f, d.Assay, 5);
 			Assert.Equal(20f, sequence.quantitationSettings.sampleAmount);
@@ -312,40 +230,59 @@ namespace ProTitration.Tests
 				var q = (QuantitationSettings_Form)f;
 				Set(q, "SampleAmount", "25");
 				Answer(FileName(file), Press("OK"));
-				Call(q, "barButtonItem_SaveAs_ItemClick", null, null);
+				Ui.ClickMenu(q, "另存設定");
 				Set(q, "SampleAmount", "40");
 				Answer(FileName(file));
-				Call(q, "barButtonItem_LoadFrom_ItemClick", null, null);
-				shown = ((DevExpress.XtraEditors.ComboBoxEdit)Field(q, "comboBoxEdit_SampleAmount")).EditValue;
+				Ui.ClickMenu(q, "載入設定");
+				shown = Field<DevExpress.XtraEditors.ComboBoxEdit>(q, "comboBoxEdit_SampleAmount").EditValue;
 				Press("套用到全部")(f);
 			});
-			Call(form, "barButtonItem_QuantitationSettings_ItemClick", null, null);
+			Ui.ClickMenu(form, "定量運算數據設定");
 			Assert.Equal("25", Convert.ToString(shown));
 			Assert.Equal(new[] { 25f, 25f, 25f }, sequence.sampleList[0].sampleRunList.Cast<SampleRun>().Select(r => r.quantitationSettings.sampleAmount).Append(sequence.quantitationSettings.sampleAmount));
 		}
 
-		[Fact]
-		public void J25_SimplePrint_PageHasTitleCurveAndTable_AndTheScreenLayoutComesBack()
+		/// <summary>The host's printer, as the test's: the page is drawn on a bitmap.</summary>
+		sealed class PagePrinter : PrintController
 		{
-			SampleRunForm form = OpenRun();
+			public Bitmap page;
+			public Rectangle margins;
+
+			public override Graphics OnStartPage(PrintDocument document, PrintPageEventArgs e)
+			{
+				margins = e.MarginBounds;
+				page = new Bitmap(e.PageBounds.Width, e.PageBounds.Height);
+				Graphics g = Graphics.FromImage(page);
+				g.Clear(Color.White);
+				return g;
+			}
+		}
+
+		[Fact]
+		public void J25_SimplePrint_OfARunOfNoSample_PageHasTitleCurveAndTable_AndTheScreenLayoutComesBack()
+		{
+			SampleRunForm form = NewSingleRun(NewSequence(seq, 1, 1, 15), Path.Combine(folder.Path, "single.sru"));
+			run = form.sampleRun;
 			Import(form, 1, Titration());
 			DisplayedCurveList curves = run.detectorDataList[0].displayedCurveList;
 			form.detectorCurve_UC.detectorCurve_DPB.Refresh();
 			Rectangle screen = curves.locatedRectangle;
-			var page = new Bitmap(850, 1100);
-			using (Graphics g = Graphics.FromImage(page))
-			{
-				g.Clear(Color.White);
-				Call(form.detectorCurve_UC, "printDocument1_PrintPage", null, new PrintPageEventArgs(g, new Rectangle(50, 50, 750, 1000), new Rectangle(0, 0, 850, 1100), null));
-			}
+			var printer = new PagePrinter();
+			Field<PrintDocument>(form.detectorCurve_UC, "printDocument1").PrintController = printer;
+			Answer(f => ((Button)f.AcceptButton).PerformClick()); // the print dialog's OK
+			Ui.ClickMenu(form, "列印", "簡單列印");
+
+			Bitmap page = printer.page;
+			Rectangle m = printer.margins;
+			int top = m.Top + m.Height / 40 * 2 + 3, height = m.Height / 2; // under the title and run date lines
 			Assert.Equal(screen, curves.locatedRectangle);
-			Assert.True(DarkPixels(page, new Rectangle(50, 50, 400, 25)) > 20); // sample name
-			Assert.True(DarkPixels(page, new Rectangle(50, 606, 750, 25)) > 100); // the table's header row under the curve
+			Assert.True(DarkPixels(page, new Rectangle(m.Left, m.Top, 400, m.Height / 40)) > 20); // the run's file name
+			Assert.True(DarkPixels(page, new Rectangle(m.Left, top + height + 3, m.Width, 25)) > 100); // the table's header row under the curve
 			// The curve is drawn on the page where the page's own layout puts its points.
-			GraphicRelateds.ReArrangeLayOut_DisplayedCurveList(null, null, null, new Rectangle(50, 103, 750, 500), run.detectorDataList[0]);
+			GraphicRelateds.ReArrangeLayOut_DisplayedCurveList(null, null, null, new Rectangle(m.Left, top, m.Width, height), run.detectorDataList[0]);
 			foreach (DetectorPoint p in new[] { 10, 60 }.Select(i => run.detectorDataList[0].detectorPointList[i]))
 			{
-				Point at = new Point((int)curves.displayedTimeAxis.GetMappedDisplayedValue(p.time) + curves.locatedRectangle.Left, (int)curves[0].GetMappedDisplayedValue(p.response) + 103);
+				Point at = new Point((int)curves.displayedTimeAxis.GetMappedDisplayedValue(p.time) + curves.locatedRectangle.Left, (int)curves[0].GetMappedDisplayedValue(p.response) + top);
 				Assert.True(DarkPixels(page, new Rectangle(at.X - 3, at.Y - 3, 7, 7)) > 0);
 			}
 		}
@@ -357,12 +294,11 @@ namespace ProTitration.Tests
 			GridControl grid = form.titrationData_UC.gridControl_TitrationData;
 			ClickCell(grid, 1, "Name");
 			var view = (GridView)grid.MainView;
-			view.ActiveEditor.Controls[0].Text = "HCl";
-			Assert.True(view.ValidateEditor());
+			Assert.True(Post(view, "HCl"));
 			Assert.Equal("HCl", ((DetectorData)view.GetRow(1)).Name);
-			sequence.Serialize();
+			Ui.ClickMenu(sequence.sequenceForm, "檔案", "儲存");
 			var again = new SampleRun(sequence.sequenceForm);
-			using (Stream stream = File.OpenRead(Path.Combine(folder.Path, "Batch 1_R1.sru")))
+			using (Stream stream = File.OpenRead(Path.Combine(seq, "Batch 1_R1.sru")))
 				again.DeSerialize(stream, new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter());
 			Assert.Equal("HCl", again.detectorDataList[1].Name);
 		}
