@@ -166,14 +166,18 @@ namespace DevExpress.XtraEditors
         }
     }
 
-    /// <summary>Shows EditValue as a link; a click opens it.</summary>
+    /// <summary>Shows EditValue as a link; a click opens it (under Unix through xdg-open: Mono cannot shell-open a link).</summary>
     public class HyperLinkEdit : BaseEdit
     {
         public HyperLinkEdit() : base(new RepositoryItem(), new LinkLabel())
         {
             ((LinkLabel)inner).LinkClicked += (s, e) =>
             {
-                try { Process.Start(Convert.ToString(EditValue).Trim()); }
+                try
+                {
+                    if (Environment.OSVersion.Platform == PlatformID.Unix) Process.Start("xdg-open", "\"" + Convert.ToString(EditValue).Trim() + "\"");
+                    else Process.Start(Convert.ToString(EditValue).Trim());
+                }
                 catch (Exception ex) { MessageBox.Show(ex.Message); }
             };
         }
