@@ -2,6 +2,7 @@
 // Each editor is a Control wrapping a System.Windows.Forms box; its settings live in its Properties (a RepositoryItem),
 // which grids share among the editors they open on cells.
 using System;
+using System.Collections;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
@@ -124,6 +125,14 @@ namespace DevExpress.XtraEditors
                 chosen = Box.SelectedItem;
                 IsModified = true;
                 SetValue(Box.SelectedItem);
+            };
+            // The selected index is the place of the item EditValue shows; whoever moves it (a pick from the list, typed
+            // text, code setting EditValue) raises both events.
+            EditValueChanged += (s, e) =>
+            {
+                int i = ((IList)Properties.Items).IndexOf(ParseText(Properties.GetDisplayText(EditValue)));
+                if (i == index) return;
+                index = i;
                 SelectedIndexChanged?.Invoke(this, e);
                 SelectedValueChanged?.Invoke(this, e);
             };
@@ -140,6 +149,7 @@ namespace DevExpress.XtraEditors
 
         ComboBox Box => (ComboBox)inner;
         object chosen;
+        int index = -1;
 
         /// <summary>Typed text that shows an item stands for that item; any other text stays text.</summary>
         internal override object ParseText(string text)
