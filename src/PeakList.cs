@@ -188,7 +188,9 @@ namespace ProTitration
             int retValue = -1;
             if ( ! Contains ( peak ) == true )
             {
-				retValue = List.Add( peak );
+				// A drag's working list only holds the peak: through List.Add it would become the peak's OwnerList,
+				// and the peak's later changes would no longer reach its detector's list (and the peak grid).
+				retValue = InnerList.Add( peak );
             }
           	return retValue;
         }
