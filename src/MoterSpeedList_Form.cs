@@ -183,7 +183,8 @@ namespace ProTitration
 
 		/// <summary>
 		/// One grid row per MoterSpeed of the copy, in list order (the first row's pH decides the
-		/// titration direction).
+		/// titration direction). The pH goes in as text: the grid parses an edited cell with its value's
+		/// type, so a float cell would refuse "abc" itself (DataError) before CellValidating checks it.
 		/// </summary>
 		private void Fill_dataGridView_MoterSpeed()
 		{
@@ -191,7 +192,7 @@ namespace ProTitration
 			for (int i = 0; i < this.tmpMoterSpeedList.Count; i++)
 			{
 				MoterSpeed moterSpeed = this.tmpMoterSpeedList[i];
-				this.dataGridView_MoterSpeed.Rows.Add(new object[] { moterSpeed.IndexInList_1_Based, moterSpeed.PH, moterSpeed.Speed, moterSpeed.FlowRate });
+				this.dataGridView_MoterSpeed.Rows.Add(new object[] { moterSpeed.IndexInList_1_Based, moterSpeed.PH.ToString(), moterSpeed.Speed, moterSpeed.FlowRate });
 			}
 		}
 
