@@ -1843,6 +1843,7 @@ namespace ProTitration
 					function = enum_SupportedFunctions.Original ;
 				}
 			}
+			OnRecordChanged() ;		// the values above are set as fields: the peak's list (and the peak grid) learns of them here
 			MemberModified = true ;
 		}
 
