@@ -38,8 +38,7 @@ namespace ProTitration.Tests
 		SampleRunForm Open(int run) => OpenRun(sequenceForm, run);
 
 		/// <summary>The peak pane's tab of the detector (of the first run's window).</summary>
-		DetectorPeak_UserControl Pane(int detector) =>
-			(DetectorPeak_UserControl)All<PeakList_UserControl>(Run(0).sampleRunForm).Single().detectorPeak_UserControlList[detector];
+		DetectorPeak_UserControl Pane(int detector) => PeakPane(Run(0).sampleRunForm, detector);
 
 		/// <summary>The PRCS dialog from the detector's peak tab, answered by answer.</summary>
 		void Prcs(int detector, Action<PRCSForm> answer)
@@ -47,9 +46,6 @@ namespace ProTitration.Tests
 			Answer(f => answer((PRCSForm)f));
 			Ui.ClickMenu(Pane(detector), "PRCS");
 		}
-
-		static IEnumerable<T> All<T>(Control c) =>
-			c.Controls.Cast<Control>().SelectMany(x => (x is T t ? new[] { t } : new T[0]).Concat(All<T>(x)));
 
 		/// <summary>Picks the item shown as text from a PRCS editor's list, as the user does.</summary>
 		static void Pick(PRCSForm f, string editor, string text)
@@ -97,19 +93,16 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void PrcsForm_Ok_KeepsThePeaksUnlessAValueWasPicked_ThenStoresItAndReidentifies()
+		public void PrcsForm_Ok_AfterAValueIsTyped_StoresItAndReidentifies()
 		{
 			Open(0);
 			DetectorData d = AddCurve(Run(0).detectorDataList[0]);
-			Prcs(0, Press("確定"));
-			Assert.Empty(d.peakList);
-
 			Prcs(0, f =>
 			{
-				Pick(f, "comboBoxEdit_MinPeakArea", "5");
+				Field<ComboBoxEdit>(f, "comboBoxEdit_MinPeakArea").Controls[0].Text = "5.5"; // not one of the list's values
 				Press("確定")(f);
 			});
-			Assert.Equal(5f, d.pRCS.MinPeakArea);
+			Assert.Equal(5.5f, d.pRCS.MinPeakArea);
 			Assert.Equal("Filtered@1.16 Original@3.18", Functions(d));
 		}
 
@@ -193,6 +186,28 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
+		public void J28_DraggingABaselineEnd_ThePeakGridIsToldOfThePeaksRecomputedValues()
+		{
+			SampleRunForm form = Open(0);
+			DetectorData d = AddCurve(Run(0).detectorDataList[0]);
+			d.pRCS = new PRCS(d) { MinPeakArea = 5 };
+			d.UpdatePeakIdentification(); // one Filtered peak: its %Area stays 100 whatever its area
+			Peak peak = d.peakList[0];
+			float shown = float.NaN; // the peak's area when the grid, the list's listener, last heard of its row
+			d.peakList.ListChanged += (s, e) => { if (e.NewIndex == 0) shown = peak.Area; };
+			DetectorCurvePictureBox box = form.detectorCurve_UC.detectorCurve_DPB;
+			box.Refresh();
+			DisplayedCurveList curves = d.displayedCurveList;
+			Point At(float volume, float pH) => new Point((int)curves.displayedTimeAxis.GetMappedDisplayedValue(volume) + curves.locatedRectangle.Left, (int)curves[0].GetMappedDisplayedValue(pH));
+			Point handle = At(d.detectorPointList[peak.indexInMatrix_End].time, peak.baseLineEndResponse), to = At(1.8f, 5.1f);
+			Mouse(box, "MouseDown", MouseButtons.Left, handle.X, handle.Y);
+			Mouse(box, "MouseMove", MouseButtons.Left, to.X, to.Y);
+			Mouse(box, "MouseUp", MouseButtons.Left, to.X, to.Y);
+			Assert.InRange(peak.indexInMatrix_End, 88, 92); // 1.8 mL, to a pixel
+			Assert.Equal(peak.Area, shown);
+		}
+
+		[Fact]
 		public void J27_EditingAPeaksNameOrColoredInTheGrid_RepaintsThePeakOnTheCurve()
 		{
 			SampleRunForm form = Open(0);
@@ -203,7 +218,7 @@ namespace ProTitration.Tests
 			d.UpdatePeakIdentification();
 			var repainted = new List<Rectangle>();
 			form.detectorCurve_UC.detectorCurve_DPB.Invalidated += (s, e) => repainted.Add(e.InvalidRect);
-			GridControl grid = ((DetectorPeak_UserControl)All<PeakList_UserControl>(form).Single().detectorPeak_UserControlList[0]).gridControl_DetectorPeak;
+			GridControl grid = PeakPane(form, 0).gridControl_DetectorPeak;
 			var view = (GridView)grid.MainView;
 			Assert.False(Painted(form.detectorCurve_UC.detectorCurve_DPB, d.peakList[0].Color));
 

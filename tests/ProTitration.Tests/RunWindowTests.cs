@@ -65,9 +65,6 @@ namespace ProTitration.Tests
 			Assert.Equal(Assay(run, d.EndPointTitrationVolume), d.Assay, 5);
 		}
 
-		static void Mouse(DetectorCurvePictureBox box, string what, MouseButtons button, int x, int y, int delta = 0) =>
-			Call(box, "On" + what, new MouseEventArgs(button, 1, x, y, delta));
-
 		[Fact]
 		public void J19_DragZoomsBothAxes_WheelScalesVertically_DoubleClickRestores()
 		{

@@ -115,6 +115,17 @@ namespace ProTitration.Tests
 		protected static T Field<T>(object target, string name) =>
 			(T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
 
+		protected static IEnumerable<T> All<T>(Control c) =>
+			c.Controls.Cast<Control>().SelectMany(x => (x is T t ? new[] { t } : new T[0]).Concat(All<T>(x)));
+
+		/// <summary>The run window's peak pane: the detector's tab.</summary>
+		protected static DetectorPeak_UserControl PeakPane(SampleRunForm form, int detector) =>
+			(DetectorPeak_UserControl)All<PeakList_UserControl>(form).Single().detectorPeak_UserControlList[detector];
+
+		/// <summary>A mouse event on the curve view, as the user's mouse raises it.</summary>
+		protected static void Mouse(DetectorCurvePictureBox box, string what, MouseButtons button, int x, int y, int delta = 0) =>
+			Call(box, "On" + what, new MouseEventArgs(button, 1, x, y, delta));
+
 		/// <summary>A mouse-down on the grid cell of the given row and field, as a user's click (it opens the cell's editor).</summary>
 		protected static void ClickCell(GridControl grid, int row, string field)
 		{
