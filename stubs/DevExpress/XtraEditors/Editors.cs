@@ -126,13 +126,15 @@ namespace DevExpress.XtraEditors
                 IsModified = true;
                 SetValue(Box.SelectedItem);
             };
-            // The selected index is the place of the item EditValue shows; whoever moves it (a pick from the list, typed
-            // text, code setting EditValue) raises both events.
+            // The selected index is the place of the item EditValue shows. When a pick from the list or code setting
+            // EditValue moves it, both events are raised; text typed in the box moves it silently (the box, not the list,
+            // has then no item selected, or another one), and the forms check typed text when the box is left.
             EditValueChanged += (s, e) =>
             {
                 int i = ((IList)Properties.Items).IndexOf(ParseText(Properties.GetDisplayText(EditValue)));
                 if (i == index) return;
                 index = i;
+                if (IsModified && (i < 0 || Box.SelectedIndex != i)) return;
                 SelectedIndexChanged?.Invoke(this, e);
                 SelectedValueChanged?.Invoke(this, e);
             };
