@@ -458,15 +458,18 @@ namespace DevExpress.XtraGrid.Views.Grid
             grid.BeginInvoke((Action)(() => { if (editor == sender) CloseEditor(post); }));
         }
 
+        /// <summary>The value is posted at once, before the click that took the focus (an OK button's) is handled; the editor
+        /// closes afterwards unless the focus came back to it.</summary>
         void Editor_Leave(object sender, EventArgs e)
         {
+            if (editor != sender || posting) return;
+            bool posted = PostEditor();
+            string error = lastError;
             grid.BeginInvoke((Action)(() =>
             {
                 if (editor != sender || posting || editor.ContainsFocus) return;
-                if (CloseEditor(true)) return;
-                string error = lastError; // focus went elsewhere: the invalid value is dropped, and said why
-                CloseEditor(false);
-                if (!string.IsNullOrEmpty(error)) MessageBox.Show(error);
+                CloseEditor(false); // a refused value is dropped, and said why
+                if (!posted && !string.IsNullOrEmpty(error)) MessageBox.Show(error);
             }));
         }
 
