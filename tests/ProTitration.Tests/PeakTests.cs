@@ -99,8 +99,8 @@ namespace ProTitration.Tests
 			DetectorData d = AddCurve(Run(0).detectorDataList[0]);
 			Prcs(0, f =>
 			{
-				Field<ComboBoxEdit>(f, "comboBoxEdit_MinPeakArea").Controls[0].Text = "5.5"; // not one of the list's values
-				Press("確定")(f);
+				Type(Field<ComboBoxEdit>(f, "comboBoxEdit_MinPeakArea"), "\b5.5"); // not one of the list's values
+				Click("OK_simpleButton")(f);
 			});
 			Assert.Equal(5.5f, d.pRCS.MinPeakArea);
 			Assert.Equal("Filtered@1.16 Original@3.18", Functions(d));

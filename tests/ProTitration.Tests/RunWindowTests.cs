@@ -216,6 +216,26 @@ namespace ProTitration.Tests
 			Assert.Equal(20f, sequence.quantitationSettings.sampleAmount);
 		}
 
+		/// <summary>Text typed over a picked list value raises no selection event (the form validates it when the box is left).</summary>
+		[Fact]
+		public void J24_AListValueRetyped_ThenOK_GivesTheAssayOfTheTypedValues()
+		{
+			SampleRunForm form = OpenRun();
+			Import(form, 1, Titration());
+			Answer(f =>
+			{
+				var amount = Field<DevExpress.XtraEditors.ComboBoxEdit>(f, "comboBoxEdit_SampleAmount");
+				((ComboBox)amount.Controls[0]).SelectedIndex = 1; // 10 from the list
+				Type(amount, "\b2.5");
+				Type(Field<DevExpress.XtraEditors.ComboBoxEdit>(f, "comboBoxEdit_TiratorConc"), "\b0.2");
+				Click("simpleButton_OK")(f);
+			});
+			Ui.ClickMenu(form, "定量運算數據設定");
+			Assert.Equal(new[] { 2.5f, 0.2f }, new[] { run.quantitationSettings.sampleAmount, run.quantitationSettings.titratorConc });
+			DetectorData d = run.detectorDataList[0];
+			Assert.Equal(Assay(run, d.EndPointTitrationVolume), d.Assay, 5);
+		}
+
 		[Fact]
 		public void J24_ApplyToAll_ReachesEveryRun_AndASavedSetQuaLoadsBack()
 		{

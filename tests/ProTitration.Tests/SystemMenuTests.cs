@@ -137,8 +137,10 @@ namespace ProTitration.Tests
 						ClickCell(advance.gridView_GainList, "FloatValue", 1);
 						Assert.False(Post(advance.gridView_GainList, "3"));
 						ClickCell(advance.gridView_GainList, "FloatValue", 1);
-						Assert.True(Post(advance.gridView_GainList, "64"));
-						Get<SimpleButton>(advance, "simpleButton_Ok").PerformClick();
+						((ComboBox)advance.gridView_GainList.ActiveEditor.Controls[0]).SelectedIndex = 2; // 64 from the list
+						SimpleButton ok = Get<SimpleButton>(advance, "simpleButton_Ok");
+						ok.Focus(); // the click on OK takes the focus from the still open editor
+						ok.PerformClick();
 					});
 					ClickCell(view, "AdvanceSetting", 0);
 					Assert.Equal(64f, device.gainList[1].floatValue);

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using DevExpress.XtraEditors;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
 using Xunit;
@@ -144,6 +145,25 @@ namespace ProTitration.Tests
 			Application.DoEvents();
 			return false;
 		}
+
+		/// <summary>Focuses an editor's box and types keys into it ('\b' is Backspace) as the window system hands them on:
+		/// key down, character, key up.</summary>
+		protected static void Type(BaseEdit edit, string keys)
+		{
+			Control box = edit.Controls[0];
+			edit.Focus();
+			foreach (char c in keys)
+				foreach (int msg in new[] { 0x100, 0x102, 0x101 }) // WM_KEYDOWN, WM_CHAR, WM_KEYUP
+					Call(box, "WndProc", Message.Create(box.Handle, msg, (IntPtr)(msg != 0x102 && c == '.' ? (int)Keys.OemPeriod : c), IntPtr.Zero));
+		}
+
+		/// <summary>A click on the button: it takes the focus from the box left (which validates it), then clicks.</summary>
+		protected static Action<Form> Click(string name) => f =>
+		{
+			var button = Field<Button>(f, name);
+			button.Focus();
+			button.PerformClick();
+		};
 
 		/// <summary>An xdg-open first on PATH that notes what it is asked to open; what it noted, once it has.</summary>
 		protected Func<string> FakeOpener()
