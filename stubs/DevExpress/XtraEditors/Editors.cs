@@ -127,8 +127,8 @@ namespace DevExpress.XtraEditors
                 SetValue(Box.SelectedItem);
             };
             // The selected index is the place of the item EditValue shows. When a pick from the list or code setting
-            // EditValue moves it, both events are raised; text typed in the box moves it silently (the box, not the list,
-            // has then no item selected, or another one), and the forms check typed text when the box is left.
+            // EditValue moves it, both events are raised; text typed in the box (the inner box then has no item selected,
+            // or another one) moves it silently, and the forms check typed text when the box is left.
             EditValueChanged += (s, e) =>
             {
                 int i = ((IList)Properties.Items).IndexOf(ParseText(Properties.GetDisplayText(EditValue)));
