@@ -403,6 +403,7 @@ namespace ProTitration
                 list = new Used_DeviceList(this);
                 Stream stream = new FileStream(filePathName, FileMode.Open, FileAccess.Read, FileShare.Read);
                 IFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new StoredTypesBinder();
                 list.DeSerialize(stream, formatter); //解序撿列化
                 stream.Close();
                 // The delay is taken from the file even when no entry matches.

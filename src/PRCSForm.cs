@@ -1083,6 +1083,7 @@ namespace ProTitration
 
             Stream fs = new FileStream(fileN, FileMode.Open, FileAccess.Read, FileShare.Read);
             BinaryFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new StoredTypesBinder();
             // The file is read into a separate PRCS, and only what CopyFrom_NoiseLevels takes is
             // copied into the working copy; the working object itself is kept.
             PRCS origPRCS = new PRCS(null);

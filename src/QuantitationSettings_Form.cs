@@ -956,6 +956,7 @@ namespace ProTitration
 					
 				// Get the binary formatter 
 				IFormatter Formatter = new BinaryFormatter();
+				Formatter.Binder = new StoredTypesBinder();
 				quantitationSettings.DeSerialize(OpenFileStream, Formatter) ;
 				OpenFileStream.Close();
 				UpdateControls() ;

@@ -302,6 +302,7 @@ namespace ProTitration
                     fileName = aSequence.FolderToSaveTo + "\\"+ this.SampleName + "_R"+ IndexInList_1_Based.ToString()+".sru";
                     FileStream aFileStream = new FileStream(this.fileName, FileMode.Open, FileAccess.ReadWrite, FileShare.Read);
                     BinaryFormatter binaryFormatter = new BinaryFormatter();
+                    binaryFormatter.Binder = new StoredTypesBinder();
                     base.DeSerialize(aFileStream,binaryFormatter);
                     usedDetectorList.DeSerialize(aFileStream,binaryFormatter);
                     detectorDataList.DeSerialize(aFileStream, binaryFormatter);
@@ -315,6 +316,7 @@ namespace ProTitration
                 {
                     FileStream aFileStream = new FileStream(this.fileName, FileMode.Open, FileAccess.ReadWrite, FileShare.Read);
                     BinaryFormatter binaryFormatter = new BinaryFormatter();
+                    binaryFormatter.Binder = new StoredTypesBinder();
                     base.DeSerialize(aFileStream,binaryFormatter);
                     usedDetectorList.DeSerialize(aFileStream,binaryFormatter);
                     detectorDataList.DeSerialize(aFileStream, binaryFormatter);

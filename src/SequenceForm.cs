@@ -1162,6 +1162,7 @@ namespace ProTitration
 			stream = new FileStream(fileName, FileMode.Open, FileAccess.ReadWrite, FileShare.Read);
 
 			BinaryFormatter formatter = new BinaryFormatter();
+			formatter.Binder = new StoredTypesBinder();
 			this.curSequence = new Sequence(this);
 
 			this.progressbarControl_barEditItem.EditValue = 30;
@@ -1215,6 +1216,7 @@ namespace ProTitration
 					sampleRun.fileName = openFileDialog.FileName;
 					sampleRun.name = openFileDialog.FileName;
 					BinaryFormatter formatter = new BinaryFormatter();
+					formatter.Binder = new StoredTypesBinder();
 					sampleRun.DeSerialize(fileStream, formatter);
 					fileStream.Close();
 					this.BeginInvoke(this.openOrCloseSampleRunForm_Delegate, new Object[]{sampleRun, true});

@@ -907,6 +907,7 @@ namespace ProTitration
                     }
                     curDetectorDataList.Clear();
                     BinaryFormatter bf = new BinaryFormatter();
+                    bf.Binder = new StoredTypesBinder();
                     sampleRun.DeSerialize(myStream, bf);
                     myStream.Close();
                     indexDetectorData = 0;
