@@ -276,9 +276,11 @@ namespace ProTitration {
 			} // if
 
 			if (g.FocusedColumn.FieldName == "FloatValue") {
-				// Typed text can reach this point, so any value outside the combo items is refused
-				// and the editor stays open with the message.
-				if (!repositoryItemComboBox_SamplingRate.Items.Contains(e.Value)) {
+				// Typed text or the cell's float can reach this point, so the value is compared by
+				// number with the integer combo items; any other value is refused and the editor
+				// stays open with the message.
+				float value;
+				if (!float.TryParse(Convert.ToString(e.Value), out value) || value != (int)value || !repositoryItemComboBox_SamplingRate.Items.Contains((int)value)) {
 					e.ErrorText = "The specified Sampling Rate is not supported, use available one instead";
 					e.Valid = false;
 				} // if
@@ -336,8 +338,10 @@ namespace ProTitration {
 			} // if
 
 			if (g.FocusedColumn.FieldName == "FloatValue") {
-				// The gain must be one of the combo items for this device type.
-				if (!repositoryItemComboBox_Gain.Items.Contains(e.Value)) {
+				// The gain must be one of the combo items for this device type, compared by number
+				// as on the sampling rate side.
+				float value;
+				if (!float.TryParse(Convert.ToString(e.Value), out value) || value != (int)value || !repositoryItemComboBox_Gain.Items.Contains((int)value)) {
 					e.ErrorText = "The specified Gain is not supported, use available one instead";
 					e.Valid = false;
 				} // if

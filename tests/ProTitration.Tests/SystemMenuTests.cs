@@ -134,6 +134,10 @@ namespace ProTitration.Tests
 
 					OnShown<AD_DA_AdvanceSettingForm>(advance =>
 					{
+						ClickCell(advance.gridView_SamplingRateList, "FloatValue", 0);
+						Assert.True(Post(advance.gridView_SamplingRateList, "8.0")); // allowed values typed as numbers
+						ClickCell(advance.gridView_GainList, "FloatValue", 0);
+						Assert.True(Post(advance.gridView_GainList, "2.0"));
 						ClickCell(advance.gridView_GainList, "FloatValue", 1);
 						Assert.False(Post(advance.gridView_GainList, "3"));
 						ClickCell(advance.gridView_GainList, "FloatValue", 1);
@@ -144,6 +148,7 @@ namespace ProTitration.Tests
 					});
 					ClickCell(view, "AdvanceSetting", 0);
 					Assert.Equal(64f, device.gainList[1].floatValue);
+					Assert.Equal(8f, device.samplingRateList[0].floatValue);
 					Get<SimpleButton>(form, "simpleButton_Ok").PerformClick();
 				});
 				Ui.ClickMenu(mainForm, "系統", "現有儀器連接組態");
