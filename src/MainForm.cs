@@ -922,6 +922,12 @@ namespace ProTitration
             }
             if (this.continousMeasureElectrode == null)
             {
+                // The thread reads the first board and its calibration, so it needs a connected board.
+                if (!this.deviceList.IsAllDeviceValid())
+                {
+                    MessageBox.Show(" 無偵檢器 ");
+                    return;
+                }
                 this.continousMeasureElectrode = new Thread(new ThreadStart(ContinousMeasureElectrode));
                 this.continousMeasureElectrode.Start();
                 this.barButtonItem_MeasurePH.Caption = "停止 測pH值";

@@ -75,9 +75,12 @@ static void logline(const char *fmt, int x, int y)
 	fclose(f);
 }
 
+/* The boards present are read again at each open, so a later start can find none (MP401_BOARDS=0). */
 int MP401_OpenDevice(int dev_num)
 {
 	pthread_once(&once, init);
+	nboards = (int)envd("MP401_BOARDS", 1);
+	if (nboards > MAXB) nboards = MAXB;
 	return dev_num >= 0 && dev_num < nboards ? H0 + dev_num : -1;
 }
 

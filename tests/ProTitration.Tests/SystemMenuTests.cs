@@ -266,6 +266,14 @@ namespace ProTitration.Tests
 				Assert.Equal(1, Word(mainForm));
 				mainForm.UnLoadDevice();
 				mainForm.Dispose();
+
+				Environment.SetEnvironmentVariable("MP401_BOARDS", "0");   // a start that finds no board
+				var none = new MainForm();
+				Environment.SetEnvironmentVariable("MP401_BOARDS", null);
+				Answer(null, "OK");                     // " 無偵檢器 "
+				Ui.ClickMenu(none, "系統", "測pH值");
+				Assert.Null(none.continousMeasureElectrode);
+				none.Dispose();
 			}
 		}
 
