@@ -32,7 +32,7 @@ namespace ProTitration
 		[System.Runtime.InteropServices.DllImport("mp401.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
 		public static extern int MP401_CloseDevice(int hDevice);
 		[System.Runtime.InteropServices.DllImport("mp401.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
-		public static extern int MP401_Info(int hDevice, string modle);
+		public static extern int MP401_Info(int hDevice, System.Text.StringBuilder modle);
 		[System.Runtime.InteropServices.DllImport("mp401.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
 		public static extern int MP401_ADSET(int hDevice, int channel, int gain, int speed);
 		[System.Runtime.InteropServices.DllImport("mp401.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
@@ -63,12 +63,11 @@ namespace ProTitration
 			int hDevice_temp = -1;
 			hDevice_temp = MP401_OpenDevice(pCInterfacePos);
 			if (hDevice_temp == -1) return false;
-			// modle is passed by value as a .NET string, so whatever the call writes is not seen
-			// here.
-			string modle = "";
+			// modle is a buffer that the call fills with the board's model string.
+			System.Text.StringBuilder modle = new System.Text.StringBuilder(256);
 			MP401_Info(hDevice_temp, modle);
 			// A board whose model string contains "MP9401" is rejected as a different board.
-			if (modle.IndexOf("MP9401") > -1) { MP401_CloseDevice(hDevice_temp); return false; }
+			if (modle.ToString().IndexOf("MP9401") > -1) { MP401_CloseDevice(hDevice_temp); return false; }
 			int result = MP401_ADSET(hDevice_temp, 0, 0, 1);
 			if (result != 0) { MP401_CloseDevice(hDevice_temp); return false; }
 			MP401_CAL(hDevice_temp);
@@ -162,7 +161,8 @@ namespace ProTitration
 			}
 			if (nResult != 0)
 			{
-				// The handle is dropped without closing it.
+				// The handle is closed, so a later connect can open the board again.
+				MP401_CloseDevice(this.hDevice);
 				this.hDevice = -1;
 				this.notTryToConnect.Set();
 				this.device_Exist.Reset();

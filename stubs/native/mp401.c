@@ -86,7 +86,13 @@ int MP401_OpenDevice(int dev_num)
 
 int MP401_CloseDevice(int h) { return check(h); }
 
-int MP401_Info(int h, const char *modle) { (void)modle; return check(h); }
+/* Fills the caller's buffer with the board's model string. */
+int MP401_Info(int h, char *modle)
+{
+	if (check(h)) return -1;
+	strcpy(modle, "MP401");
+	return 0;
+}
 
 int MP401_ADSET(int h, int channel, int gain, int speed)
 {
