@@ -628,7 +628,7 @@ namespace ProTitration
         public static extern int MP9401_CloseDevice(int hDevice);
 
 	    [System.Runtime.InteropServices.DllImport("mp9401.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
-        public static extern int MP9401_Info(int hDevice, String modle);
+        public static extern int MP9401_Info(int hDevice, System.Text.StringBuilder modle);
 
 	    [System.Runtime.InteropServices.DllImport("mp9401.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
         public static extern int MP9401_SPEED(int hDevice, int speed);
@@ -681,11 +681,10 @@ namespace ProTitration
                 return false;
             else
             {
-                string modle = "";
-                // The string is passed by value, so modle stays as it was set and the IndexOf
-                // check below fails. The method then returns false on this path.
+                // modle is a buffer that the call fills with the device's model string.
+                System.Text.StringBuilder modle = new System.Text.StringBuilder(256);
                 MP9401_Info(hDevice, modle);
-                if (modle.IndexOf("MP9401") < 0)
+                if (modle.ToString().IndexOf("MP9401") < 0)
                 {
                     MP9401_CloseDevice(hDevice);
                     return false;
@@ -696,6 +695,7 @@ namespace ProTitration
                 int ret = MP9401_SPEED(hDevice, speed);
                 if (ret != 0)
                 {
+                    MP9401_CloseDevice(hDevice);
                     return false;
                 }
             }
@@ -807,10 +807,10 @@ namespace ProTitration
 
                 System.Threading.Thread.Sleep(200);
             }
-            // On timeout the handle is dropped without MP9401_CloseDevice, so the native handle
-            // stays open.
+            // On timeout the handle is closed, so a later connect can open the device again.
             if (count > 20)					// 4檣阡 寞寥
             {
+                MP9401_CloseDevice(this.hDevice);
                 this.hDevice = -1;
                 this.notTryToConnect.Set();
                 device_Exist.Reset();
