@@ -202,6 +202,7 @@ namespace ProTitration {
 				sampleRunPossessee.CheckToLoadedFormFile();
 			}
 			
+			secondsDelayBeforeTitration = used_DeviceList.secondsDelayBeforeTitration;
 			Clear();
 			
 			for(int ii = 0; ii < used_DeviceList.Count; ii++) {
