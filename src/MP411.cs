@@ -201,7 +201,15 @@ namespace ProTitration
 			ClearDOutStates(this.dOutStates);
 			MP411_DO(hDevice, GetDoutState_Port(this.dOutStates)); // switch DO on off 
 
-			MP411_DA_Mode(hDevice, 1, 1); //register hDevice is bipolar output
+			// Only ch8_5V is scaled bipolar by CalcDAData; the other subtypes are unipolar.
+			if((MP411.enum_SubType)this.subType==MP411.enum_SubType.ch8_5V)
+			{
+				MP411_DA_Mode(hDevice, 1, 1); //register hDevice is bipolar output
+			}
+			else
+			{
+				MP411_DA_Mode(hDevice, 0, 0);
+			}
 			//DA register 0
 			MP411_DA_Data(hDevice, 0, this.CalcDAData(0, 0)); 
 			//DA register 1
@@ -422,6 +430,8 @@ namespace ProTitration
 			{
 				MessageBox.Show("MP411 -- GetAD(Device device ...Exception");
 				MessageBox.Show(ex.ToString());
+				// Nothing was read: the cursors and arrays stay as the caller passed them.
+				return;
 			}
 
 			indexOfRawDetectorPointInDevice = (int)localObjectAr[0];
