@@ -376,7 +376,7 @@ namespace ProTitration
 			#region On_DataStandardSample_CustomRowCellEdit
 			DevExpress.XtraGrid.Views.Grid.GridView view =  (DevExpress.XtraGrid.Views.Grid.GridView) sender;
 			
-			Used_Device device  =  (Used_Device) view.GetRow(view.FocusedRowHandle);
+			Used_Device device  =  (Used_Device) view.GetRow(e.RowHandle);
 					
 			if (e.Column.FieldName == "ExpectedDeviceType") {
 				e.RepositoryItem = this.repositoryItemComboBox_DeviceType;	
@@ -384,7 +384,7 @@ namespace ProTitration
 				DevExpress.XtraEditors.Repository.RepositoryItemComboBox comboBoxEdit = device.Get_repositoryItemComboBox_SubType();
 				e.RepositoryItem = comboBoxEdit;		
 			} else if (e.Column.FieldName == "PCPortType") {
-				if (view.FocusedRowHandle >= 0 && view.FocusedRowHandle < used_DeviceList.Count)	{
+				if (e.RowHandle >= 0 && e.RowHandle < used_DeviceList.Count)	{
 					this.repositoryItemComboBox_PCPortType.Items.Clear();
 					if (device.expectedDeviceType == Device.enum_DeviceType.MP9401) {
 						this.repositoryItemComboBox_PCPortType.Items.Add(Device.enum_PCPortType.USB);

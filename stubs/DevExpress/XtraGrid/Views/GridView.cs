@@ -42,7 +42,8 @@ namespace DevExpress.XtraGrid.Views.Grid
     /// <summary>Raised when a cell's editor is about to open: set RepositoryItem to edit the cell with that item's editor.</summary>
     public class CustomRowCellEditEventArgs : EventArgs
     {
-        internal CustomRowCellEditEventArgs(GridColumn column) { Column = column; }
+        internal CustomRowCellEditEventArgs(int rowHandle, GridColumn column) { RowHandle = rowHandle; Column = column; }
+        public int RowHandle { get; }
         public GridColumn Column { get; }
         public RepositoryItem RepositoryItem { get; set; }
     }
@@ -429,7 +430,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             var ce = new CancelEventArgs();
             ShowingEditor?.Invoke(this, ce);
             if (ce.Cancel) return;
-            var ea = new CustomRowCellEditEventArgs(c);
+            var ea = new CustomRowCellEditEventArgs(r, c);
             CustomRowCellEdit?.Invoke(this, ea);
             if (GetRow(r) != row || editor != null) return;
             PropertyDescriptor p = Prop(row, c);
