@@ -774,7 +774,7 @@ namespace ProTitration
 
                 if (numberFound)
                 {
-                    float value = (float)System.Convert.ToDouble(numberString);
+                    float value = (float)System.Convert.ToDouble(numberString, System.Globalization.CultureInfo.InvariantCulture);
                     if (!timeRead)
                     {
                         time = value;
@@ -1033,7 +1033,7 @@ namespace ProTitration
 
                 if (numberFound)
                 {
-                    float value = (float)System.Convert.ToDouble(numberString);
+                    float value = (float)System.Convert.ToDouble(numberString, System.Globalization.CultureInfo.InvariantCulture);
                     if (!timeRead)
                     {
                         time = value;
