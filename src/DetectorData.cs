@@ -580,9 +580,9 @@ namespace ProTitration
             {
                 char character = text[index];
                 string charString = character.ToString();
-                // A sign only starts or joins the main part before any digit sign or point. A
-                // second sign closes the number, so "1-2" yields 1 and then treats "-" as ended
-                // text.
+                // A sign only starts or joins the main part before any digit sign or point, and
+                // the exponent right after its "e". A later sign closes the number, so "1-2"
+                // yields 1 and then treats "-" as ended text.
                 if (charString == "+" || charString == "-")
                 {
                     if (status == enum_RawDataTextParsingStatus.None)
@@ -593,7 +593,7 @@ namespace ProTitration
                     }
                     else if (status == enum_RawDataTextParsingStatus.MainPart)
                     {
-                        if (!mainSignSet && !mainPointSet)
+                        if (mainPart == "")
                         {
                             mainSignSet = true;
                             mainPart += charString;
@@ -613,7 +613,7 @@ namespace ProTitration
                     }
                     else if (status == enum_RawDataTextParsingStatus.ExpPart)
                     {
-                        if (!expSignSet && !expPointSet)
+                        if (expPart.Length == 1)
                         {
                             expSignSet = true;
                             expPart += charString;
@@ -856,7 +856,7 @@ namespace ProTitration
                     }
                     else if (status == enum_RawDataTextParsingStatus.MainPart)
                     {
-                        if (!mainSignSet && !mainPointSet)
+                        if (mainPart == "")
                         {
                             mainSignSet = true;
                             mainPart += charString;
@@ -876,7 +876,7 @@ namespace ProTitration
                     }
                     else if (status == enum_RawDataTextParsingStatus.ExpPart)
                     {
-                        if (!expSignSet && !expPointSet)
+                        if (expPart.Length == 1)
                         {
                             expSignSet = true;
                             expPart += charString;
