@@ -560,7 +560,8 @@ namespace ProTitration
             System.IO.StreamReader reader = new System.IO.StreamReader(fileStream);
             bool timeRead = false;
             float time = 0f;
-            string text = reader.ReadToEnd();
+            // The closing newline ends a number that ends the file.
+            string text = reader.ReadToEnd() + "\n";
 
             enum_RawDataTextParsingStatus status = enum_RawDataTextParsingStatus.None;
             string mainPart = "";
@@ -830,7 +831,8 @@ namespace ProTitration
             System.IO.StreamReader reader = new System.IO.StreamReader(fileStream);
             bool timeRead = false;
             float time = 0f;
-            string text = reader.ReadToEnd();
+            // The closing newline ends a number that ends the file.
+            string text = reader.ReadToEnd() + "\n";
 
             enum_RawDataTextParsingStatus status = enum_RawDataTextParsingStatus.None;
             string mainPart = "";
