@@ -816,12 +816,13 @@ namespace ProTitration
             SampleRun sampleRun = (SampleRun)Get_ParentObject("SampleRun");
             float maximumTime = GetMaximumTime_In_displayedCurveList_detectorPointList(displayedCurveList, false);
             sampleRun.runTime = maximumTime;
+            dataList.tobeExclusivelyUsed.ReleaseMutex();
 
             // Taking and at once releasing the peak mutex waits for any peak pass that is still
-            // running. The list mutex is kept until after that.
+            // running. The list mutex is released before, as a peak pass takes the peak mutex
+            // first and then the list mutex.
             toUse_DO_PeakIdentificationProcess.WaitOne();
             toUse_DO_PeakIdentificationProcess.ReleaseMutex();
-            dataList.tobeExclusivelyUsed.ReleaseMutex();
         }
 
         public void ImportRawData_Simplfied()
