@@ -554,121 +554,170 @@ namespace ProTitration
         {
             DetectorDataList dataList = (DetectorDataList)parent;
             dataList.tobeExclusivelyUsed.WaitOne();
-            Clear_AllData();
-
-            System.IO.FileStream fileStream = new System.IO.FileStream(importRawData_FilaPathName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
-            System.IO.StreamReader reader = new System.IO.StreamReader(fileStream);
-            bool timeRead = false;
-            float time = 0f;
-            // The closing newline ends a number that ends the file.
-            string text = reader.ReadToEnd() + "\n";
-
-            enum_RawDataTextParsingStatus status = enum_RawDataTextParsingStatus.None;
-            string mainPart = "";
-            bool mainSignSet = false;
-            bool mainPointSet = false;
-            string expPart = "";
-            bool expSignSet = false;
-            bool expPointSet = false;
-            bool numberFound = false;
-            string numberString = "";
-
-            // This scanner pulls signed decimal numbers with an optional exponent out of free
-            // text, ignoring separators. A number closes on any character that cannot continue it.
-            // Numbers pair up in order as time then response, so an odd count leaves the last time
-            // unused.
-            for (int index = 0; index < text.Length; index++)
+            System.IO.FileStream fileStream = null;
+            // A file that can't be read or a number that can't be converted still closes the
+            // file and releases the list mutex.
+            try
             {
-                char character = text[index];
-                string charString = character.ToString();
-                // A sign only starts or joins the main part before any digit sign or point, and
-                // the exponent right after its "e". A later sign closes the number, so "1-2"
-                // yields 1 and then treats "-" as ended text.
-                if (charString == "+" || charString == "-")
+                Clear_AllData();
+
+                fileStream = new System.IO.FileStream(importRawData_FilaPathName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
+                System.IO.StreamReader reader = new System.IO.StreamReader(fileStream);
+                bool timeRead = false;
+                float time = 0f;
+                // The closing newline ends a number that ends the file.
+                string text = reader.ReadToEnd() + "\n";
+
+                enum_RawDataTextParsingStatus status = enum_RawDataTextParsingStatus.None;
+                string mainPart = "";
+                bool mainSignSet = false;
+                bool mainPointSet = false;
+                string expPart = "";
+                bool expSignSet = false;
+                bool expPointSet = false;
+                bool numberFound = false;
+                string numberString = "";
+
+                // This scanner pulls signed decimal numbers with an optional exponent out of free
+                // text, ignoring separators. A number closes on any character that cannot continue it.
+                // Numbers pair up in order as time then response, so an odd count leaves the last time
+                // unused.
+                for (int index = 0; index < text.Length; index++)
                 {
-                    if (status == enum_RawDataTextParsingStatus.None)
+                    char character = text[index];
+                    string charString = character.ToString();
+                    // A sign only starts or joins the main part before any digit sign or point, and
+                    // the exponent right after its "e". A later sign closes the number, so "1-2"
+                    // yields 1 and then treats "-" as ended text.
+                    if (charString == "+" || charString == "-")
                     {
-                        status = enum_RawDataTextParsingStatus.MainPart;
-                        mainPart += charString;
-                        mainSignSet = true;
-                    }
-                    else if (status == enum_RawDataTextParsingStatus.MainPart)
-                    {
-                        if (mainPart == "")
+                        if (status == enum_RawDataTextParsingStatus.None)
                         {
+                            status = enum_RawDataTextParsingStatus.MainPart;
+                            mainPart += charString;
                             mainSignSet = true;
+                        }
+                        else if (status == enum_RawDataTextParsingStatus.MainPart)
+                        {
+                            if (mainPart == "")
+                            {
+                                mainSignSet = true;
+                                mainPart += charString;
+                            }
+                            else
+                            {
+                                if (mainPart != "." && mainPart != "+" && mainPart != "-")
+                                {
+                                    numberString = mainPart;
+                                    numberFound = true;
+                                }
+                                status = enum_RawDataTextParsingStatus.None;
+                                mainPart = "";
+                                mainSignSet = false;
+                                mainPointSet = false;
+                            }
+                        }
+                        else if (status == enum_RawDataTextParsingStatus.ExpPart)
+                        {
+                            if (expPart.Length == 1)
+                            {
+                                expSignSet = true;
+                                expPart += charString;
+                            }
+                            else
+                            {
+                                if (expPart != "." && expPart != "+" && expPart != "-")
+                                {
+                                    numberString = mainPart + expPart;
+                                    numberFound = true;
+                                }
+                                status = enum_RawDataTextParsingStatus.None;
+                                mainPart = "";
+                                mainSignSet = false;
+                                mainPointSet = false;
+                            }
+                        }
+                    }
+                    else if (charString == ".")
+                    {
+                        if (status == enum_RawDataTextParsingStatus.None)
+                        {
+                            status = enum_RawDataTextParsingStatus.MainPart;
                             mainPart += charString;
-                        }
-                        else
-                        {
-                            if (mainPart != "." && mainPart != "+" && mainPart != "-")
-                            {
-                                numberString = mainPart;
-                                numberFound = true;
-                            }
-                            status = enum_RawDataTextParsingStatus.None;
-                            mainPart = "";
-                            mainSignSet = false;
-                            mainPointSet = false;
-                        }
-                    }
-                    else if (status == enum_RawDataTextParsingStatus.ExpPart)
-                    {
-                        if (expPart.Length == 1)
-                        {
-                            expSignSet = true;
-                            expPart += charString;
-                        }
-                        else
-                        {
-                            if (expPart != "." && expPart != "+" && expPart != "-")
-                            {
-                                numberString = mainPart + expPart;
-                                numberFound = true;
-                            }
-                            status = enum_RawDataTextParsingStatus.None;
-                            mainPart = "";
-                            mainSignSet = false;
-                            mainPointSet = false;
-                        }
-                    }
-                }
-                else if (charString == ".")
-                {
-                    if (status == enum_RawDataTextParsingStatus.None)
-                    {
-                        status = enum_RawDataTextParsingStatus.MainPart;
-                        mainPart += charString;
-                        mainPointSet = true;
-                    }
-                    else if (status == enum_RawDataTextParsingStatus.MainPart)
-                    {
-                        if (!mainPointSet)
-                        {
                             mainPointSet = true;
-                            mainPart += charString;
                         }
-                        else
+                        else if (status == enum_RawDataTextParsingStatus.MainPart)
                         {
-                            if (mainPart != "." && mainPart != "+" && mainPart != "-")
+                            if (!mainPointSet)
                             {
-                                numberString = mainPart;
-                                numberFound = true;
+                                mainPointSet = true;
+                                mainPart += charString;
                             }
+                            else
+                            {
+                                if (mainPart != "." && mainPart != "+" && mainPart != "-")
+                                {
+                                    numberString = mainPart;
+                                    numberFound = true;
+                                }
+                                status = enum_RawDataTextParsingStatus.None;
+                                mainPart = "";
+                                mainSignSet = false;
+                                mainPointSet = false;
+                            }
+                        }
+                        else if (status == enum_RawDataTextParsingStatus.ExpPart)
+                        {
+                            if (!expPointSet)
+                            {
+                                expPointSet = true;
+                                expPart += charString;
+                            }
+                            else
+                            {
+                                if (expPart != "." && expPart != "+" && expPart != "-")
+                                {
+                                    numberString = mainPart + expPart;
+                                    numberFound = true;
+                                }
+                                status = enum_RawDataTextParsingStatus.None;
+                                mainPart = "";
+                                mainSignSet = false;
+                                mainPointSet = false;
+                            }
+                        }
+                    }
+                    else if (charString == "E" || charString == "e")
+                    {
+                        // An "e" with no digits before it is ignored, so words in headers do not start
+                        // numbers.
+                        if (status == enum_RawDataTextParsingStatus.None)
+                        {
                             status = enum_RawDataTextParsingStatus.None;
                             mainPart = "";
                             mainSignSet = false;
                             mainPointSet = false;
                         }
-                    }
-                    else if (status == enum_RawDataTextParsingStatus.ExpPart)
-                    {
-                        if (!expPointSet)
+                        else if (status == enum_RawDataTextParsingStatus.MainPart)
                         {
-                            expPointSet = true;
-                            expPart += charString;
+                            // "e" moves to the exponent only after a real main part. expPart keeps the
+                            // "e", so joining mainPart and expPart gives, for example, "1.5e-3".
+                            if (mainPart != "." && mainPart != "+" && mainPart != "-")
+                            {
+                                status = enum_RawDataTextParsingStatus.ExpPart;
+                                expPart = charString;
+                                expSignSet = false;
+                                expPointSet = false;
+                            }
+                            else
+                            {
+                                status = enum_RawDataTextParsingStatus.None;
+                                mainPart = "";
+                                mainSignSet = false;
+                                mainPointSet = false;
+                            }
                         }
-                        else
+                        else if (status == enum_RawDataTextParsingStatus.ExpPart)
                         {
                             if (expPart != "." && expPart != "+" && expPart != "-")
                             {
@@ -681,12 +730,23 @@ namespace ProTitration
                             mainPointSet = false;
                         }
                     }
-                }
-                else if (charString == "E" || charString == "e")
-                {
-                    // An "e" with no digits before it is ignored, so words in headers do not start
-                    // numbers.
-                    if (status == enum_RawDataTextParsingStatus.None)
+                    else if (char.IsDigit(character))
+                    {
+                        if (status == enum_RawDataTextParsingStatus.None)
+                        {
+                            status = enum_RawDataTextParsingStatus.MainPart;
+                            mainPart += charString;
+                        }
+                        else if (status == enum_RawDataTextParsingStatus.MainPart)
+                        {
+                            mainPart += charString;
+                        }
+                        else if (status == enum_RawDataTextParsingStatus.ExpPart)
+                        {
+                            expPart += charString;
+                        }
+                    }
+                    else if (status == enum_RawDataTextParsingStatus.None)
                     {
                         status = enum_RawDataTextParsingStatus.None;
                         mainPart = "";
@@ -695,22 +755,15 @@ namespace ProTitration
                     }
                     else if (status == enum_RawDataTextParsingStatus.MainPart)
                     {
-                        // "e" moves to the exponent only after a real main part. expPart keeps the
-                        // "e", so joining mainPart and expPart gives, for example, "1.5e-3".
                         if (mainPart != "." && mainPart != "+" && mainPart != "-")
                         {
-                            status = enum_RawDataTextParsingStatus.ExpPart;
-                            expPart = charString;
-                            expSignSet = false;
-                            expPointSet = false;
+                            numberString = mainPart;
+                            numberFound = true;
                         }
-                        else
-                        {
-                            status = enum_RawDataTextParsingStatus.None;
-                            mainPart = "";
-                            mainSignSet = false;
-                            mainPointSet = false;
-                        }
+                        status = enum_RawDataTextParsingStatus.None;
+                        mainPart = "";
+                        mainSignSet = false;
+                        mainPointSet = false;
                     }
                     else if (status == enum_RawDataTextParsingStatus.ExpPart)
                     {
@@ -724,99 +777,59 @@ namespace ProTitration
                         mainSignSet = false;
                         mainPointSet = false;
                     }
-                }
-                else if (char.IsDigit(character))
-                {
-                    if (status == enum_RawDataTextParsingStatus.None)
-                    {
-                        status = enum_RawDataTextParsingStatus.MainPart;
-                        mainPart += charString;
-                    }
-                    else if (status == enum_RawDataTextParsingStatus.MainPart)
-                    {
-                        mainPart += charString;
-                    }
-                    else if (status == enum_RawDataTextParsingStatus.ExpPart)
-                    {
-                        expPart += charString;
-                    }
-                }
-                else if (status == enum_RawDataTextParsingStatus.None)
-                {
-                    status = enum_RawDataTextParsingStatus.None;
-                    mainPart = "";
-                    mainSignSet = false;
-                    mainPointSet = false;
-                }
-                else if (status == enum_RawDataTextParsingStatus.MainPart)
-                {
-                    if (mainPart != "." && mainPart != "+" && mainPart != "-")
-                    {
-                        numberString = mainPart;
-                        numberFound = true;
-                    }
-                    status = enum_RawDataTextParsingStatus.None;
-                    mainPart = "";
-                    mainSignSet = false;
-                    mainPointSet = false;
-                }
-                else if (status == enum_RawDataTextParsingStatus.ExpPart)
-                {
-                    if (expPart != "." && expPart != "+" && expPart != "-")
-                    {
-                        numberString = mainPart + expPart;
-                        numberFound = true;
-                    }
-                    status = enum_RawDataTextParsingStatus.None;
-                    mainPart = "";
-                    mainSignSet = false;
-                    mainPointSet = false;
-                }
 
-                if (numberFound)
-                {
-                    float value = (float)System.Convert.ToDouble(numberString, System.Globalization.CultureInfo.InvariantCulture);
-                    if (!timeRead)
+                    if (numberFound)
                     {
-                        time = value;
-                        timeRead = true;
+                        float value = (float)System.Convert.ToDouble(numberString, System.Globalization.CultureInfo.InvariantCulture);
+                        if (!timeRead)
+                        {
+                            time = value;
+                            timeRead = true;
+                        }
+                        else
+                        {
+                            DetectorPoint detectorPoint = new DetectorPoint((object)detectorPointList, time, value);
+                            detectorPointList.Add(detectorPoint);
+                            timeRead = false;
+                        }
+                        numberString = "";
+                        numberFound = false;
                     }
-                    else
-                    {
-                        DetectorPoint detectorPoint = new DetectorPoint((object)detectorPointList, time, value);
-                        detectorPointList.Add(detectorPoint);
-                        timeRead = false;
-                    }
-                    numberString = "";
-                    numberFound = false;
                 }
-            }
-            reader.Close();
-            fileStream.Close();
+                reader.Close();
+                fileStream.Close();
 
-            // Only the first 30 points are checked. The first one with a time above 1 triggers a
-            // single question, and Yes divides every time by 60, so 90 s becomes 1.5. No, or no
-            // such point, leaves the times unchanged.
-            for (int i = 0; i < detectorPointList.Count; i++)
-            {
-                if (detectorPointList[i].Time > 1f && i < 30)
+                // Only the first 30 points are checked. The first one with a time above 1 triggers a
+                // single question, and Yes divides every time by 60, so 90 s becomes 1.5. No, or no
+                // such point, leaves the times unchanged.
+                for (int i = 0; i < detectorPointList.Count; i++)
                 {
-                    if (System.Windows.Forms.MessageBox.Show("Is Second the time uint of your source data", "", System.Windows.Forms.MessageBoxButtons.YesNo) != System.Windows.Forms.DialogResult.Yes)
+                    if (detectorPointList[i].Time > 1f && i < 30)
                     {
+                        if (System.Windows.Forms.MessageBox.Show("Is Second the time uint of your source data", "", System.Windows.Forms.MessageBoxButtons.YesNo) != System.Windows.Forms.DialogResult.Yes)
+                        {
+                            break;
+                        }
+                        for (int j = 0; j < detectorPointList.Count; j++)
+                        {
+                            detectorPointList[j].Time = detectorPointList[j].Time / 60f;
+                        }
                         break;
                     }
-                    for (int j = 0; j < detectorPointList.Count; j++)
-                    {
-                        detectorPointList[j].Time = detectorPointList[j].Time / 60f;
-                    }
-                    break;
                 }
-            }
 
-            SampleRun sampleRun = (SampleRun)Get_ParentObject("SampleRun");
-            float maximumTime = GetMaximumTime_In_displayedCurveList_detectorPointList(displayedCurveList, false);
-            sampleRun.runTime = maximumTime;
-            dataList.tobeExclusivelyUsed.ReleaseMutex();
+                SampleRun sampleRun = (SampleRun)Get_ParentObject("SampleRun");
+                float maximumTime = GetMaximumTime_In_displayedCurveList_detectorPointList(displayedCurveList, false);
+                sampleRun.runTime = maximumTime;
+            }
+            finally
+            {
+                if (fileStream != null)
+                {
+                    fileStream.Close();
+                }
+                dataList.tobeExclusivelyUsed.ReleaseMutex();
+            }
 
             // Taking and at once releasing the peak mutex waits for any peak pass that is still
             // running. The list mutex is released before, as a peak pass takes the peak mutex
