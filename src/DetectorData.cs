@@ -1177,8 +1177,9 @@ namespace ProTitration
             {
                 for (int i = 0; i < detectorPointList.Count; i++)
                 {
-                    // Times are rounded to 3 decimals and responses to 4.
-                    writer.WriteLine("{0}, {1}", System.Math.Round((double)detectorPointList[i].Time, 3), System.Math.Round((double)detectorPointList[i].Response, 4));
+                    // Times are rounded to 3 decimals and responses to 4, written with a decimal point
+                    // as the import reads them.
+                    writer.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}, {1}", System.Math.Round((double)detectorPointList[i].Time, 3), System.Math.Round((double)detectorPointList[i].Response, 4)));
                 }
             }
             else if (fileFormat == GenericIOs.enum_FileFormats.Excel)
