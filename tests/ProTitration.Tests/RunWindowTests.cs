@@ -5,6 +5,8 @@ using System.Drawing.Printing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
@@ -42,6 +44,15 @@ namespace ProTitration.Tests
 			File.WriteAllText(file, text);
 			Answer(f => ClickCell(f.Controls.OfType<GridControl>().Single(), channel - 1, "IndexInList_1_Based"), FileName(file), Press("No"));
 			Ui.ClickMenu(form, "檔案", "原始數據", "轉入原始數據");
+		}
+
+		/// <summary>Runs the action on a machine whose culture writes a comma for decimals.</summary>
+		static void InGerman(Action action)
+		{
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+			try { action(); }
+			finally { Thread.CurrentThread.CurrentCulture = culture; }
 		}
 
 		static float Assay(SampleRun run, float volume)
@@ -172,6 +183,31 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
+		public void J22_Import_OnACommaDecimalMachine_ReadsPointDecimals_EndsANumberAtASign_AndKeepsTheLastNumber()
+		{
+			SampleRunForm form = OpenRun();
+			InGerman(() => Import(form, 1, "0.5, 2.5\n1-3.25\n1.5e0-7\n2, 8.5"));
+			DetectorData d = run.detectorDataList[0];
+			Assert.Equal(new[] { 0.5f, 1f, 1.5f, 2f }, d.detectorPointList.Cast<DetectorPoint>().Select(p => p.time));
+			Assert.Equal(new[] { 2.5f, 3.25f, 7f, 8.5f }, d.detectorPointList.Cast<DetectorPoint>().Select(p => p.response));
+		}
+
+		[Fact]
+		public void J22_Import_OfAFileAnotherProgramHolds_FailsWithTheChannelsLeftFree()
+		{
+			SampleRunForm form = OpenRun();
+			string file = Path.Combine(folder.Path, "held.txt");
+			File.WriteAllText(file, Titration());
+			using (File.Open(file, FileMode.Open, FileAccess.Read, FileShare.None))
+			{
+				Answer(Press("OK"), FileName(file));
+				Assert.ThrowsAny<IOException>(() => Ui.ClickMenu(form, "檔案", "原始數據", "轉入原始數據"));
+			}
+			Mutex list = run.detectorDataList.tobeExclusivelyUsed;
+			Assert.True(Task.Run(() => { bool free = list.WaitOne(0); if (free) list.ReleaseMutex(); return free; }).Result);
+		}
+
+		[Fact]
 		public void J23_ExportTxt_OfARunOfNoSample_WritesTheChannelsPointsAfterAHeader_AndOpensTheFile()
 		{
 			string sru = Path.Combine(folder.Path, "single.sru"), file = Path.Combine(folder.Path, "out.txt");
@@ -180,7 +216,7 @@ namespace ProTitration.Tests
 			Import(form, 1, Titration());
 			Func<string> opened = FakeOpener();
 			Answer(FileName(file));
-			Ui.ClickMenu(form, "檔案", "原始數據", "轉出原始數據", ".txt 檔");
+			InGerman(() => Ui.ClickMenu(form, "檔案", "原始數據", "轉出原始數據", ".txt 檔"));
 			string[] lines = File.ReadAllLines(file);
 			Assert.Equal(new[] { "Export Data: ", sru + ", Channel: 1", "" }, lines.Take(3));
 			Assert.Equal(run.detectorDataList[0].detectorPointList.Cast<DetectorPoint>().Select(p => Math.Round(p.time, 3) + ", " + Math.Round(p.response, 4)), lines.Skip(3));
