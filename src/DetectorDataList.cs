@@ -1151,7 +1151,7 @@ namespace ProTitration
 				for (int k = 0; k < this.Count; k++)
 				{
 					DetectorData detectorData = this[k];
-					CalibrationData calibrationData = mainForm.used_DeviceList[detectorData.pCInterfacePos].calibrationDataList[detectorData.deviceChannel];
+					CalibrationData calibrationData = (mainForm.used_DeviceList.Count > 0) ? mainForm.used_DeviceList[detectorData.pCInterfacePos].calibrationDataList[detectorData.deviceChannel] : new CalibrationData(null);	// no device: a calibration's defaults
 					
 					if ((detectorData.endPointDetected == false) && (detectorData.outOfLimitSensitivity == false))
 					{

@@ -165,6 +165,11 @@ namespace ProTitration.Tests
 			Ui.ClickMenu(form, "進行", "重新計算滴定當量點");
 			Assert.Equal(found, d.EndPointTitrationVolume);
 			Assert.Equal(Assay(run, found), d.Assay, 5);
+
+			mainForm.used_DeviceList.Clear();	// a computer whose start found no board: a calibration's defaults
+			d.EndPointTitrationVolume = 9f;
+			Ui.ClickMenu(form, "進行", "重新計算滴定當量點");
+			Assert.Equal(found, d.EndPointTitrationVolume);
 		}
 
 		[Fact]
