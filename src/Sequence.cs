@@ -285,7 +285,7 @@ namespace ProTitration
 
 			try
 			{
-				while (System.IO.File.Exists(filePath + ".txt"))
+				while (System.IO.File.Exists(filePath))
 					filePath = filePath + "_A";
 
 				Stream stream = new FileStream(filePath, FileMode.Create, FileAccess.Write, FileShare.Read);

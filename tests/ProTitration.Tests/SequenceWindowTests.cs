@@ -106,7 +106,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J13_RenameSample_AsksOnceAfterResizes_RenamesItsRunFiles_KeepsTheirData()
+		public void J13_RenameSample_AsksOnceAfterResizes_RenamesItsRunFiles_KeepsTheirDataAndAFileOfTheNewName()
 		{
 			NewSequence(seq, 2, 2, 10).Dispose();
 			SequenceForm form = OpenSequence(seq);
@@ -115,9 +115,11 @@ namespace ProTitration.Tests
 				form.Width += 20;
 				Application.DoEvents();
 			}
+			File.WriteAllText("Acid", "notes"); // the user's file of that name in the working folder
 			Answer(Press("Yes"));
 			Assert.True(EditCell(form, 2, "SampleName", "Acid"));
 			Assert.Single(seen, s => s.Contains("確定要改名"));
+			Assert.Equal("notes", File.ReadAllText("Acid"));
 			Assert.Equal(new[] { "Acid_R1.sru", "Acid_R2.sru", "Batch 1_R1.sru", "Batch 1_R2.sru" },
 				Directory.GetFiles(seq, "*.sru").Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
 			Ui.ClickMenu(form, "檔案", "儲存");
