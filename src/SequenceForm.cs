@@ -968,7 +968,7 @@ namespace ProTitration
 		{
 			if(this.curSequence != null)
 			{
-				if(this.curSequence.startToRun != null)
+				if(this.curSequence.startToRun != null || this.deviceIsRunning == true)
 				{
 					MessageBox.Show("尚有序列或樣品測試進行中");
 					e.Cancel = true;

@@ -239,7 +239,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void ClosingWhileTheSequenceTitrates_IsRefused()
+		public void ClosingWhileTheSequenceOrARunOfItsWindowTitrates_IsRefused()
 		{
 			SequenceForm form = NewSequence(seq, 1, 1, 10);
 			form.curSequence.startToRun = new Thread(() => { }); // as 進行 sets it while the sequence runs
@@ -248,6 +248,12 @@ namespace ProTitration.Tests
 			Assert.Contains(seen, s => s.Contains("尚有序列或樣品測試進行中"));
 			Assert.False(form.IsDisposed);
 			form.curSequence.startToRun = null;
+
+			form.deviceIsRunning = true; // as a run window's 開始進行單一樣品測試 sets it while the run titrates alone
+			form.Close();
+			Assert.Equal(2, seen.Count(s => s.Contains("尚有序列或樣品測試進行中")));
+			Assert.False(form.IsDisposed);
+			form.deviceIsRunning = false;
 		}
 	}
 }
