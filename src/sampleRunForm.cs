@@ -747,6 +747,7 @@ namespace ProTitration
                 {
                     MessageBox.Show("已有序列或樣品已啟動");
                 }
+                return;
             }
             #region 偵測器沒有初始化完成
             if (!mainForm.deviceList.IsAllDeviceValid())
@@ -760,6 +761,10 @@ namespace ProTitration
             {
                 bool toBeNext = true;
                 for (int i = 0; i < sampleRun.DetectorDataList.Count; i++)
+                {   //每個偵檢器都要有數據, 才清除數據
+                    if (sampleRun.DetectorDataList[i].detectorPointList.Count == 0) toBeNext = false;
+                }
+                for (int i = 0; toBeNext && i < sampleRun.DetectorDataList.Count; i++)
                 {
                     sampleRun.DetectorDataList.tobeExclusivelyUsed.WaitOne();
                     DetectorData detectorData = sampleRun.DetectorDataList[i];
