@@ -1451,6 +1451,8 @@ namespace ProTitration
 			selectedSample.sampleRunList.Insert(sampleRunSelected.IndexInList_1_Based - 1, newSampleRun);
 
 			newSampleRun.fileName = selectedSample.Name + "_R" + newSampleRun.IndexInList_1_Based.ToString() + ".sru";
+			for( int i=selectedSample.sampleRunList.Count; i>newSampleRun.IndexInList_1_Based; i--)//後面的樣品測試檔名往後移
+				File.Move(this.curSequence.FolderToSaveTo + "\\" + selectedSample.Name + "_R" + (i-1) + ".sru", this.curSequence.FolderToSaveTo + "\\" + selectedSample.Name + "_R" + i + ".sru");
 			newSampleRun.MemberModified = true;
 			this.curSequence.Serialize();
 			this.curSequence.MemberModified = false;
