@@ -71,17 +71,22 @@ namespace ProTitration
 			{
 				string filePath = this.folderToSaveTo + "\\sequence_structure.bin";
 				Stream stream = new FileStream(filePath, FileMode.Create, FileAccess.Write, FileShare.Read);
-				BinaryFormatter formatter = new BinaryFormatter();
+				try
+				{
+					BinaryFormatter formatter = new BinaryFormatter();
 
-				base.Serialize(stream, formatter);
+					base.Serialize(stream, formatter);
 
-				this.usedDetectorList.Serialize(stream, formatter);
-				this.quantitationSettings.Serialize(stream, formatter);
+					this.usedDetectorList.Serialize(stream, formatter);
+					this.quantitationSettings.Serialize(stream, formatter);
 
-				this.MemberModified = true; // In calling of following Serialize, PCInterface will be saved, so set "true" here
-				this.sampleList.Serialize(stream, formatter);
-
-				stream.Close();
+					this.MemberModified = true; // In calling of following Serialize, PCInterface will be saved, so set "true" here
+					this.sampleList.Serialize(stream, formatter);
+				}
+				finally
+				{
+					stream.Close();
+				}
 			}
 			else
 			{
