@@ -894,7 +894,10 @@ namespace ProTitration
 
 						sampleRun.isInWaitingState = false;
 
-						sequenceForm.BeginInvoke(sequenceForm.gridControl_Sequence_InvalidateRow_Delegate, sampleRun);
+						if (sequenceForm != null)
+						{
+							sequenceForm.BeginInvoke(sequenceForm.gridControl_Sequence_InvalidateRow_Delegate, sampleRun);
+						}
 					}
 				}	// End of while(isNotAskedToStop.WaitOne(0, true) == true) 
 
