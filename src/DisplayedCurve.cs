@@ -1866,6 +1866,7 @@ namespace ProTitration
 											temNextPeak.baseLineBeginResponse = pointF_detectorCurPictBox.Y;
 											temNextPeak.indexInMatrix_Begin = nearestIndex;
 											temNextPeak.ManualRecognized = true;
+											peakList_CalcBasicPeakData_MoveBaseLine.Add_MoveBaseLine(temNextPeak);
 											SelectedObject new_SelectedObject = new SelectedObject(detectorCurvePictureBox.selectedObjectList, temNextPeak, DetectorCurvePictureBox.enum_SelectedObject_Usage.Peak_graphicsPath_BaselineLeft.ToString());
 											new_SelectedObject.contextObject_0 = this;
 											new_SelectedObject.contextObject_1 = detectorData;
@@ -1902,6 +1903,7 @@ namespace ProTitration
 										temPreviousPeak.baseLineEndResponse = pointF_detectorCurPictBox.Y;
 										temPreviousPeak.indexInMatrix_End = nearestIndex;
 										temPreviousPeak.ManualRecognized = true;
+										peakList_CalcBasicPeakData_MoveBaseLine.Add_MoveBaseLine(temPreviousPeak);
 										temPeak = temPreviousPeak;
 										SelectedObject new_SelectedObject = new SelectedObject(detectorCurvePictureBox.selectedObjectList, temPeak, DetectorCurvePictureBox.enum_SelectedObject_Usage.Peak_graphicsPath_BaselineRight.ToString());
 										new_SelectedObject.contextObject_0 = this;

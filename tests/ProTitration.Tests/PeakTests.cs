@@ -207,6 +207,43 @@ namespace ProTitration.Tests
 			Assert.Equal(peak.Area, shown);
 		}
 
+		/// <summary>On a curve of four like jumps (peaks over points 43-63, 93-113, 143-163 and 193-213), a baseline end dragged in
+		/// one move over several peaks removes each of them; one dragged into the previous peak trims it and recomputes it.</summary>
+		[Fact]
+		public void J28_DraggingABaselineEnd_OverSeveralPeaks_RemovesEach_IntoThePreviousPeak_RecomputesIt()
+		{
+			SampleRunForm form = Open(0);
+			DetectorData d = Run(0).detectorDataList[0];
+			for (int i = 0; i <= 250; i++)
+			{
+				double v = i * 0.02, ph = 2 + 0.02 * v;
+				for (int at = 1; at <= 4; at++)
+					ph += 2 / (1 + Math.Exp(-(v - at) / 0.05)) + 0.4 * Math.Exp(-Math.Pow((v - at - 0.15) / 0.08, 2));
+				d.detectorPointList.Add(new DetectorPoint(d.detectorPointList, (float)v, (float)Math.Round(ph, 4)));
+			}
+			DetectorCurvePictureBox box = form.detectorCurve_UC.detectorCurve_DPB;
+			DisplayedCurveList curves = d.displayedCurveList;
+			Point At(int index, float pH) => new Point((int)curves.displayedTimeAxis.GetMappedDisplayedValue(d.detectorPointList[index].time) + curves.locatedRectangle.Left, (int)curves[0].GetMappedDisplayedValue(pH));
+			string Drag(int peak, bool rightEnd, int to) // returns the begins of the peaks left
+			{
+				d.UpdatePeakIdentification();
+				box.Refresh();
+				Peak p = d.peakList[peak];
+				Point from = rightEnd ? At(p.indexInMatrix_End, p.baseLineEndResponse) : At(p.indexInMatrix_Begin, p.baseLineBeginResponse), at = At(to, d.detectorPointList[to].Response);
+				Mouse(box, "MouseDown", MouseButtons.Left, from.X, from.Y);
+				Mouse(box, "MouseMove", MouseButtons.Left, at.X, at.Y);
+				Mouse(box, "MouseUp", MouseButtons.Left, at.X, at.Y);
+				return string.Join(" ", d.peakList.Cast<Peak>().Select(x => x.indexInMatrix_Begin));
+			}
+			Assert.Equal("43 193", Drag(0, true, 170));
+			Assert.Equal("193", Drag(0, false, 170));
+			Assert.Equal("43 143 193", Drag(1, true, 53));
+			Peak trimmed = d.peakList[0];
+			float shown = trimmed.Area;
+			trimmed.CalcBasicPeakData(d.detectorPointList, false, PRCS.enum_BaseLineType.Baseline);
+			Assert.Equal(trimmed.Area, shown);
+		}
+
 		[Fact]
 		public void J27_EditingAPeaksNameOrColoredInTheGrid_RepaintsThePeakOnTheCurve()
 		{
