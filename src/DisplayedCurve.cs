@@ -484,6 +484,12 @@ namespace ProTitration
 		{
 			DisplayedCurveList displayedCurveList = (DisplayedCurveList)this.Get_ParentObject("DisplayedCurveList");
 			displayedRange = Math.Abs(displayedEnd - displayedBegin);
+			// An empty range has no ticks to draw, and the loop below that picks their step would
+			// never end on it.
+			if (displayedRange == 0)
+			{
+				return true;
+			}
 			Pen pen_YellowLine_3 = new Pen(new SolidBrush(Color.Black), 1);
 			Rectangle rectangle = new Rectangle(0, 0, locatedRectangle.Width, locatedRectangle.Height);
 
@@ -596,8 +602,8 @@ namespace ProTitration
 			else
 			{
 				// Here the range is at most 1, so the loop always starts from 10 and never yields
-				// a multiplier below 10. A range of exactly 0 makes every product 0, and this loop
-				// has no exit for that case.
+				// a multiplier below 10. The range is not 0 here (it returned above), so some
+				// product exceeds 1.
 				double scale002 = (double)1;
 				while (true)
 				{

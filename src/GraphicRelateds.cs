@@ -174,7 +174,7 @@ namespace ProTitration
 			for (int i = 0; i < curves.Count; i++)
 			{
 				DisplayedCurve curve = curves[i];
-				// DisplayAxis never ends its tick loop on an empty range.
+				// An empty range has no axis to draw.
 				if (!(curve.CurveDisplayed && curve.AxisDisplayed) || curve.displayedEnd == curve.displayedBegin)
 					continue;
 				regionBackup = gf.Clip;
