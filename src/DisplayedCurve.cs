@@ -692,8 +692,8 @@ namespace ProTitration
 						count++;
 						// Two consecutive drawn labels with the same text mean the range is too
 						// narrow for the rounding to tell ticks apart. The range is then reset to
-						// the data extent, layout is requested, and drawing stops with false. The
-						// Graphics clip and transform are not restored on this path.
+						// the data extent, layout is requested, the Graphics clip and transform are
+						// put back, and drawing stops with false.
 						if (baseLineString == old_BaseLineString)
 						{
 							DisplayedBegin = minimum;
@@ -703,6 +703,8 @@ namespace ProTitration
 								this.detectorCurvePictureBox.haveToReArrangeLayOut.Set();
 								this.detectorCurvePictureBox.Refresh();
 							}
+							gf.Clip = regionBackup;
+							gf.Transform = matrix_Backup;
 							return false;
 						}
 						old_BaseLineString = baseLineString;
@@ -726,6 +728,8 @@ namespace ProTitration
 									this.detectorCurvePictureBox.haveToReArrangeLayOut.Set();
 									this.detectorCurvePictureBox.Refresh();
 								}
+								gf.Clip = regionBackup;
+								gf.Transform = matrix_Backup;
 								return false;
 							}
 							old_BaseLineString = baseLineString;

@@ -431,7 +431,7 @@ namespace ProTitration
 
             Rectangle displayRectangle=new Rectangle(0, 0, this.locatedRectangle.Width, this.locatedRectangle.Height);
 
-            // The caller's clip and transform are restored at the end of a normal pass.
+            // The caller's clip and transform are restored before each return.
             Region OriginalClip=gf.Clip;
             Matrix originalMatrix=gf.Transform;
 
@@ -493,9 +493,11 @@ namespace ProTitration
             
             float delta = Math.Abs(this.displayedEnd - this.displayedBegin);
 
-            // A zero-width range draws nothing and leaves the clip and transform as set above.
+            // A zero-width range draws nothing; the caller's clip and transform are put back.
             if(delta==0) 
             {
+                gf.Clip=OriginalClip;
+                gf.Transform=originalMatrix;
                 this.tobeExclusivelyUsed.ReleaseMutex();
                 return true;
             }
@@ -600,10 +602,10 @@ namespace ProTitration
                         prev_Drawned_LocatedStringRegion=locatedStringRegion;
                         drawnStringCount+=1;
                         // An identical consecutive label means the step is finer than the rounding
-                        // can show. The range is reset and a relayout is requested; the mutex is
-                        // released before returning.
+                        // can show. The range is reset and a relayout is requested; the clip and
+                        // transform are put back and the mutex is released before returning.
                         if(MeasuredString==prev_String)
-                            {this.DisplayedBegin=this.minimum; this.DisplayedEnd=this.maximum; if(this.detectorCurvePictureBox!=null) {this.detectorCurvePictureBox.haveToReArrangeLayOut.Set(); this.detectorCurvePictureBox.Refresh();} this.tobeExclusivelyUsed.ReleaseMutex(); return false;}
+                            {this.DisplayedBegin=this.minimum; this.DisplayedEnd=this.maximum; if(this.detectorCurvePictureBox!=null) {this.detectorCurvePictureBox.haveToReArrangeLayOut.Set(); this.detectorCurvePictureBox.Refresh();} gf.Clip=OriginalClip; gf.Transform=originalMatrix; this.tobeExclusivelyUsed.ReleaseMutex(); return false;}
                         prev_String=MeasuredString;
                         forThisTime=true;
                     }
@@ -616,7 +618,7 @@ namespace ProTitration
                             prev_Drawned_LocatedStringRegion.Union(new Region(locatedStringRectangleF));
                             drawnStringCount+=1;
                             if(MeasuredString==prev_String)
-                                {this.DisplayedBegin=this.minimum; this.DisplayedEnd=this.maximum; if(this.detectorCurvePictureBox!=null) {this.detectorCurvePictureBox.haveToReArrangeLayOut.Set(); this.detectorCurvePictureBox.Refresh();} this.tobeExclusivelyUsed.ReleaseMutex(); return false;}
+                                {this.DisplayedBegin=this.minimum; this.DisplayedEnd=this.maximum; if(this.detectorCurvePictureBox!=null) {this.detectorCurvePictureBox.haveToReArrangeLayOut.Set(); this.detectorCurvePictureBox.Refresh();} gf.Clip=OriginalClip; gf.Transform=originalMatrix; this.tobeExclusivelyUsed.ReleaseMutex(); return false;}
                             prev_String=MeasuredString;
                             forThisTime=true;
                         }

@@ -152,9 +152,9 @@ namespace ProTitration
 
 		#region Painting
 		/// <summary>
-		/// Background, each shown value axis, the time axis, then the curves. The axes may return
-		/// without restoring the Graphics clip and transform, so both are restored here; an axis
-		/// that returns false has reset its range and asked for a relayout, and painting stops.
+		/// Background, each shown value axis, the time axis, then the curves. The Graphics clip and
+		/// transform are kept across each axis; an axis that returns false has reset its range and
+		/// asked for a relayout, and painting stops.
 		/// </summary>
 		public static void PaintObjects_DisplayedCurveList(DisplayedCurveList displayedCurveList, DetectorCurvePictureBox detectorCurvePictureBox, Graphics gf, Rectangle clippedRectangle, DetectorData detectorData, Rectangle primaryScreen_Bounds, bool forPrint)
 		{
