@@ -268,8 +268,8 @@ namespace ProTitration
         }
 
         /// <summary>
-        /// The parent is cast to DisplayedCurveList here, so this axis must be deserialized with
-        /// that kind of parent.
+        /// The DisplayedCurveList is looked up among the parents, so this axis may be deserialized
+        /// in it or in a DisplayedTimeAxisList that it holds.
         /// </summary>
         public override bool DeSerialize(Stream stream, IFormatter formatter)
         {
@@ -279,7 +279,7 @@ namespace ProTitration
             this.axisText=(String)(formatter.Deserialize(stream));
             this.axisColor=(Color)(formatter.Deserialize(stream));
 
-            DisplayedCurveList D_DisplayedCurveList=(DisplayedCurveList)(this.parent);
+            DisplayedCurveList D_DisplayedCurveList=(DisplayedCurveList)this.Get_ParentObject("DisplayedCurveList");
             // Begin and end are always present in the stream. They are applied only when the range
             // is saved.
             if(D_DisplayedCurveList.DisplayedRangeSaved)
