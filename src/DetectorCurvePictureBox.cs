@@ -540,7 +540,7 @@ namespace ProTitration {
                     if (detectorData_Temp != this.detectorData) {
                         detectorData_Temp.displayedCurveList.SetAll_haveToFillGraphPathOfPeaks();
                         if (detectorData_Temp.detectorCurve_UserControl != null && !detectorData_Temp.detectorCurve_UserControl.Disposing) {
-                            this.Refresh();
+                            detectorData_Temp.detectorCurve_UserControl.detectorCurve_DPB.Refresh();
                         }
                     }
                 }
