@@ -452,6 +452,7 @@ namespace ProTitration {
                     }
                 }
             }
+            graphics.Dispose();
         }
 
 
