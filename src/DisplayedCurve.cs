@@ -557,6 +557,7 @@ namespace ProTitration
 
 				if (strSizef.Height < factor)
 					break;
+				fontLevel_axisTextFont.Dispose();
 				axisTextFontHeight--;
 			}
 
@@ -574,6 +575,7 @@ namespace ProTitration
 				strSizef = gf.MeasureString(baseLineString, fontLevel_NumberFont);
 				if (strSizef.Height < factor01)
 					break;
+				fontLevel_NumberFont.Dispose();
 				numberTextFontHeight--;
 			}
 
@@ -780,6 +782,8 @@ namespace ProTitration
 
 			RectangleF rectf_Test1 = new RectangleF((int)sub_Partition_Length, (float)(rectangle.Height / 2 - strSizef.Width / 2), strSizef.Height, (float)strSizef.Width);
 			GraphicRelateds.DrawString_Vertical(gf, baseLineString, fontLevel_axisTextFont, solidBrush, rectf_Test1, new StringFormat(StringFormatFlags.DirectionVertical));
+			fontLevel_axisTextFont.Dispose();
+			fontLevel_NumberFont.Dispose();
 
 			// Restores the caller's clip and transform, which were replaced above.
 			gf.Clip = regionBackup;

@@ -468,6 +468,7 @@ namespace ProTitration
                 
                 MeasuredSizeF=gf.MeasureString(MeasuredString, TitleFont);
                 if(MeasuredSizeF.Height< Volt_StringHeight) break;
+                TitleFont.Dispose();
                 TitleFontSize--;
             }
             
@@ -483,6 +484,7 @@ namespace ProTitration
                 
                 MeasuredSizeF=gf.MeasureString(MeasuredString, Volt_Font);
                 if(MeasuredSizeF.Height< Volt_MaximumStringHeight) break;
+                Volt_Font.Dispose();
                 TitleFontSize--;
             }
             
@@ -653,6 +655,8 @@ namespace ProTitration
             MeasuredSizeF=gf.MeasureString(MeasuredString, TitleFont);
             RectangleF Volt_StringRectangleF=new RectangleF(displayRectangle.Width/2-MeasuredSizeF.Width/2, TitleString_YPlacement, MeasuredSizeF.Width, MeasuredSizeF.Height);
             gf.DrawString(MeasuredString, TitleFont, Axis_SolidBrush, Volt_StringRectangleF);
+            TitleFont.Dispose();
+            Volt_Font.Dispose();
             
             
             gf.Clip=OriginalClip;
