@@ -852,10 +852,17 @@ namespace ProTitration
 				}
 				if (toStopDrawIfNoData == false)
 				{
+					if (this.pictureBox_Slider_Font != null)
+					{
+						this.pictureBox_Slider_Font.Dispose();
+					}
 					this.pictureBox_Slider_Font = GraphicRelateds.CalculateFontHeightAndWidth(g, float_value.ToString(),
 						rect.Height, rect.Width);
 					GraphicRelateds.DrawString_Vertical(g, float_value.ToString(), pictureBox_Slider_Font,
 						brush_Rect, rect, new StringFormat(StringFormatFlags.DirectionVertical));
+					pen_Rect.Dispose();
+					brush_Rect.Dispose();
+					g.Dispose();
 				}
 			}
 			catch (Exception)

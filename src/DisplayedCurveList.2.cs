@@ -729,8 +729,10 @@ namespace ProTitration
                 if(Value_Keep_9Digits!=0) break;
                 roundingIndex+=2;
             }
+            if(this.pictureBox_Slider_Font!=null) this.pictureBox_Slider_Font.Dispose();
             this.pictureBox_Slider_Font=GraphicRelateds.CalculateFontHeightAndWidth(gf,Value_Keep_9Digits.ToString(),displayRectangle.Width, displayRectangle.Height);
             gf.DrawString(Value_Keep_9Digits.ToString(), this.pictureBox_Slider_Font, Axis_SolidBrush, displayRectangle);
+            Axis_pen.Dispose(); Axis_SolidBrush.Dispose(); gf.Dispose();
         }
         #endregion
 
