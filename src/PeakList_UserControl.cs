@@ -185,6 +185,7 @@ namespace ProTitration
             this.dM.BeginInit();
 
             this.dM.Clear();
+            this.detectorPeak_UserControlList.Clear();
             // 初始化設定
             DevExpress.XtraBars.Docking.DockPanel firstDP = null;
             DevExpress.XtraBars.Docking.DockPanel dP = null;
