@@ -1198,7 +1198,7 @@ namespace ProTitration
                 drawedRectangleF.Left + Peak.graphicsPath_BaselineEdgesRadious,
                 drawedRectangleF.Bottom);
 
-            this.graphicsPath_Left.Widen(new Pen(Color.Black, Peak.graphicsPath_BaselineEdgesRadious * 2));
+            using (Pen pen = new Pen(Color.Black, Peak.graphicsPath_BaselineEdgesRadious * 2)) this.graphicsPath_Left.Widen(pen);
 
             this.graphicsPath_Right.AddLine(
                 drawedRectangleF.Right - Peak.graphicsPath_BaselineEdgesRadious,
@@ -1206,7 +1206,7 @@ namespace ProTitration
                 drawedRectangleF.Right - Peak.graphicsPath_BaselineEdgesRadious,
                 drawedRectangleF.Bottom);
 
-            this.graphicsPath_Right.Widen(new Pen(Color.Black, Peak.graphicsPath_BaselineEdgesRadious * 2));
+            using (Pen pen = new Pen(Color.Black, Peak.graphicsPath_BaselineEdgesRadious * 2)) this.graphicsPath_Right.Widen(pen);
         }
 
     }
