@@ -805,7 +805,7 @@ namespace ProTitration
 			{
 				// Colour cells are filled with the peak's colour, and Handled stops the default
 				// text drawing.
-				e.Graphics.FillRectangle(new SolidBrush(peak.Color), e.Bounds);
+				using (SolidBrush brush = new SolidBrush(peak.Color)) e.Graphics.FillRectangle(brush, e.Bounds);
 				e.Handled = true;
 			}
 		}
