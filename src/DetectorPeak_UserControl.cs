@@ -755,11 +755,10 @@ namespace ProTitration
 			if (gridView.FocusedColumn.FieldName == "Name")
 			{
 				string tmp = Convert.ToString(e.Value);
-				// Renaming is rejected when another peak already has that name. Setting the
-				// current name back on the same peak is also rejected, because the lookup finds
-				// the peak itself.
+				// Renaming is rejected when another peak already has that name. A name left as it
+				// is passes, whichever peak the lookup finds.
 				Peak p = this.peakList.GetPeak(tmp);
-				if (p!=null)
+				if (p!=null && tmp!=peak.Name)
 				{
 					e.Valid = false;
 					e.ErrorText = "peak name already exist";
