@@ -180,6 +180,7 @@ namespace ProTitration
 			{
 				this.printDocument1.Print();
 			}
+			printDialog.Dispose();
 			Sequence sequence = (Sequence)this.detectorData.Get_ParentObject("Sequence");
 			Sample sample = (Sample)this.detectorData.Get_ParentObject("Sample");
 
