@@ -244,7 +244,7 @@ namespace ProTitration
 
 			Rectangle peakInformationRectangle = new Rectangle(e.MarginBounds.Left, curveRectangle.Bottom + 3, e.MarginBounds.Width, e.MarginBounds.Bottom - (curveRectangle.Bottom + 3));
 
-			Pen rectangleBorderPen = new Pen(new SolidBrush(Color.Black), 1);
+			Pen rectangleBorderPen = new Pen(Color.Black, 1);
 			e.Graphics.DrawRectangle(rectangleBorderPen, peakInformationRectangle);
 
 			// Each table row gets an equal share of the space below the curve, with one extra row
@@ -343,6 +343,8 @@ namespace ProTitration
 					e.Graphics.DrawLine(rectangleBorderPen, peakInformationRectangle.Left, actualY, peakInformationRectangle.Right, actualY);
 				}
 			} // End of for
+			rectangleBorderPen.Dispose();
+			fontBrush.Dispose();
 		}
 	}
 }
