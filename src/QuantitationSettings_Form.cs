@@ -680,8 +680,8 @@ namespace ProTitration
 
 		private void comboBoxEdit_SampleAmount_Validating(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			float val = (float)Convert.ToDouble(comboBoxEdit_SampleAmount.EditValue) ;
-			if (val <= 0)
+			float val ;
+			if (float.TryParse(Convert.ToString(comboBoxEdit_SampleAmount.EditValue), out val) == false || val <= 0)
 			{
 				MessageBox.Show("數值須大於 0") ;
 				e.Cancel = true ;
@@ -715,7 +715,12 @@ namespace ProTitration
 
 		private void comboBoxEdit_TiratorConc_Validating(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-
+			float val ;
+			if (float.TryParse(Convert.ToString(comboBoxEdit_TiratorConc.EditValue), out val) == false)
+			{
+				MessageBox.Show("請輸入數值") ;
+				e.Cancel = true ;
+			}
 		}
 
 		private void comboBoxEdit_TiratorConc_Validated(object sender, System.EventArgs e)
@@ -760,7 +765,12 @@ namespace ProTitration
 
 		private void comboBoxEdit_TiratorFactor_Validating(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-
+			float val ;
+			if (float.TryParse(Convert.ToString(comboBoxEdit_TiratorFactor.EditValue), out val) == false)
+			{
+				MessageBox.Show("請輸入數值") ;
+				e.Cancel = true ;
+			}
 		}
 
 		private void comboBoxEdit_TiratorFactor_Validated(object sender, System.EventArgs e)
@@ -775,7 +785,12 @@ namespace ProTitration
 	
 		private void comboBoxEdit_ConversionFactor_Validating(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-
+			float val ;
+			if (float.TryParse(Convert.ToString(comboBoxEdit_ConversionFactor.EditValue), out val) == false)
+			{
+				MessageBox.Show("請輸入數值") ;
+				e.Cancel = true ;
+			}
 		}
 
 		private void comboBoxEdit_ConversionFactor_Validated(object sender, System.EventArgs e)
@@ -790,7 +805,12 @@ namespace ProTitration
 
 		private void comboBoxEdit_CalculationFactor_Validating(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-
+			float val ;
+			if (float.TryParse(Convert.ToString(comboBoxEdit_CalculationFactor.EditValue), out val) == false)
+			{
+				MessageBox.Show("請輸入數值") ;
+				e.Cancel = true ;
+			}
 		}
 
 		private void comboBoxEdit_CalculationFactor_Validated(object sender, System.EventArgs e)
@@ -805,8 +825,8 @@ namespace ProTitration
 
 		private void comboBoxEdit_Assay_MinLimit_Validating(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			float val = (float)Convert.ToDouble(comboBoxEdit_Assay_MinLimit.EditValue) ;
-			if (val < 0)
+			float val ;
+			if (float.TryParse(Convert.ToString(comboBoxEdit_Assay_MinLimit.EditValue), out val) == false || val < 0)
 			{
 				MessageBox.Show("數值須 >= 0") ;
 				e.Cancel = true ;
@@ -840,8 +860,8 @@ namespace ProTitration
 
 		private void comboBoxEdit_Assay_MaxLimit_Validating(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			float val = (float)Convert.ToDouble(comboBoxEdit_Assay_MaxLimit.EditValue) ;
-			if (val <= 0)
+			float val ;
+			if (float.TryParse(Convert.ToString(comboBoxEdit_Assay_MaxLimit.EditValue), out val) == false || val <= 0)
 			{
 				MessageBox.Show("數值須大於 0") ;
 				e.Cancel = true ;

@@ -277,6 +277,28 @@ namespace ProTitration.Tests
 			Assert.Equal(Assay(run, d.EndPointTitrationVolume), d.Assay, 5);
 		}
 
+		/// <summary>A number box left empty or holding text is refused when it is left, said why, and the dialog stays for the value retyped.</summary>
+		[Fact]
+		public void J24_ABoxLeftEmptyOrWithText_IsRefused_ThenTheRetypedValuesGoOnOK()
+		{
+			SampleRunForm form = OpenRun();
+			Answer(f =>
+			{
+				foreach (var (box, text) in new[] { ("comboBoxEdit_SampleAmount", "\b"), ("comboBoxEdit_TiratorConc", "\bx") })
+				{
+					var edit = Field<DevExpress.XtraEditors.ComboBoxEdit>(f, box);
+					Type(edit, text);
+					Field<Button>(f, "simpleButton_OK").Focus();
+					Type(edit, "\b2");
+				}
+				Click("simpleButton_OK")(f);
+			}, Press("OK"));
+			Ui.ClickMenu(form, "定量運算數據設定");
+			Assert.Equal(new[] { 2f, 2f }, new[] { run.quantitationSettings.sampleAmount, run.quantitationSettings.titratorConc });
+			Assert.Contains(seen, s => s.Contains("數值須大於 0"));
+			Assert.Contains(seen, s => s.Contains("請輸入數值"));
+		}
+
 		[Fact]
 		public void J24_ApplyToAll_ReachesEveryRun_AndASavedSetQuaLoadsBack()
 		{
