@@ -277,12 +277,13 @@ namespace ProTitration
                 }
                 DisplayedPeakProperty tPL = tPLL[view.FocusedRowHandle];
 
+                int value;
                 if (view.FocusedColumn.FieldName == "TotalCharacters")
                 {
-                    // Convert.ToInt32 turns a null value into 0, which is not in the list, so a
-                    // cleared cell is rejected. The value is converted to int because the items
-                    // were added as boxed ints and Contains compares them by Equals.
-                    if (repositoryItemComboBox_TotalCharacters.Items.Contains(Convert.ToInt32(e.Value)) == false)
+                    // Text that is no whole number, a cleared cell included, is rejected. The value
+                    // is converted to int because the items were added as boxed ints and Contains
+                    // compares them by Equals.
+                    if (int.TryParse(Convert.ToString(e.Value), out value) == false || repositoryItemComboBox_TotalCharacters.Items.Contains(value) == false)
                     {
                         e.ErrorText = "The Total Characters is not supported";
                         e.Valid = false;
@@ -290,7 +291,7 @@ namespace ProTitration
                 }
                 else if (view.FocusedColumn.FieldName == "FractionDigits")
                 {
-                    if (repositoryItemComboBox_FractionDigits.Items.Contains(Convert.ToInt32(e.Value)) == false)
+                    if (int.TryParse(Convert.ToString(e.Value), out value) == false || repositoryItemComboBox_FractionDigits.Items.Contains(value) == false)
                     {
                         e.ErrorText = "The Fraction Digits is not supported";
                         e.Valid = false;

@@ -172,7 +172,13 @@ namespace ProTitration.Tests
 			d.peakList[0].Name = "HCl";
 			string file = Path.Combine(folder.Path, "peaks.txt");
 			Func<string> opened = FakeOpener();
-			Answer(FileName(file), Press("OK")); // the column picker as it opens: the generic properties
+			Answer(FileName(file), f => // the column picker as it opens: the generic properties; a width typed as text is refused
+			{
+				GridControl grid = f.Controls.OfType<GridControl>().Single();
+				ClickCell(grid, 2, "TotalCharacters");
+				Assert.False(Post((GridView)grid.MainView, "x"));
+				Press("OK")(f);
+			});
 			Ui.ClickMenu(Pane(0), "轉出成分峰數據", ".txt 檔");
 			Assert.Equal(new[]
 			{
