@@ -1087,9 +1087,15 @@ namespace ProTitration
             // The file is read into a separate PRCS, and only what CopyFrom_NoiseLevels takes is
             // copied into the working copy; the working object itself is kept.
             PRCS origPRCS = new PRCS(null);
-            origPRCS.DeSerialize(fs, formatter);
-            pRCS.CopyFrom_NoiseLevels(origPRCS);
-            fs.Close();
+            try
+            {
+                origPRCS.DeSerialize(fs, formatter);
+                pRCS.CopyFrom_NoiseLevels(origPRCS);
+            }
+            finally
+            {
+                fs.Close();
+            }
 
             // The editors are refreshed so that they show the pasted values.
             UpdateControls();
