@@ -760,7 +760,8 @@ namespace ProTitration
 
 
     /// <summary>
-    /// The mouse-down hook is attached each time an editor is shown on the speed list row.
+    /// The mouse-down hook is attached when an editor is shown on the speed list row, once: the grid
+    /// may show the same editor again.
     /// </summary>
     private void vGridControl_CalibrationData_ShownEditor(object sender, EventArgs e)
     {
@@ -768,6 +769,7 @@ namespace ProTitration
       if (this.vGridControl_CalibrationData.FocusedRow.Name == "MoterSpeedListSetting")
       {
         DevExpress.XtraEditors.BaseEdit editor = this.vGridControl_CalibrationData.ActiveEditor;
+        editor.MouseDown -= new MouseEventHandler(editor_MouseDown);
         editor.MouseDown += new MouseEventHandler(editor_MouseDown);        
       }
     }
