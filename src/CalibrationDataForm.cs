@@ -51,7 +51,7 @@ namespace ProTitration
     private float timeElapsed_ContinousMeasureFlowRate = -1.0F;
     /// <summary>
     /// Set on the UI thread, but read by both worker threads to decide which field to write and
-    /// which label to show.
+    /// which label to show; it is not changed while either of them runs.
     /// </summary>
     private string focusedRowName = "";
 
@@ -428,7 +428,8 @@ namespace ProTitration
 
     /// <summary>
     /// Runs on a worker thread. About every half second it reads channel i of the device into list
-    /// entry i, in the voltage field picked by the focused row. It loops until the event is reset.
+    /// entry i, in the voltage field picked by the row focused when it started. It loops until the
+    /// event is reset.
     /// </summary>
     private void ContinousMeasureElectrode()
     {
@@ -676,10 +677,12 @@ namespace ProTitration
 
     /// <summary>
     /// Refreshes the title, focusedRecord, focusedRowName and the action button's text and enabled
-    /// state. It runs on row focus changes and whenever an editor is shown.
+    /// state. It runs on row focus changes and whenever an editor is shown, but not while a
+    /// measurement runs: that keeps the row it was started on, and its stop button.
     /// </summary>
     private void UpdateFocusedRowName()
     {
+      if (this.continousMeasureElectrode != null || this.continousMeasureFlowRate != null) return;
       // Re-read from the copy's parent chain.
       this.used_Device = (Used_Device)calibrationDataList.Get_ParentObject("Used_Device");
       this.Text = "流量及PH值校正數據" + "  (第 " + this.used_Device.IndexInList_1_Based.ToString() + " 組)";
