@@ -45,8 +45,9 @@ namespace ProTitration
     public ManualResetEvent isAskedToStop_continousMeasureFlowRate = new ManualResetEvent(false);
 
     /// <summary>
-    /// Elapsed minutes of the latest flow run, written by the flow thread once per second. It is -1
-    /// until a run updates it, and it is the divisor when measured volumes become flow rates.
+    /// Elapsed minutes of the latest flow run, written by the flow thread once per second and when
+    /// it stops the motor. Each run sets it to -1 until its motor runs, and it is the divisor when
+    /// measured volumes become flow rates.
     /// </summary>
     private float timeElapsed_ContinousMeasureFlowRate = -1.0F;
     /// <summary>
@@ -490,6 +491,7 @@ namespace ProTitration
     /// </summary>
     private void ContinousMeasureFlowRate()
     {
+      this.timeElapsed_ContinousMeasureFlowRate = -1.0F;
       // Stays 0 if no speed row matches, and the DA is then driven at 0.
       float setSpeed = 0.0F;
       if (this.focusedRowName == "Speed_1_ml_min")
@@ -570,6 +572,8 @@ namespace ProTitration
         // A stop request is therefore noticed within about a second.
         System.Threading.Thread.Sleep(1000);
       }
+      if (this.timeElapsed_ContinousMeasureFlowRate >= 0)
+        this.timeElapsed_ContinousMeasureFlowRate = (float)(DateTime.Now - lastTime2).TotalMinutes;
       // The shutdown runs after any stop request, including the one sent by
       // CalibrationDataForm_Closed.
       MP401.DA_Volt(aDevice, aDevice.hDevice, 0, 0.0F);
@@ -611,9 +615,11 @@ namespace ProTitration
       }
       else if (this.continousMeasureFlowRate != null)
       {
-        // The minutes used below are the last value the thread wrote, which can be up to about a
-        // second older than this click.
+        // The thread is waited for: it stops the motor within about a second, and the minutes used
+        // below are those the motor ran.
+        Thread flowRun = this.continousMeasureFlowRate;
         this.isAskedToStop_continousMeasureFlowRate.Set();
+        flowRun.Join();
 
         this.button_ActionForFocusedCell.ForeColor = System.Drawing.Color.Black;
         string message = "";
@@ -630,9 +636,10 @@ namespace ProTitration
         else if (this.focusedRowName == "Speed_100_ml_min")
           message = "馬達速度為 100%";
 
-        // Asks for one measured volume per channel. Cancel leaves that channel's rate unchanged.
+        // Asks for one measured volume per channel, none when the run was stopped before its motor
+        // ran. Cancel leaves that channel's rate unchanged.
         // The rate is volume / minutes, e.g. 3 mL over 1.5 min gives 2 mL/min.
-        for (int i = 0; i < this.calibrationDataList.Count; i++)
+        for (int i = 0; i < this.calibrationDataList.Count && this.timeElapsed_ContinousMeasureFlowRate > 0; i++)
         {
           SingleEditForm aSingleEditForm = new SingleEditForm();
           aSingleEditForm.Text = "請輸入第 " + (i + 1) + " 通道所量測得的得的體積(" + message + ", 累計時間為 " + (float)Math.Round(this.timeElapsed_ContinousMeasureFlowRate, 2) + "分鐘 )";
