@@ -78,7 +78,8 @@ namespace ProTitration
 			}
 			set
 			{
-				if(this.parent != null)
+				this.memberModified = value;
+				if(value && this.parent != null)
 				{
 					Type type = this.parent.GetType();
 					MemberInfo[] memInfo = type.GetMember("MemberModified");
@@ -98,6 +99,7 @@ namespace ProTitration
 			}
 			set
 			{
+				this.memberModified_InIndependentFiles = value;
 				if(this.memberModified_InIndependentFiles)
 				{
 					if(this.parent != null)

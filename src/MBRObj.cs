@@ -165,7 +165,10 @@ namespace ProTitration
 					}
 				} // else if (base.Name ==
 
-				if (parent != null)
+				// Set memberModified to input value.
+				memberModified = value;
+
+				if (value && parent != null)
 				{
 					Type parentType = parent.GetType();
 					parentMembers = parentType.GetMember("MemberModified");
@@ -194,6 +197,8 @@ namespace ProTitration
 			}
 			set
 			{
+				memberModified_InIndependentFiles = value;
+
 				// memberModified_InIndependentFiles of this MBRObj has been modified.
 				// So the parent will also be modified.
 				if (memberModified_InIndependentFiles)

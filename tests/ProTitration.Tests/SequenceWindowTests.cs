@@ -53,7 +53,10 @@ namespace ProTitration.Tests
 			NewSequence(seq, 2, 2, 10).Dispose();
 			SequenceForm form = OpenSequence(seq);
 			Assert.True(EditCell(form, 1, "RunTime_Sample", "12"));
+			Assert.EndsWith("*", form.Text);
 			Ui.ClickMenu(form, "檔案", "儲存");
+			form.Refresh();
+			Assert.False(form.Text.EndsWith("*"), form.Text); // saved: the title no longer marks a change
 			form.Dispose();
 
 			SequenceForm again = OpenSequence(seq);
