@@ -92,6 +92,14 @@ namespace ProTitration
 			MemberModified = true;
 		} // OnRemoveComplete
 
+		// OnClearComplete.
+		protected override void OnClearComplete()
+		{
+			base.OnClearComplete();
+
+			OnRecordChanged(new ListChangedEventArgs(ListChangedType.Reset, -1));
+		} // OnClearComplete
+
 		// Invoke ListChanged event.
 		protected internal void OnRecordChanged(ListChangedEventArgs e)
 		{

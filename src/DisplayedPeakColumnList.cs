@@ -110,6 +110,12 @@ namespace ProTitration
 
             this.MemberModified             = true;
         }
+        protected override void OnClearComplete()
+        {
+            base.OnClearComplete();
+
+            OnRecordChanged(new System.ComponentModel.ListChangedEventArgs(ListChangedType.Reset, -1));                    // ListChangedType.Reset       = 0
+        }
 
         //==============================
         // 傳出事件，以便讓父母物件接收

@@ -89,6 +89,12 @@ namespace ProTitration
 			this.MemberModified = true;		
 		}
 
+		protected override void OnClearComplete()
+		{
+			base.OnClearComplete ();
+			this.OnRecordChanged(new ListChangedEventArgs(ListChangedType.Reset, -1));
+		}
+
 		#endregion
 #region events declaration
 

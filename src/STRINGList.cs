@@ -59,6 +59,12 @@ namespace ProTitration
 			this.OnRecordChanged( new ListChangedEventArgs(ListChangedType.ItemDeleted, index ) );
 		}
 
+		protected override void OnClearComplete()
+		{
+			base.OnClearComplete ();
+			this.OnRecordChanged( new ListChangedEventArgs(ListChangedType.Reset, -1 ) );
+		}
+
 		protected internal void OnRecordChanged( ListChangedEventArgs e ) 
 			{
 			if (onListChanged != null)
