@@ -44,8 +44,8 @@ namespace ProTitration
 		// DeSerialize.
 		public override bool DeSerialize(Stream stream, IFormatter formatter)
 		{
-			// base.DeSerialize() return false if version of this
-			// class does't match the data in binary form.
+			// base.DeSerialize() reads the stored version without comparing
+			// it, and always returns true.
 			base.DeSerialize(stream, formatter);
 
 			slope = (float) formatter.Deserialize(stream);

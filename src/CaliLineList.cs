@@ -51,8 +51,8 @@ namespace ProTitration
 
 		public override bool DeSerialize(Stream stream, IFormatter formatter)
 		{
-			// base.DeSerialize() return false if version of this
-			// class does't match the data in binary form.
+			// base.DeSerialize() reads the stored version without comparing
+			// it, and always returns true.
 			base.DeSerialize(stream, formatter);
 
 			Clear();
