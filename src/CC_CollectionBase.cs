@@ -85,7 +85,7 @@ namespace ProTitration
 					MemberInfo[] memInfo = type.GetMember("MemberModified");
 					if (memInfo.Length > 0)
 					{
-						type.InvokeMember("MemberModified",BindingFlags.SetProperty,null,this.parent,new object[]{(bool)true});
+						type.InvokeMember("MemberModified",BindingFlags.SetProperty,null,this.parent,new object[]{true});
 					}
 					
 				}
@@ -108,7 +108,7 @@ namespace ProTitration
 						MemberInfo[] memInfo = type.GetMember("MemberModified_InIndependentFiles");
 						if (memInfo.Length > 0)
 						{
-							type.InvokeMember("MemberModified_InIndependentFiles",BindingFlags.SetProperty,null,this.parent,new object[]{(bool)true});
+							type.InvokeMember("MemberModified_InIndependentFiles",BindingFlags.SetProperty,null,this.parent,new object[]{true});
 						}
 						
 					}
