@@ -70,8 +70,7 @@ namespace ProTitration
 
         public int Add(DetectorPoint detectorPoint)
         {
-            int returnValue = base.List.Add(detectorPoint);
-            return returnValue;
+            return base.List.Add(detectorPoint);
         }
 
         public ArrayList InnerList_Ext
