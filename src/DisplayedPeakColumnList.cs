@@ -189,7 +189,7 @@ namespace ProTitration
 		{
 			get
 			{
-				return ((DisplayedPeakColumn)(base.List[index]));
+				return (DisplayedPeakColumn)base.List[index];
 			}
 			set
 			{

@@ -109,7 +109,7 @@ namespace ProTitration
         {
             get
             {
-                return ((DetectorPoint)(base.List[index]));
+                return (DetectorPoint)base.List[index];
             }
             set
             {
