@@ -204,8 +204,7 @@ namespace ProTitration
             int retValue = 0;
             for (int i = 0; i < drawedString.Length; ++i)
             {
-                UnicodeCategory uc;
-                uc = Char.GetUnicodeCategory(drawedString, i);
+                UnicodeCategory uc = Char.GetUnicodeCategory(drawedString, i);
                 if (uc == UnicodeCategory.NonSpacingMark)
                     ++retValue;
             }
