@@ -72,7 +72,7 @@ namespace ProTitration
 
 		    // 回復欄位列表
 		    this.Clear();
-            for (int i=0, Count=(int) formatter.Deserialize(stream); i<Count; i++)
+            for (int i=0, count=(int) formatter.Deserialize(stream); i<count; i++)
             {
 		        this.Add(new DisplayedPeakColumn(this));
                 this[i]                         .DeSerialize(stream, formatter);
