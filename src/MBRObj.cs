@@ -68,7 +68,6 @@ namespace ProTitration
 		// Constructor of this class.
 		public MBRObj(object parent)
 		{
-			modiLogList = new ModiLogList(this);
 			this.parent = parent;
 			modiLogList = new ModiLogList(this);
 		}
