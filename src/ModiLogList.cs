@@ -34,7 +34,7 @@ namespace ProTitration
 			formatter.Serialize(stream, modiLogs.Count);
 			for (int i = 0; i < modiLogs.Count; i++)
 			{
-				formatter.Serialize(stream, (string)modiLogs[i]);
+				formatter.Serialize(stream, modiLogs[i]);
 			}
 		} // Serialize
 
