@@ -9,7 +9,7 @@ namespace ProTitration.Tests
 	public sealed class HelpMenuTests : WindowTests
 	{
 		[Fact]
-		public void J07_About_Opens_And_OK_Closes_It()
+		public void About_Opens_And_OK_Closes_It()
 		{
 			Ui.ClickMenu(mainForm, "Help", "關於 ProTitration");
 			var about = Application.OpenForms.OfType<AboutProTitration>().Single();
@@ -19,7 +19,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J08_Manuals_Opens_The_Shipped_Page_In_The_Desktop_Opener()
+		public void Manuals_Opens_The_Shipped_Page_In_The_Desktop_Opener()
 		{
 			string manuals = Path.Combine(folder.Path, "Manuals");
 			Directory.CreateDirectory(manuals);
