@@ -446,20 +446,20 @@ namespace ProTitration
           for (int i = 0; i < this.calibrationDataList.Count; i++)
           {
             // The stored value is unrounded; only the displayed copy below is rounded.
-            float microVoltValue = aDevice.GetAD(i);
+            float milliVoltValue = aDevice.GetAD(i);
             if (this.focusedRowName == "PHAcidic_Votage")
-              this.calibrationDataList[i].pHAcidic_Votage = microVoltValue;
+              this.calibrationDataList[i].pHAcidic_Votage = milliVoltValue;
             else if (this.focusedRowName == "PHNeutral_Votage")
-              this.calibrationDataList[i].pHNeutral_Votage = microVoltValue;
+              this.calibrationDataList[i].pHNeutral_Votage = milliVoltValue;
             else if (this.focusedRowName == "PHBasic_Votage")
-              this.calibrationDataList[i].pHBasic_Votage = microVoltValue;
+              this.calibrationDataList[i].pHBasic_Votage = milliVoltValue;
 
             // Pads the text toward integer digits plus 3 characters, after the decimal point that a
             // whole number lacks, e.g. 12.5 becomes "12.50", -12.5 "-12.50" and 12 "12.00".
-            microVoltValue = (float) Math.Round(microVoltValue, 3);
-            string digital_string = microVoltValue.ToString();
+            milliVoltValue = (float) Math.Round(milliVoltValue, 3);
+            string digital_string = milliVoltValue.ToString();
             if (digital_string.IndexOf('.') < 0) digital_string += ".";
-            int digital_length_expect = (int) microVoltValue;
+            int digital_length_expect = (int) milliVoltValue;
             while ((digital_string.Length < (digital_length_expect.ToString().Length + 3))) digital_string += "0";
 
             newText += digital_string + " mV,   ";
