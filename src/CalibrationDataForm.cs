@@ -513,7 +513,7 @@ namespace ProTitration
       MP401 aDevice = (MP401)(mainForm.deviceList[used_Device.IndexInList]);
       if (System.Windows.Forms.MessageBox.Show("要下降滴定及攪拌器:", "請確認", MessageBoxButtons.YesNo) == DialogResult.Yes)
       {
-        aDevice.dOutStates[1] = 1;
+        aDevice.dOutStates[(int)DeviceConstant.DeviceChannel1D_MP401.Ch1] = (int)DeviceConstant.DioDevice_DOUT_State.LOW;
         MP401.MP401_DO(aDevice.hDevice, aDevice.GetDoutState_Port(aDevice.dOutStates));
         ProgressingForm aProgressingForm = new ProgressingForm();
         aProgressingForm.Show();
@@ -537,7 +537,7 @@ namespace ProTitration
         }
       }
       // These output and DA writes run whether or not the operator answered Yes.
-      aDevice.dOutStates[0] = 0;
+      aDevice.dOutStates[(int)DeviceConstant.DeviceChannel1D_MP401.Ch0] = (int)DeviceConstant.DioDevice_DOUT_State.HIGH;
       MP401.MP401_DO(aDevice.hDevice, aDevice.GetDoutState_Port(aDevice.dOutStates));
       MP401.DA_Volt(aDevice,aDevice.hDevice, 0, setSpeed);
 
@@ -577,8 +577,8 @@ namespace ProTitration
       // The shutdown runs after any stop request, including the one sent by
       // CalibrationDataForm_Closed.
       MP401.DA_Volt(aDevice, aDevice.hDevice, 0, 0.0F);
-      aDevice.dOutStates[0] = 1;
-      aDevice.dOutStates[1] = 0;
+      aDevice.dOutStates[(int)DeviceConstant.DeviceChannel1D_MP401.Ch0] = (int)DeviceConstant.DioDevice_DOUT_State.LOW;
+      aDevice.dOutStates[(int)DeviceConstant.DeviceChannel1D_MP401.Ch1] = (int)DeviceConstant.DioDevice_DOUT_State.HIGH;
       MP401.MP401_DO(aDevice.hDevice, aDevice.GetDoutState_Port(aDevice.dOutStates));
 
 
