@@ -526,7 +526,7 @@ namespace ProTitration
         while (true)
         {
           TimeSpan timeElapsed = DateTime.Now - lastTime;
-          if ((float)timeElapsed.TotalSeconds > (float)5)
+          if ((float)timeElapsed.TotalSeconds > 5)
           {
             aProgressingForm.Dispose();
             break;
@@ -553,8 +553,8 @@ namespace ProTitration
         // Formats minutes with two decimals, e.g. 2.25 gives "2" + "." + "25", and 1.5 gives "5"
         // after dropping "0.", padded to "50".
         int digital_part = (int)this.timeElapsed_ContinousMeasureFlowRate;
-        float decimal_part = this.timeElapsed_ContinousMeasureFlowRate - (float)digital_part;
-        decimal_part = (float)Math.Round((double)decimal_part, 2);
+        float decimal_part = this.timeElapsed_ContinousMeasureFlowRate - digital_part;
+        decimal_part = (float)Math.Round(decimal_part, 2);
         string decimal_string = decimal_part.ToString();
 
         if (decimal_string == "0" || decimal_string == "1")
