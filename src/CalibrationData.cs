@@ -122,7 +122,7 @@ namespace ProTitration
         {
             moterSpeedList = new MoterSpeedList(this);
             caliLineList_PH = new CaliLineList(this);
-            for (int tabIndex = 0; tabIndex < 2; tabIndex++) caliLineList_PH.Add(new CaliLine(caliLineList_PH));
+            for (int i = 0; i < 2; i++) caliLineList_PH.Add(new CaliLine(caliLineList_PH));
         }
         /// <summary>
         /// Copies the stored settings only. flowRate_Latest, dateTimeGetAD_Latest and
