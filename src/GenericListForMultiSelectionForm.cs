@@ -275,7 +275,6 @@ namespace ProTitration
                 {
                     return;
                 }
-                DisplayedPeakProperty tPL = tPLL[view.FocusedRowHandle];
 
                 int value;
                 if (view.FocusedColumn.FieldName == "TotalCharacters")
