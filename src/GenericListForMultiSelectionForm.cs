@@ -267,11 +267,11 @@ namespace ProTitration
             if (usage == enum_Usage.SelectedDisplayedPeakProperty)
             {
                 // In this usage the data source must be a DisplayedPeakPropertyList.
-                DisplayedPeakPropertyList tPLL = (DisplayedPeakPropertyList)gridControl_Selection.DataSource;
+                DisplayedPeakPropertyList displayedPeakPropertyList = (DisplayedPeakPropertyList)gridControl_Selection.DataSource;
 
                 // A focused row handle outside the list, such as a negative group or new-item
                 // handle, is not validated.
-                if (view.FocusedRowHandle < 0 || view.FocusedRowHandle >= tPLL.Count)
+                if (view.FocusedRowHandle < 0 || view.FocusedRowHandle >= displayedPeakPropertyList.Count)
                 {
                     return;
                 }
