@@ -7,7 +7,7 @@ namespace ProTitration.Tests
 	public class StartTests
 	{
 		[Fact]
-		public void J01_MainForm_FindsTheBoard_WritesAndReadsBack_LocalInstrumentDevices()
+		public void MainForm_FindsTheBoard_WritesAndReadsBack_LocalInstrumentDevices()
 		{
 			using (var folder = new TestFolder())
 			{

@@ -15,7 +15,7 @@ using Xunit;
 
 namespace ProTitration.Tests
 {
-	/// <summary>The main window's 系統 menu (J02-J06), clicked in MainForm's menu; dialogs are answered as a user would.</summary>
+	/// <summary>The main window's 系統 menu, clicked in MainForm's menu; dialogs are answered as a user would.</summary>
 	public class SystemMenuTests
 	{
 		const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
@@ -115,7 +115,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J02_ConfigureDevices_RefusesPositionZero_SetsDelayAndGains_OkSavesWhatTheNextStartReads()
+		public void ConfigureDevices_RefusesPositionZero_SetsDelayAndGains_OkSavesWhatTheNextStartReads()
 		{
 			using (var folder = new TestFolder())
 			{
@@ -164,7 +164,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J03_CalibrationDialog_CalibratesFlowAndElectrode_OkKeepsTheValues()
+		public void CalibrationDialog_CalibratesFlowAndElectrode_OkKeepsTheValues()
 		{
 			using (new TestFolder())
 			{
@@ -210,7 +210,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J04_Purge_RunsMotor0AtFullSpeed_UntilClickedAgain_ThenAllIdle()
+		public void Purge_RunsMotor0AtFullSpeed_UntilClickedAgain_ThenAllIdle()
 		{
 			using (new TestFolder())
 			{
@@ -231,7 +231,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J05_Flush_RinsesUntilClickedAgain_ThenAllIdle()
+		public void Flush_RinsesUntilClickedAgain_ThenAllIdle()
 		{
 			using (new TestFolder())
 			{
@@ -249,7 +249,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J06_MeasurePH_ShowsEveryChannelsPH_InTheStatusBar_UntilClickedAgain()
+		public void MeasurePH_ShowsEveryChannelsPH_InTheStatusBar_UntilClickedAgain()
 		{
 			using (new TestFolder())
 			{
