@@ -619,7 +619,7 @@ namespace ProTitration
 					if (MessageBox.Show("要下降滴定及攪拌器:", "請確認", MessageBoxButtons.YesNo) == DialogResult.Yes)
 					{
 
-						mp401.dOutStates[1] = 1;
+						mp401.dOutStates[(int)DeviceConstant.DeviceChannel1D_MP401.Ch1] = (int)DeviceConstant.DioDevice_DOUT_State.LOW;
 						MP401.MP401_DO(mp401.hDevice, mp401.GetDoutState_Port(mp401.dOutStates));
 						//提示請確認電極及攪拌器位置
 						ProgressingForm progressingForm = new ProgressingForm();
@@ -646,11 +646,11 @@ namespace ProTitration
 					}
 					if (MessageBox.Show("要攪拌:", "請確認", MessageBoxButtons.YesNo) == DialogResult.Yes)
 					{
-						mp401.dOutStates[2] = 1;
+						mp401.dOutStates[(int)DeviceConstant.DeviceChannel1D_MP401.Ch2] = (int)DeviceConstant.DioDevice_DOUT_State.LOW;
 						MP401.MP401_DO(mp401.hDevice, mp401.GetDoutState_Port(mp401.dOutStates));
 					}
 
-					mp401.dOutStates[0] = 0;
+					mp401.dOutStates[(int)DeviceConstant.DeviceChannel1D_MP401.Ch0] = (int)DeviceConstant.DioDevice_DOUT_State.HIGH;
 					MP401.MP401_DO(mp401.hDevice, mp401.GetDoutState_Port(mp401.dOutStates));
 					MP401.DA_Volt(mp401, mp401.hDevice, 0, 100);
 				}
@@ -664,9 +664,9 @@ namespace ProTitration
 				{
 					MP401 mp401 = (MP401)this.deviceList[i];
 					MP401.DA_Volt(mp401, mp401.hDevice, 0, 0);
-					mp401.dOutStates[0] = 1;
-					mp401.dOutStates[1] = 0;
-					mp401.dOutStates[2] = 0;
+					mp401.dOutStates[(int)DeviceConstant.DeviceChannel1D_MP401.Ch0] = (int)DeviceConstant.DioDevice_DOUT_State.LOW;
+					mp401.dOutStates[(int)DeviceConstant.DeviceChannel1D_MP401.Ch1] = (int)DeviceConstant.DioDevice_DOUT_State.HIGH;
+					mp401.dOutStates[(int)DeviceConstant.DeviceChannel1D_MP401.Ch2] = (int)DeviceConstant.DioDevice_DOUT_State.HIGH;
 				
 					MP401.MP401_DO(mp401.hDevice, mp401.GetDoutState_Port(mp401.dOutStates));
 				}
@@ -735,7 +735,7 @@ namespace ProTitration
 					if (MessageBox.Show("要下降滴定及攪拌器:", "請確認", MessageBoxButtons.YesNo) == DialogResult.Yes)
 					{
 
-						mp401.dOutStates[1] = 1;
+						mp401.dOutStates[(int)DeviceConstant.DeviceChannel1D_MP401.Ch1] = (int)DeviceConstant.DioDevice_DOUT_State.LOW;
 						MP401.MP401_DO(mp401.hDevice, mp401.GetDoutState_Port(mp401.dOutStates));
 						//提示請確認電極及攪拌器位置
 						ProgressingForm progressingForm = new ProgressingForm();
@@ -760,11 +760,11 @@ namespace ProTitration
 					}
 					if (MessageBox.Show("要攪拌:", "請確認", MessageBoxButtons.YesNo) == DialogResult.Yes)
 					{
-						mp401.dOutStates[2] = 1;
+						mp401.dOutStates[(int)DeviceConstant.DeviceChannel1D_MP401.Ch2] = (int)DeviceConstant.DioDevice_DOUT_State.LOW;
 						MP401.MP401_DO(mp401.hDevice, mp401.GetDoutState_Port(mp401.dOutStates));
 					}
 
-					mp401.dOutStates[3] = 1;
+					mp401.dOutStates[(int)DeviceConstant.DeviceChannel1D_MP401.Ch3] = (int)DeviceConstant.DioDevice_DOUT_State.LOW;
 					MP401.MP401_DO(mp401.hDevice, mp401.GetDoutState_Port(mp401.dOutStates));
 				}
 			}
@@ -777,9 +777,9 @@ namespace ProTitration
 				{
 					MP401 mp401 = (MP401)this.deviceList[i];
 					MP401.DA_Volt(mp401, mp401.hDevice, 0, 0);
-					mp401.dOutStates[1] = 0;
-					mp401.dOutStates[2] = 0;
-					mp401.dOutStates[3] = 0;
+					mp401.dOutStates[(int)DeviceConstant.DeviceChannel1D_MP401.Ch1] = (int)DeviceConstant.DioDevice_DOUT_State.HIGH;
+					mp401.dOutStates[(int)DeviceConstant.DeviceChannel1D_MP401.Ch2] = (int)DeviceConstant.DioDevice_DOUT_State.HIGH;
+					mp401.dOutStates[(int)DeviceConstant.DeviceChannel1D_MP401.Ch3] = (int)DeviceConstant.DioDevice_DOUT_State.HIGH;
 
 					MP401.MP401_DO(mp401.hDevice, mp401.GetDoutState_Port(mp401.dOutStates));
 				}
@@ -831,7 +831,7 @@ namespace ProTitration
 			if (MessageBox.Show("要下降滴定及攪拌器:", "請確認", MessageBoxButtons.YesNo) == DialogResult.Yes)
 			{               
 				MP401 mp401 = (MP401)this.deviceList[0];
-				mp401.dOutStates[1] = 1;
+				mp401.dOutStates[(int)DeviceConstant.DeviceChannel1D_MP401.Ch1] = (int)DeviceConstant.DioDevice_DOUT_State.LOW;
 				MP401.MP401_DO(mp401.hDevice, mp401.GetDoutState_Port(mp401.dOutStates));
 				//提示請確認電極及攪拌器位置
 				ProgressingForm progressingForm = new ProgressingForm();
@@ -857,7 +857,7 @@ namespace ProTitration
 			if (MessageBox.Show("要攪拌:", "請確認", MessageBoxButtons.YesNo) == DialogResult.Yes)
 			{
 				MP401 mp401 = (MP401)this.deviceList[0];
-				mp401.dOutStates[2] = 1;
+				mp401.dOutStates[(int)DeviceConstant.DeviceChannel1D_MP401.Ch2] = (int)DeviceConstant.DioDevice_DOUT_State.LOW;
 				MP401.MP401_DO(mp401.hDevice, mp401.GetDoutState_Port(mp401.dOutStates));
 			}
             //
@@ -902,9 +902,9 @@ namespace ProTitration
 				{
 					MP401 mp401 = (MP401)this.deviceList[i];
 					MP401.DA_Volt(mp401, mp401.hDevice, 0, 0);
-					mp401.dOutStates[1] = 0;
-					mp401.dOutStates[2] = 0;
-					mp401.dOutStates[3] = 0;
+					mp401.dOutStates[(int)DeviceConstant.DeviceChannel1D_MP401.Ch1] = (int)DeviceConstant.DioDevice_DOUT_State.HIGH;
+					mp401.dOutStates[(int)DeviceConstant.DeviceChannel1D_MP401.Ch2] = (int)DeviceConstant.DioDevice_DOUT_State.HIGH;
+					mp401.dOutStates[(int)DeviceConstant.DeviceChannel1D_MP401.Ch3] = (int)DeviceConstant.DioDevice_DOUT_State.HIGH;
 
 					MP401.MP401_DO(mp401.hDevice, mp401.GetDoutState_Port(mp401.dOutStates));
 				}
