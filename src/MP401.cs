@@ -72,7 +72,7 @@ namespace ProTitration
 			if (result != 0) { MP401_CloseDevice(hDevice_temp); return false; }
 			MP401_CAL(hDevice_temp);
 			result = -1;
-			for (int ijkm = 0; ijkm < 20; ijkm++)
+			for (int tries = 0; tries < 20; tries++)
 			{
 				result = MP401_CALPOLL(hDevice_temp);
 				System.Threading.Thread.Sleep(100);
@@ -105,22 +105,22 @@ namespace ProTitration
 			this.samplingRateList = new RemotableFloatList(this);
 			// Each of the 6 channels takes its stored sampling rate, or 80 when the stored list is
 			// shorter.
-			for (int ijk = 0; ijk < this.availableChannels; ijk++)
+			for (int channel = 0; channel < this.availableChannels; channel++)
 			{
-				if (ijk < used_Device.samplingRateList.Count)
-					this.samplingRateList.Add(new RemotableFloat(this.samplingRateList, used_Device.samplingRateList[ijk].floatValue));
+				if (channel < used_Device.samplingRateList.Count)
+					this.samplingRateList.Add(new RemotableFloat(this.samplingRateList, used_Device.samplingRateList[channel].floatValue));
 				else this.samplingRateList.Add(new RemotableFloat(this.samplingRateList, 80.0f));
 			}
 			this.gainList = new RemotableFloatList(this);
 			// Gain falls back to 1 for channels missing from the stored list.
-			for (int ijk = 0; ijk < this.availableChannels; ijk++)
+			for (int channel = 0; channel < this.availableChannels; channel++)
 			{
-				if (ijk < used_Device.gainList.Count)
-					this.gainList.Add(new RemotableFloat(this.gainList, used_Device.gainList[ijk].floatValue));
+				if (channel < used_Device.gainList.Count)
+					this.gainList.Add(new RemotableFloat(this.gainList, used_Device.gainList[channel].floatValue));
 				else this.gainList.Add(new RemotableFloat(this.gainList, 1.0f));
 			}
 			// One raw buffer is added per channel, so the buffer index matches the channel index.
-			for (int ijk = 0; ijk < this.availableChannels; ijk++) this.rawDataBufferList.Add(new RawDataBuffer(this.rawDataBufferList));
+			for (int channel = 0; channel < this.availableChannels; channel++) this.rawDataBufferList.Add(new RawDataBuffer(this.rawDataBufferList));
 
 			TryToConnect();
 		}
@@ -153,7 +153,7 @@ namespace ProTitration
 			int nResult = -1;
 			// Calibration is polled up to 20 times at 100 ms each, about 2 s. A board that never
 			// reports 0 is treated as absent.
-			for (int ijkmeasuringPeriod = 0; ijkmeasuringPeriod < 20; ijkmeasuringPeriod++)
+			for (int tries = 0; tries < 20; tries++)
 			{
 				nResult = MP401_CALPOLL(this.hDevice);
 				System.Threading.Thread.Sleep(100);
@@ -293,8 +293,8 @@ namespace ProTitration
 		{
 			int[] state = new int[this.AvailableChannels_DI];
 			int readData = MP401_DI(hDevice);
-			for (int jk = 0; jk < this.AvailableChannels_DI; jk++)
-				state[jk] = GetDinState(readData, jk);
+			for (int channel = 0; channel < this.AvailableChannels_DI; channel++)
+				state[channel] = GetDinState(readData, channel);
 			return state;
 		}
 		public bool DO(int channelIndexIn_Device, enum_DOState dOState)
