@@ -354,8 +354,7 @@ namespace ProTitration
         static public string[] GetSupportedDeviceNames()
         {
             // Includes "None", so the returned names are not all connectable device types.
-            string[] deviceNames = Enum.GetNames(typeof(enum_DeviceType));
-            return deviceNames;
+            return Enum.GetNames(typeof(enum_DeviceType));
         }
 
         //Device Type
@@ -488,10 +487,9 @@ namespace ProTitration
         /// </summary>
         public static int GetDinState(int dinStates, int dinPosition)
         {
-            int pow = 1;
             // An int shift only uses the low five bits of the count, so positions of 32 or more
             // wrap around.
-            pow = pow << dinPosition;
+            int pow = 1 << dinPosition;
             if ((dinStates & pow) == pow)
                 return 1;
             return 0;
@@ -675,8 +673,7 @@ namespace ProTitration
         {
             // A successful probe closes its handle, so this must not be used on an interface this
             // process already holds open.
-            int hDevice = -1;
-            hDevice = MP9401_OpenDevice(pCInterfacePos);
+            int hDevice = MP9401_OpenDevice(pCInterfacePos);
             if (hDevice == -1)
                 return false;
             else
@@ -859,8 +856,7 @@ namespace ProTitration
 
         public static string[] GetDeviceTaskNames()
         {
-            string[] taskNames = Enum.GetNames(typeof(MP9401.enum_DeviceTaskNames));
-            return taskNames;
+            return Enum.GetNames(typeof(MP9401.enum_DeviceTaskNames));
         }
 
         public override bool IsDeviceValid()
@@ -943,8 +939,7 @@ namespace ProTitration
 
         public int GetDI_PortState()
         {
-            int dinStates = MP9401_DI(hDevice);
-            return dinStates;
+            return MP9401_DI(hDevice);
         }
 
         public void DisConnect()

@@ -60,8 +60,7 @@ namespace ProTitration
 		/// </summary>
 		public static bool ExistanceAndAvailable(int pCInterfacePos)
 		{
-			int hDevice_temp = -1;
-			hDevice_temp = MP401_OpenDevice(pCInterfacePos);
+			int hDevice_temp = MP401_OpenDevice(pCInterfacePos);
 			if (hDevice_temp == -1) return false;
 			// modle is a buffer that the call fills with the board's model string.
 			System.Text.StringBuilder modle = new System.Text.StringBuilder(256);
@@ -202,8 +201,7 @@ namespace ProTitration
 
 		public static string[] GetDeviceTaskNames()
 		{
-			string[] enum_DeviceTaskNames_names = Enum.GetNames(typeof(enum_DeviceTaskNames));
-			return enum_DeviceTaskNames_names;
+			return Enum.GetNames(typeof(enum_DeviceTaskNames));
 		}
 
 		public override bool IsDeviceValid()
@@ -309,8 +307,7 @@ namespace ProTitration
 		}
 		public int GetDI_PortState()
 		{
-			int readData = MP401_DI(hDevice);
-			return readData;
+			return MP401_DI(hDevice);
 		}
 		public void DisConnect()
 		{

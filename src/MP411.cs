@@ -76,8 +76,7 @@ namespace ProTitration
 		/// </summary>
 		public static bool ExistanceAndAvailable(int pCInterfacePos)
 		{
-			int localHDevice=-1;
-			localHDevice = MP411_OpenDevice(pCInterfacePos);
+			int localHDevice = MP411_OpenDevice(pCInterfacePos);
 			if (localHDevice==-1)
 			{
 				return false;
@@ -252,8 +251,7 @@ namespace ProTitration
   
 		public static String[] GetDeviceTaskNames()
 		{ 
-			String[] Names= Enum.GetNames(typeof(enum_DeviceTaskNames));
-			return Names; 
+			return Enum.GetNames(typeof(enum_DeviceTaskNames));
 		}
 
 		public override bool IsDeviceValid()
@@ -276,8 +274,7 @@ namespace ProTitration
 			// 15000 gives 5000, which becomes DA code 2047 below.
 			localDAArg=voltage_Setting/(maxVoltage-minVoltage)*(maxControlVoltage*1000);//for proper Voltage data setting
 			//DA 10000 is 10V
-			int localDAData=(int)((localDAArg)/10000.0*4095);
-			return localDAData;
+			return (int)((localDAArg)/10000.0*4095);
 		}
 			
 		public float Calc_CE_CurrentFrom_DAVoltageData(int voltageData)
@@ -289,8 +286,7 @@ namespace ProTitration
 			localDAArg=voltageData*10000f/4095;
 			//0 ~ maxControlVoltage
 			//minCurrent~maxCurrent
-			float CE_Current=localDAArg/(maxControlVoltage*1000)*(maxCurrent-minCurrent)+minCurrent;
-			return CE_Current;
+			return localDAArg/(maxControlVoltage*1000)*(maxCurrent-minCurrent)+minCurrent;
 		}
 		public int CalcDAData(int channel, float voltage_Setting)
 		{
@@ -762,8 +758,7 @@ namespace ProTitration
 
 		public int GetDI_PortState()
 		{
-			int localDiPortState=MP411_DI(hDevice);
-			return localDiPortState;
+			return MP411_DI(hDevice);
 		}
 
 		public void DisConnect()
