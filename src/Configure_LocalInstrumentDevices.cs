@@ -507,7 +507,7 @@ namespace ProTitration
 				return;
 			}
 			
-			DevExpress.XtraGrid.Views.Grid.GridView 	view	=	(DevExpress.XtraGrid.Views.Grid.GridView) gridView_DeviceList;
+			DevExpress.XtraGrid.Views.Grid.GridView 	view	=	gridView_DeviceList;
 			Used_Device 				device  = 	(Used_Device) view.GetRow(view.FocusedRowHandle);
 			used_DeviceList.Remove(device);
 			gridControl_DeviceList.RefreshDataSource();

@@ -180,7 +180,7 @@ namespace ProTitration
         public int availableChannels_DO = 3;
 
         public enum_DeviceType deviceType = enum_DeviceType.MP9401;
-        public object subType = (object)0; // 2009/09/01
+        public object subType = 0; // 2009/09/01
         public enum_PCPortType pCPortType = enum_PCPortType.USB;
         public int pCInterfacePos = 0; // the resourced No in one interface (for example, 1st MP9401 is mounted to USB) --> SelectedMP9401-1.
         /// <summary>

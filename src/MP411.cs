@@ -353,7 +353,7 @@ namespace ProTitration
 			{
 				if(channelIndexIn_Device==0)
 				{
-					return (float)latest_User_CE_VoltageSetting;
+					return latest_User_CE_VoltageSetting;
 				}
 				else if(channelIndexIn_Device==1)
 				{
@@ -386,7 +386,7 @@ namespace ProTitration
 				(MP411.enum_SubType)this.subType==MP411.enum_SubType.CE_Control_30KV)
 			{
 				// CE subtypes fill only slots 0 and 1, so any further slots stay 0.
-				ad_volts[0] = (float)latest_User_CE_VoltageSetting;
+				ad_volts[0] = latest_User_CE_VoltageSetting;
 				ad_volts[1] = Calc_CE_CurrentFrom_DAVoltageData(adData[1]);
 			}
 			else if((MP411.enum_SubType)this.subType==MP411.enum_SubType.ch8_5V ||
@@ -576,9 +576,9 @@ namespace ProTitration
 			obAr_GetAD[0]=indexOfRawDetectorPointInDevice; //ref Int32 indexOfRawDetectorPointInDevice
 			obAr_GetAD[3]=indexLatestUpdated_Response_Previous;
 			object[] localResponseAr= new object[responseAr.Length];
-			obAr_GetAD[1]=(float[])responseAr; // out float[] responseAr
+			obAr_GetAD[1]=responseAr; // out float[] responseAr
 			object[] localResponseDateTimeAr= new object[responseDateTimeAr.Length];
-			obAr_GetAD[2]=(DateTime[])responseDateTimeAr; // out DateTime[] responseDateTimeAr
+			obAr_GetAD[2]=responseDateTimeAr; // out DateTime[] responseDateTimeAr
 			
 			return obAr_GetAD;
 		}
