@@ -575,9 +575,7 @@ namespace ProTitration
 			object[] obAr_GetAD = new object[4];
 			obAr_GetAD[0]=indexOfRawDetectorPointInDevice; //ref Int32 indexOfRawDetectorPointInDevice
 			obAr_GetAD[3]=indexLatestUpdated_Response_Previous;
-			object[] localResponseAr= new object[responseAr.Length];
 			obAr_GetAD[1]=responseAr; // out float[] responseAr
-			object[] localResponseDateTimeAr= new object[responseDateTimeAr.Length];
 			obAr_GetAD[2]=responseDateTimeAr; // out DateTime[] responseDateTimeAr
 			
 			return obAr_GetAD;
