@@ -680,18 +680,18 @@ namespace ProTitration
 
 						}
 
-						int in8dentifiedNewPeakCount=0;
+						int changedDiCount=0;
 						// Only the presence of a changed flag matters, so the scan stops at the
 						// first hit from the newest end and the count is at most 1.
 						for(int i=isChangedDiArList.Count-1; i>=0; i--)
 						{
 							if((int)isChangedDiArList[i]==1)
 							{
-								in8dentifiedNewPeakCount++;
+								changedDiCount++;
 								break;
 							}
 						}
-						if(in8dentifiedNewPeakCount>0)
+						if(changedDiCount>0)
 						{
 							break;
 						}
@@ -722,10 +722,10 @@ namespace ProTitration
 		public override int[] GetDI_Port()
 		{
 			int[] diStates=new int[AvailableChannels_DI];
-			int m_dinsRet = MP411_DI(this.hDevice);
+			int diPortState = MP411_DI(this.hDevice);
 			for(int i=0; i<AvailableChannels_DI; i++)
 			{
-				diStates[i] = Device.GetDinState(m_dinsRet, i);
+				diStates[i] = Device.GetDinState(diPortState, i);
 			}
 			return diStates;
 		}
