@@ -770,22 +770,22 @@ namespace ProTitration
         public DevExpress.XtraEditors.Repository.RepositoryItemComboBox Get_repositoryItemComboBox_BeginMoterSpeed()
         {
             MainForm mainForm = ( MainForm )this.Get_ParentObject( "MainForm" );
-            DevExpress.XtraEditors.Repository.RepositoryItemComboBox repositoryItemComboBox_Usage = new DevExpress.XtraEditors.Repository.RepositoryItemComboBox();
-            repositoryItemComboBox_Usage.AutoHeight = false;
-            repositoryItemComboBox_Usage.Name = "repositoryItemComboBox_Usage";
+            DevExpress.XtraEditors.Repository.RepositoryItemComboBox repositoryItemComboBox_BeginMoterSpeed = new DevExpress.XtraEditors.Repository.RepositoryItemComboBox();
+            repositoryItemComboBox_BeginMoterSpeed.AutoHeight = false;
+            repositoryItemComboBox_BeginMoterSpeed.Name = "repositoryItemComboBox_Usage";
 
 
             if ( this.expectedDeviceType == Device.enum_DeviceType.MP401 )
             {
-                repositoryItemComboBox_Usage.Items.Add( 1 );
-                repositoryItemComboBox_Usage.Items.Add( 5 );
-                repositoryItemComboBox_Usage.Items.Add( 10 );
-                repositoryItemComboBox_Usage.Items.Add( 50 );
-                repositoryItemComboBox_Usage.Items.Add( 100 );
+                repositoryItemComboBox_BeginMoterSpeed.Items.Add( 1 );
+                repositoryItemComboBox_BeginMoterSpeed.Items.Add( 5 );
+                repositoryItemComboBox_BeginMoterSpeed.Items.Add( 10 );
+                repositoryItemComboBox_BeginMoterSpeed.Items.Add( 50 );
+                repositoryItemComboBox_BeginMoterSpeed.Items.Add( 100 );
 
             }
 
-            return repositoryItemComboBox_Usage;
+            return repositoryItemComboBox_BeginMoterSpeed;
 
         }
 
