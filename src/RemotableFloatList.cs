@@ -31,9 +31,9 @@ namespace ProTitration {
 			Clear();
 			
 			for(int ii = 0; ii < remotableFloatList.Count; ii++) {
-				RemotableFloat rodp = new RemotableFloat(this);
-				rodp.CopyFrom(remotableFloatList[ii]);
-				Add(rodp);
+				RemotableFloat remotableFloat = new RemotableFloat(this);
+				remotableFloat.CopyFrom(remotableFloatList[ii]);
+				Add(remotableFloat);
 			}
 		}
 		
