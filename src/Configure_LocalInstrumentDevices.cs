@@ -521,7 +521,7 @@ namespace ProTitration
 			editor.TextChanged               += new System.EventHandler(this.gridView_DeviceList_editor_TextChanged);
 			editor.EditValueChanged			+=	editor_EditValueChanged;
 			if (editor.GetType().Name == "ComboBoxEdit") {
-				((DevExpress.XtraEditors.ComboBoxEdit) editor).SelectedIndexChanged +=	this.Configure_LocalInstrumentDevices_SelectedIndexChanged;
+				((DevExpress.XtraEditors.ComboBoxEdit) editor).SelectedIndexChanged +=	this.editor_SelectedIndexChanged;
 			}
 			#endregion
 		}
@@ -541,7 +541,7 @@ namespace ProTitration
 			gridView_DeviceList.ValidateEditor(); 
 		}
 
-		void  Configure_LocalInstrumentDevices_SelectedIndexChanged(object sender, EventArgs e)  {
+		void  editor_SelectedIndexChanged(object sender, EventArgs e)  {
 			gridView_DeviceList.ValidateEditor(); 
 		}
 
