@@ -5,7 +5,7 @@ namespace ProTitration
     /// <summary>
     /// As this Class might change its status by caller by caller (you know MarshalByRefObject), we need to make process to instantiate this object
     /// separately. i.e) See PeakListTimedChecker()/DeviceMonitor Window/ DetectorWindow
-    /// Considering this, dOExecutionCall class is designed.
+    /// Considering this, DOHandler class is designed.
     /// </summary>
     [Serializable]
     public class DOHandler : MarshalByRefObject
