@@ -34,7 +34,7 @@ namespace ProTitration
 
 		public Sequence curSequence = null;
 		public SampleRunList curSampleRunList = null;
-		private string ongralText = null;
+		private string originalText = null;
 		private System.ComponentModel.Container components = null;
 		private DevExpress.XtraBars.BarDockControl barDockControlTop;
 		private DevExpress.XtraBars.BarDockControl barDockControlBottom;
@@ -505,11 +505,11 @@ namespace ProTitration
 				this.memberModified = value;
 				if(this.memberModified == true)
 				{
-					this.Text = this.ongralText + "*";
+					this.Text = this.originalText + "*";
 				}
 				else
 				{
-					this.Text = this.ongralText;
+					this.Text = this.originalText;
 				}
 			}
 		}
@@ -579,7 +579,7 @@ namespace ProTitration
 			this.gridControl_Sequence.RefreshDataSource();
 
 			this.Text = "ProTitration - " + folderSelected;
-			this.ongralText = this.Text;
+			this.originalText = this.Text;
 			this.Status_barStaticItem.Caption = "準備";
 			this.progressbarControl_barEditItem.EditValue = 0;
 			return true;
@@ -1155,7 +1155,7 @@ namespace ProTitration
 
 			string fileName = folderSelected + "\\sequence_structure.bin";
 			this.Text = "ProTitration : " + folderSelected;
-			this.ongralText = this.Text;
+			this.originalText = this.Text;
 			this.Status_barStaticItem.Caption = "載入中.....";
 			this.Update();
 			Stream stream;
@@ -1274,7 +1274,7 @@ namespace ProTitration
 			this.curSequence.Serialize();
 
 			this.Text = "ProTitration - " + folderSelected;
-			this.ongralText = this.Text;
+			this.originalText = this.Text;
 
 			this.Status_barStaticItem.Caption = "準備";
 			this.progressbarControl_barEditItem.EditValue = 0;

@@ -142,7 +142,7 @@ namespace ProTitration
         public DetectorCurve_UserControl detectorCurve_UC = null;
         public TitrationData_UserControl titrationData_UC = null;
 
-        private string ongralText = null;
+        private string originalText = null;
 
         /// <summary> 
         /// Required designer variable.
@@ -159,11 +159,11 @@ namespace ProTitration
                 memberModified = value;
                 if (memberModified)
                 {
-                    this.Text = ongralText + "*";
+                    this.Text = originalText + "*";
                     sequenceForm.curSequence.MemberModified = true ; 
                 }
                 else
-                    this.Text = ongralText;
+                    this.Text = originalText;
             }
         }
         public bool MemberModified_InIndependentFiles
@@ -643,7 +643,7 @@ namespace ProTitration
             this.SimplePrint.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.detectorCurve_UC.SimplePrint_ItemClick);
             dm.EndInit();
             this.Text = "SampleRun - " + Path.GetFileName(sampleRun.fileName);
-            ongralText = this.Text;
+            originalText = this.Text;
 
             if (sampleRun.parent != null)
                 SaveFile.Visibility = BarItemVisibility.Never; 
