@@ -687,7 +687,7 @@ namespace ProTitration
 			this.WindowState = FormWindowState.Maximized;
 		}
 
-		public float Fatio_AllColumn
+		public float Ratio_AllColumn
 		{
 			get{return ratio_SampleName + ratio_RunTime_Sample + ratio_OpenSampleRun + ratio_SampleRumINF + ratio_SampleRum_Image;} 
 		}
@@ -729,7 +729,7 @@ namespace ProTitration
 			column.MinWidth = 10;
 			column.Caption = "樣品名稱";
 			band.Columns.Add(column);
-			column.Width = (int)(this.gridControl_Sequence.Size.Width * this.ratio_SampleName * this.Fatio_AllColumn);
+			column.Width = (int)(this.gridControl_Sequence.Size.Width * this.ratio_SampleName * this.Ratio_AllColumn);
 			band.MinWidth += column.Width;
 
 			column = new BandedGridColumn();
@@ -738,7 +738,7 @@ namespace ProTitration
 			column.MinWidth = 10;
 			column.Caption = "滴定體積上限";
 			band.Columns.Add(column);
-			column.Width = (int)(this.gridControl_Sequence.Size.Width * this.ratio_RunTime_Sample* this.Fatio_AllColumn);
+			column.Width = (int)(this.gridControl_Sequence.Size.Width * this.ratio_RunTime_Sample* this.Ratio_AllColumn);
 			band.MinWidth += column.Width;
 
 			column = new BandedGridColumn();
@@ -748,7 +748,7 @@ namespace ProTitration
 			column.Caption = "樣品測試資訊";
 			column.Options  = column.Options | ColumnOptions.ReadOnly;
 			band.Columns.Add(column);
-			column.Width = (int)(this.gridControl_Sequence.Size.Width * this.ratio_SampleRumINF * this.Fatio_AllColumn);
+			column.Width = (int)(this.gridControl_Sequence.Size.Width * this.ratio_SampleRumINF * this.Ratio_AllColumn);
 			band.MinWidth += column.Width;
 
 			column = new BandedGridColumn();
@@ -758,7 +758,7 @@ namespace ProTitration
 			column.Caption = "縮圖";
 			column.Options  = column.Options | ColumnOptions.ReadOnly;
 			band.Columns.Add(column);
-			column.Width = (int)(this.gridControl_Sequence.Size.Width * this.ratio_SampleRum_Image* this.Fatio_AllColumn);
+			column.Width = (int)(this.gridControl_Sequence.Size.Width * this.ratio_SampleRum_Image* this.Ratio_AllColumn);
 			band.MinWidth += column.Width;
 
 
@@ -769,7 +769,7 @@ namespace ProTitration
 			column.Caption = "開啟";
 			column.Options  = column.Options | ColumnOptions.ReadOnly;
 			band.Columns.Add(column);
-			column.Width = (int)(this.gridControl_Sequence.Size.Width * this.ratio_OpenSampleRun * this.Fatio_AllColumn);
+			column.Width = (int)(this.gridControl_Sequence.Size.Width * this.ratio_OpenSampleRun * this.Ratio_AllColumn);
 			band.MinWidth += column.Width;
 
 			band.Width = band.MinWidth;
