@@ -167,8 +167,8 @@ public class Sample : MBRObj
 
             // The window is opened on the UI thread; the loop waits for the invoke to complete and
             // then for the form to signal that it has loaded.
-            IAsyncResult iar_1 = seqForm.BeginInvoke(seqForm.openOrCloseSampleRunForm_Delegate, new Object[] {runningSampleRun, true});
-            iar_1.AsyncWaitHandle.WaitOne();
+            IAsyncResult openFormResult = seqForm.BeginInvoke(seqForm.openOrCloseSampleRunForm_Delegate, new Object[] {runningSampleRun, true});
+            openFormResult.AsyncWaitHandle.WaitOne();
             runningSampleRun.loaded_sampleRunForm.WaitOne();
             
             
