@@ -83,9 +83,9 @@ public class SampleList : CC_CollectionBase, IXtraListNotify
     protected override void OnInsertComplete(int index, Object value)
     {
         base.OnInsertComplete(index, value);
-		Sample myInt = value as Sample;
-		if(myInt != null)
-			myInt.OwnerList = this;
+		Sample sample = value as Sample;
+		if(sample != null)
+			sample.OwnerList = this;
         OnRecordChanged(new ListChangedEventArgs(ListChangedType.ItemAdded, index));
         MemberModified = true;
     }
@@ -105,18 +105,18 @@ public class SampleList : CC_CollectionBase, IXtraListNotify
             ListChanged(this, e);
     }
 
-    public int Add(Sample timedIntValue)
+    public int Add(Sample sample)
     {
         MemberModified = true;
-        return List.Add(timedIntValue);
+        return List.Add(sample);
     }
-    public bool Contains(Sample timedIntValue)
+    public bool Contains(Sample sample)
     {
-        return List.Contains(timedIntValue);
+        return List.Contains(sample);
     }
-    public void Remove(Sample timedIntValue)
+    public void Remove(Sample sample)
     {
-        List.Remove(timedIntValue);
+        List.Remove(sample);
         MemberModified = true;
     }
     public void Clear()
@@ -124,9 +124,9 @@ public class SampleList : CC_CollectionBase, IXtraListNotify
         List.Clear();
         MemberModified = true;
     }
-    public void Insert(int index, Sample timedIntValue)
+    public void Insert(int index, Sample sample)
     {
-        List.Insert(index, timedIntValue);
+        List.Insert(index, sample);
         MemberModified = true;
     }
     public int IndexOf(Object value)
@@ -141,9 +141,9 @@ public class SampleList : CC_CollectionBase, IXtraListNotify
 	/// <summary>
 	/// Returns null when the sample is last or is not in the list.
 	/// </summary>
-	public Sample NextSample(Sample timedIntValue)
+	public Sample NextSample(Sample sample)
 	{
-		int i = IndexOf(timedIntValue);
+		int i = IndexOf(sample);
         if(i >= 0 && (i+1) < this.Count)
 			return this[i + 1];
         else
@@ -152,9 +152,9 @@ public class SampleList : CC_CollectionBase, IXtraListNotify
 	/// <summary>
 	/// Also returns null when the sample is not in the list, since IndexOf gives -1.
 	/// </summary>
-	public Sample PreviousSample(Sample timedIntValue)
+	public Sample PreviousSample(Sample sample)
 	{
-		int i = IndexOf(timedIntValue);
+		int i = IndexOf(sample);
         if(i-1 >= 0)
 			return this[i - 1];
 		else

@@ -91,21 +91,21 @@ namespace ProTitration
         }
 
 
-        public int Add( Sequence timedIntValue )
+        public int Add( Sequence sequence )
         {
             this.MemberModified = true;
-            return ( List.Add( timedIntValue ) );
+            return ( List.Add( sequence ) );
         }
 
 
-        public bool Contains( Sequence timedIntValue )
+        public bool Contains( Sequence sequence )
         {
-            return List.Contains( timedIntValue );
+            return List.Contains( sequence );
         }
 
-        public void Remove( Sequence timedIntValue )
+        public void Remove( Sequence sequence )
         {
-            List.Remove( timedIntValue );
+            List.Remove( sequence );
             this.MemberModified = true;
         }
 
@@ -114,9 +114,9 @@ namespace ProTitration
             List.Clear();
             this.MemberModified = true;
         }
-        public void Insert( int index, Sequence timedIntValue )
+        public void Insert( int index, Sequence sequence )
         {
-            List.Insert( index, timedIntValue );
+            List.Insert( index, sequence );
             this.MemberModified = true;
         }
         public int IndexOf( object value )
@@ -137,9 +137,9 @@ namespace ProTitration
             }
         }
 
-        public Sequence NextSequence( Sequence timedIntValue )
+        public Sequence NextSequence( Sequence sequence )
         {
-            int indexOf = this.IndexOf( timedIntValue );
+            int indexOf = this.IndexOf( sequence );
 
             if ( ( indexOf >= 0 ) && ( indexOf + 1 < this.Count ) )
             {
@@ -152,9 +152,9 @@ namespace ProTitration
 
         }
 
-        public Sequence PreviousSequence( Sequence timedIntValue )
+        public Sequence PreviousSequence( Sequence sequence )
         {
-            int indexOf = this.IndexOf( timedIntValue );
+            int indexOf = this.IndexOf( sequence );
 
             if ( indexOf - 1 >= 0 )
             {
