@@ -170,11 +170,11 @@ namespace ProTitration
 			SampleRunList ret = new SampleRunList(null);
 			for (int i = 0; i < this.sampleList.Count; ++i)
 			{
-				Sample oTS = this.sampleList[i];
+				Sample sample = this.sampleList[i];
 
-				for (int j = 0; j < oTS.sampleRunList.Count; ++j)
+				for (int j = 0; j < sample.sampleRunList.Count; ++j)
 				{
-					SampleRun sr = oTS.sampleRunList[j];
+					SampleRun sr = sample.sampleRunList[j];
 					ret.Add(sr);
 				}
 			}
@@ -190,21 +190,21 @@ namespace ProTitration
 
 			for (int i = 0; i < this.sampleList.Count; ++i)
 			{
-				Sample oTS = this.sampleList[i];
+				Sample sample = this.sampleList[i];
 
-				for (int j = 0; j < oTS.sampleRunList.Count; ++j)
+				for (int j = 0; j < sample.sampleRunList.Count; ++j)
 				{
-					SampleRun sr = oTS.sampleRunList[j];
+					SampleRun sr = sample.sampleRunList[j];
 
 					sr.CheckToLoadedFormFile();
 
 					for (int k = 0; k < sr.detectorDataList.Count; ++k)
 					{
-						DetectorData ts = sr.detectorDataList[k];
+						DetectorData detectorData = sr.detectorDataList[k];
 						
-						ret.Add(ts);
+						ret.Add(detectorData);
 
-						ts.indexInList_1_Based_SummaryTitrationData = ret.Count; // update
+						detectorData.indexInList_1_Based_SummaryTitrationData = ret.Count; // update
 					}
 
 					sr.CheckToReleaseFromFile();
@@ -321,16 +321,16 @@ namespace ProTitration
 		{
 			for (int i = 0; i < this.sampleList.Count; ++i)
 			{
-				Sample oTS = this.sampleList[i];
+				Sample sample = this.sampleList[i];
 
-				for (int j = 0; j < oTS.sampleRunList.Count; ++j)
+				for (int j = 0; j < sample.sampleRunList.Count; ++j)
 				{
-					SampleRun sr = oTS.sampleRunList[j];
+					SampleRun sr = sample.sampleRunList[j];
 
 					sr.CheckToReleaseFromFile();
 				}
 
-				oTS.sampleRunList.Clear();
+				sample.sampleRunList.Clear();
 			}
 
 			this.sampleList.Clear();
@@ -340,11 +340,11 @@ namespace ProTitration
 		{
 			for (int i = 0; i < this.sampleList.Count; ++i)
 			{
-				Sample oTS = this.sampleList[i];
+				Sample sample = this.sampleList[i];
 
-				for (int j = 0; j < oTS.sampleRunList.Count; ++j)
+				for (int j = 0; j < sample.sampleRunList.Count; ++j)
 				{
-					SampleRun sr = oTS.sampleRunList[j];
+					SampleRun sr = sample.sampleRunList[j];
 
 					sr.CheckToLoadedFormFile();
 
@@ -364,11 +364,11 @@ namespace ProTitration
 		{
 			for (int i = 0; i < this.sampleList.Count; ++i)
 			{
-				Sample oTS = this.sampleList[i];
+				Sample sample = this.sampleList[i];
 
-				for (int j = 0; j < oTS.sampleRunList.Count; ++j)
+				for (int j = 0; j < sample.sampleRunList.Count; ++j)
 				{
-					SampleRun sr = oTS.sampleRunList[j];
+					SampleRun sr = sample.sampleRunList[j];
 
 					sr.CheckToLoadedFormFile();
 					
@@ -389,11 +389,11 @@ namespace ProTitration
 			bool bChanged = false;
 			for (int i = 0; i < this.sampleList.Count; ++i)
 			{
-				Sample oTS = this.sampleList[i];
+				Sample sample = this.sampleList[i];
 
-				for (int j = 0; j < oTS.sampleRunList.Count; ++j)
+				for (int j = 0; j < sample.sampleRunList.Count; ++j)
 				{
-					SampleRun sr = oTS.sampleRunList[j];
+					SampleRun sr = sample.sampleRunList[j];
 
 					if (sr.detectorDataList.CheckToUpdateConfiguredDevices() == true)
 						bChanged = true ;
