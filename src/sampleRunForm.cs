@@ -819,7 +819,7 @@ namespace ProTitration
                 MessageBox.Show(" 正在接收訊號 ");
                 return;
             }
-            DetectorData curDetectorData_s = null;
+            DetectorData selectedDetectorData = null;
             GenericListForMultiSelectionForm genericListForMultiSelectionForm = new GenericListForMultiSelectionForm();
             genericListForMultiSelectionForm.sampleRunForm = this;
             genericListForMultiSelectionForm.usage = GenericListForMultiSelectionForm.enum_Usage.DetectorDataList;
@@ -827,11 +827,11 @@ namespace ProTitration
             if (genericListForMultiSelectionForm.dataSource != null && genericListForMultiSelectionForm.ShowDialog() == DialogResult.OK
                 && genericListForMultiSelectionForm.focusedRowHandle >= 0)
             {
-                curDetectorData_s = curDetectorDataList[genericListForMultiSelectionForm.focusedRowHandle];
+                selectedDetectorData = curDetectorDataList[genericListForMultiSelectionForm.focusedRowHandle];
             }
             else
             {
-                curDetectorData_s = curDetectorDataList[0];
+                selectedDetectorData = curDetectorDataList[0];
             }
 
             OpenFileDialog openFileDialog = new OpenFileDialog();
@@ -841,18 +841,18 @@ namespace ProTitration
             openFileDialog.Title = "Please select a Raw Data Points text file(ASCII file)";
             if (openFileDialog.ShowDialog(this) == DialogResult.OK)
             {
-                for (int index = 0; index < curDetectorData_s.displayedCurveList.Count; index++)
+                for (int index = 0; index < selectedDetectorData.displayedCurveList.Count; index++)
                 {
-                    curDetectorData_s.displayedCurveList[index].haveToFillGraphPathOfPeaks.Set();
+                    selectedDetectorData.displayedCurveList[index].haveToFillGraphPathOfPeaks.Set();
                 }
-                curDetectorData_s.importRawData_FilaPathName = openFileDialog.FileName;
+                selectedDetectorData.importRawData_FilaPathName = openFileDialog.FileName;
                 openFileDialog.Dispose();
-                curDetectorData_s.ImportRawData();
+                selectedDetectorData.ImportRawData();
                 sampleRun.image = null;
                 curDetectorDataList.InitialDisplayedRanges();
-                curDetectorData_s.displayedCurveList.SetAll_haveToFillGraphPathOfPeaks();
+                selectedDetectorData.displayedCurveList.SetAll_haveToFillGraphPathOfPeaks();
                 detectorCurve_UC.detectorCurve_DPB.haveToReArrangeLayOut.Set();
-                curDetectorData_s.detectorDataList.InitialDisplayedRanges();
+                selectedDetectorData.detectorDataList.InitialDisplayedRanges();
                 detectorCurve_UC.detectorCurve_DPB.Refresh();
                 sampleRun.detectorDataList.UpdateEndPoint();
                 titrationData_UC.Update_titrationData();
