@@ -54,12 +54,12 @@ namespace ProTitration
                 object[] args = new object[2] { GetASCIIChar(cellColumnIndex) + (cellRowIndex + 1).ToString(), Type.Missing };
                 // The sheet is accessed by late binding through reflection, so no interop types
                 // are needed at compile time.
-                object cll = objSheet_Late.GetType().InvokeMember("Range", System.Reflection.BindingFlags.GetProperty,
+                object range = objSheet_Late.GetType().InvokeMember("Range", System.Reflection.BindingFlags.GetProperty,
                     null, objSheet_Late, args);
                 args = new object[1] { cellContent};
 
-                cll.GetType().InvokeMember("Value", System.Reflection.BindingFlags.SetProperty,
-                    null, cll, args);
+                range.GetType().InvokeMember("Value", System.Reflection.BindingFlags.SetProperty,
+                    null, range, args);
             }
             catch
             {
