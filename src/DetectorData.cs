@@ -83,7 +83,7 @@ namespace ProTitration
             detectorPointList_AIBf1 = new DetectorPointList(this);
             detectorPointList_AIBf2 = new DetectorPointList(this);
             pRCS = new PRCS(this);
-            peakList = new PeakList((object)this, PeakList.enum_Usage.Generic);
+            peakList = new PeakList(this, PeakList.enum_Usage.Generic);
             displayedCurveList = new DisplayedCurveList(this);
         }
 
@@ -95,7 +95,7 @@ namespace ProTitration
             detectorPointList_AIBf1 = new DetectorPointList(this);
             detectorPointList_AIBf2 = new DetectorPointList(this);
             pRCS = new PRCS(this);
-            peakList = new PeakList((object)this, PeakList.enum_Usage.Generic);
+            peakList = new PeakList(this, PeakList.enum_Usage.Generic);
             displayedCurveList = new DisplayedCurveList(this);
 
             // Axes alternate sides starting on the left. Only the first two curves get a colour
@@ -788,7 +788,7 @@ namespace ProTitration
                         }
                         else
                         {
-                            DetectorPoint detectorPoint = new DetectorPoint((object)detectorPointList, time, value);
+                            DetectorPoint detectorPoint = new DetectorPoint(detectorPointList, time, value);
                             detectorPointList.Add(detectorPoint);
                             timeRead = false;
                         }
@@ -1059,7 +1059,7 @@ namespace ProTitration
                     {
                         // Points here are parented to this object, not to the point list as in
                         // ImportRawData. The list mutex is not taken.
-                        DetectorPoint detectorPoint = new DetectorPoint((object)this, time, value);
+                        DetectorPoint detectorPoint = new DetectorPoint(this, time, value);
                         detectorPointList.Add(detectorPoint);
                         timeRead = false;
                     }
@@ -1885,7 +1885,7 @@ namespace ProTitration
                 {
                     break;
                 }
-                detectorPointList.Add(new DetectorPoint((object)detectorPointList, detectorPointList_AIBf1[0].time, detectorPointList_AIBf1[0].response));
+                detectorPointList.Add(new DetectorPoint(detectorPointList, detectorPointList_AIBf1[0].time, detectorPointList_AIBf1[0].response));
                 detectorPointList_AIBf1.RemoveAt(0);
 
                 // The manual branch also waits for 4 points, so it shares the same start-up delay

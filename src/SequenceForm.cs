@@ -922,7 +922,7 @@ namespace ProTitration
 				string str = System.Convert.ToString(e.Value);
 				for(int i=0; i<this.curSequence.sampleList.Count; i++)
 				{
-					Sample sample = (Sample)this.curSequence.sampleList[i];
+					Sample sample = this.curSequence.sampleList[i];
 					if( str == sample.Name)
 					{
 						e.ErrorText = " 已有相同之名稱 ";
@@ -947,7 +947,7 @@ namespace ProTitration
 
 				if( hitInfo.Column.FieldName == "OpenSampleRun")
 				{
-					this.BeginInvoke(this.openOrCloseSampleRunForm_Delegate, new object[] {(SampleRun)this.curSampleRunList[hitInfo.RowHandle], true});
+					this.BeginInvoke(this.openOrCloseSampleRunForm_Delegate, new object[] {this.curSampleRunList[hitInfo.RowHandle], true});
 					return;
 				}
 				return;
@@ -1302,7 +1302,7 @@ namespace ProTitration
 			{
 				for( int j=0; j<this.curSequence.sampleList.Count; j++)
 				{
-					Sample nextInListSample = (Sample)this.curSequence.sampleList[j];
+					Sample nextInListSample = this.curSequence.sampleList[j];
 					if(newSample.Name == nextInListSample.Name)
 					{
 						i++;
@@ -1339,7 +1339,7 @@ namespace ProTitration
 			bool isAnyFormOpened = false;
 			for( int j=0; j<selectedSample.sampleRunList.Count; j++)
 			{
-				SampleRun sampleRun = (SampleRun)selectedSample.sampleRunList[j];
+				SampleRun sampleRun = selectedSample.sampleRunList[j];
 				if(sampleRun.sampleRunForm != null) isAnyFormOpened = true;
 			}
 			if(isAnyFormOpened == true)
@@ -1375,7 +1375,7 @@ namespace ProTitration
 			bool isAnyFormOpened = false;
 			for( int j=0; j<selectedSample.sampleRunList.Count; j++)
 			{
-				SampleRun sampleRun = (SampleRun)selectedSample.sampleRunList[j];
+				SampleRun sampleRun = selectedSample.sampleRunList[j];
 				if(sampleRun.sampleRunForm != null) isAnyFormOpened = true;
 			}
 			if(isAnyFormOpened == true)
@@ -1396,7 +1396,7 @@ namespace ProTitration
 			{
 				for( int j=0; j<this.curSequence.sampleList.Count; j++)
 				{
-					Sample nextInListSample = (Sample)this.curSequence.sampleList[j];
+					Sample nextInListSample = this.curSequence.sampleList[j];
 					if(newSample.Name == nextInListSample.Name)
 					{
 						i++;
@@ -1433,7 +1433,7 @@ namespace ProTitration
 			bool isAnyFormOpened = false;
 			for( int j=0; j<selectedSample.sampleRunList.Count; j++)
 			{
-				SampleRun sampleRun = (SampleRun)selectedSample.sampleRunList[j];
+				SampleRun sampleRun = selectedSample.sampleRunList[j];
 				if(sampleRun.sampleRunForm != null) isAnyFormOpened = true;
 			}
 			if(isAnyFormOpened == true)
@@ -1445,7 +1445,7 @@ namespace ProTitration
 			this.gridControl_Sequence.DataSource = null;
 			this.gridControl_Sequence.RefreshDataSource();
 
-			SampleRun sampleRunSelected = (SampleRun)this.curSampleRunList[this.bandedGridView_Sequence.FocusedRowHandle];
+			SampleRun sampleRunSelected = this.curSampleRunList[this.bandedGridView_Sequence.FocusedRowHandle];
 
 			SampleRun newSampleRun = new SampleRun(selectedSample.sampleRunList);
 			selectedSample.sampleRunList.Insert(sampleRunSelected.IndexInList_1_Based - 1, newSampleRun);
@@ -1472,7 +1472,7 @@ namespace ProTitration
 			bool isAnyFormOpened = false;
 			for( int j=0; j<selectedSample.sampleRunList.Count; j++)
 			{
-				SampleRun sampleRun = (SampleRun)selectedSample.sampleRunList[j];
+				SampleRun sampleRun = selectedSample.sampleRunList[j];
 				if(sampleRun.sampleRunForm != null) isAnyFormOpened = true;
 			}
 			if(isAnyFormOpened == true)
@@ -1511,7 +1511,7 @@ namespace ProTitration
 			bool isAnyFormOpened = false;
 			for( int j=0; j<selectedSample.sampleRunList.Count; j++)
 			{
-				SampleRun sampleRun = (SampleRun)selectedSample.sampleRunList[j];
+				SampleRun sampleRun = selectedSample.sampleRunList[j];
 				if(sampleRun.sampleRunForm != null) isAnyFormOpened = true;
 			}
 			if(isAnyFormOpened == true)

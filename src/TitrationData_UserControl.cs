@@ -220,7 +220,7 @@ namespace ProTitration
 		}
 		private void gridView_TitrationData_ValidatingEditor(object sender, DevExpress.XtraEditors.Controls.BaseContainerValidateEditorEventArgs e)
 		{
-			GridView g = ((GridView)(sender));
+			GridView g = (GridView)sender;
 
 
 			// Sorting is off and grouping is hidden, so a valid row handle equals the list index.
