@@ -1170,17 +1170,17 @@ namespace ProTitration
 
 						if (mainForm.used_DeviceList.Count > 0)
 						{
-							detectorData.Sensitivity_TitrationVolume = calibrationData.sensitivity_TitrationVolume + (float)0.1;
+							detectorData.Sensitivity_TitrationVolume = calibrationData.sensitivity_TitrationVolume + 0.1f;
 						}
 						else
 						{
-							detectorData.Sensitivity_TitrationVolume = (float)0.6;
+							detectorData.Sensitivity_TitrationVolume = 0.6f;
 						}
 
 						// for the same signal, a finer sensitivity
-						while ((detectorData.endPointDetected == false) && (detectorData.Sensitivity_TitrationVolume >= (float)0.1))
+						while ((detectorData.endPointDetected == false) && (detectorData.Sensitivity_TitrationVolume >= 0.1f))
 						{
-							detectorData.Sensitivity_TitrationVolume = detectorData.Sensitivity_TitrationVolume - (float)0.1;
+							detectorData.Sensitivity_TitrationVolume = detectorData.Sensitivity_TitrationVolume - 0.1f;
 
 							detectorData.detectorPointList_AIBf1.Clear();
 							detectorData.detectorPointList_AIBf2.Clear();
@@ -1248,7 +1248,7 @@ namespace ProTitration
 												{
 													if ((detectorData.detectorPointList[i - 2].time - detectorData.detectorPointList[detectorData.end_sensitivity_Amplitude_Der2_IndexInList].time) > detectorData.sensitivity_TitrationVolume)
 													{
-														detectorData.EndPointTitrationVolume = ((detectorData.detectorPointList[detectorData.end_sensitivity_Amplitude_Der2_IndexInList].time - detectorData.detectorPointList[detectorData.start_sensitivity_Amplitude_Der2_IndexInList].time) / (float)2.0) + detectorData.detectorPointList[detectorData.start_sensitivity_Amplitude_Der2_IndexInList].time;						
+														detectorData.EndPointTitrationVolume = ((detectorData.detectorPointList[detectorData.end_sensitivity_Amplitude_Der2_IndexInList].time - detectorData.detectorPointList[detectorData.start_sensitivity_Amplitude_Der2_IndexInList].time) / 2f) + detectorData.detectorPointList[detectorData.start_sensitivity_Amplitude_Der2_IndexInList].time;						
 														detectorData.endPointDetected = true;
 														detectorData.RecalculateAssay();
 														break;
