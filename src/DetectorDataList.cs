@@ -368,8 +368,7 @@ namespace ProTitration
 						int ch2 = 1;
 						int DA_data2 = mP411.CalcDAData(ch2,response);
 						
-						int ret;
-						ret = MP411.MP411_DA_Data(hDevice, ch1, DA_data1);
+						int ret = MP411.MP411_DA_Data(hDevice, ch1, DA_data1);
 						ret = MP411.MP411_DA_Data(hDevice, ch2, DA_data2);
 
 						k++;

@@ -268,8 +268,7 @@ namespace ProTitration
             Stream fileStream = null ;
             if (parentSequence != null )
             {
-                string fileName = this.fileName ;
-                fileStream = new FileStream(fileName, FileMode.Open, FileAccess.ReadWrite, 
+                fileStream = new FileStream(this.fileName, FileMode.Open, FileAccess.ReadWrite, 
                     FileShare.Read);
             }
             else 
@@ -452,9 +451,8 @@ namespace ProTitration
                 if( curSample == null)
                     return fileName ;
 
-                string returnString = this.IndexInList_1_Based.ToString() + "/" + 
+                return this.IndexInList_1_Based.ToString() + "/" + 
                     curSample.sampleRunList.Count.ToString() ;
-                return returnString ;
             }
         }
         public string SampleRum_Image

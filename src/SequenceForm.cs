@@ -976,8 +976,7 @@ namespace ProTitration
 				}
 				if(this.curSequence.MemberModified == true)
 				{
-					DialogResult showResult = new DialogResult();
-					showResult = MessageBox.Show( "檔案已有變更,請問是否儲存？","ProTitration",MessageBoxButtons.YesNoCancel );
+					DialogResult showResult = MessageBox.Show( "檔案已有變更,請問是否儲存？","ProTitration",MessageBoxButtons.YesNoCancel );
 					if( showResult == DialogResult.Yes)
 					{
 						this.curSequence.Serialize();
@@ -1158,8 +1157,7 @@ namespace ProTitration
 			this.originalText = this.Text;
 			this.Status_barStaticItem.Caption = "載入中.....";
 			this.Update();
-			Stream stream;
-			stream = new FileStream(fileName, FileMode.Open, FileAccess.ReadWrite, FileShare.Read);
+			Stream stream = new FileStream(fileName, FileMode.Open, FileAccess.ReadWrite, FileShare.Read);
 
 			BinaryFormatter formatter = new BinaryFormatter();
 			formatter.Binder = new StoredTypesBinder();

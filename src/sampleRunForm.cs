@@ -869,9 +869,8 @@ namespace ProTitration
                 return;
             }
 
-            DialogResult dlg = new DialogResult();
             Stream stream;
-            dlg = MessageBox.Show(this, "The file is already alteration, do You want to save ?", "Save File",
+            DialogResult dlg = MessageBox.Show(this, "The file is already alteration, do You want to save ?", "Save File",
                 MessageBoxButtons.YesNoCancel);
             if (dlg == DialogResult.Yes)
             {
@@ -946,8 +945,7 @@ namespace ProTitration
 
             if (sampleRun.fileName != "")
             {
-                Stream stream;
-                stream = new FileStream(sampleRun.fileName, FileMode.Create, FileAccess.Write, FileShare.Read);
+                Stream stream = new FileStream(sampleRun.fileName, FileMode.Create, FileAccess.Write, FileShare.Read);
                 Do_Save(stream);
                 stream.Close();
             }
