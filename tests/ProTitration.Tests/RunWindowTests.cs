@@ -14,7 +14,7 @@ using Xunit;
 
 namespace ProTitration.Tests
 {
-	/// <summary>Run window jobs J19, J21-J26, J28 from its menus, on a titration curve imported from text.</summary>
+	/// <summary>Run window jobs from its menus, on a titration curve imported from text.</summary>
 	public sealed class RunWindowTests : WindowTests
 	{
 		Sequence sequence;
@@ -62,7 +62,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J22_Import_IntoThePickedChannel_GivesItsCurveEndPointAndAssay()
+		public void Import_IntoThePickedChannel_GivesItsCurveEndPointAndAssay()
 		{
 			SampleRunForm form = OpenRun();
 			Import(form, 3, Titration());
@@ -77,7 +77,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J19_DragZoomsBothAxes_WheelScalesVertically_DoubleClickRestores()
+		public void DragZoomsBothAxes_WheelScalesVertically_DoubleClickRestores()
 		{
 			SampleRunForm form = OpenRun();
 			Import(form, 1, Titration());
@@ -102,7 +102,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J19_ZoomButtonsAndScrollBars_MoveTheRanges_AndHoverShowsTheTips()
+		public void ZoomButtonsAndScrollBars_MoveTheRanges_AndHoverShowsTheTips()
 		{
 			SampleRunForm form = OpenRun();
 			Import(form, 1, Titration());
@@ -137,7 +137,7 @@ namespace ProTitration.Tests
 			Enumerable.Range(area.Left, area.Width).Sum(x => Enumerable.Range(area.Top, area.Height).Count(y => bitmap.GetPixel(x, y).GetBrightness() < 0.5f));
 
 		[Fact]
-		public void J19_CurveReadBackFromItsFile_HasARealRange_InTheWindowAndTheGridThumbnail()
+		public void CurveReadBackFromItsFile_HasARealRange_InTheWindowAndTheGridThumbnail()
 		{
 			Import(OpenRun(), 1, Titration());
 			Ui.ClickMenu(sequence.sequenceForm, "檔案", "儲存");
@@ -154,7 +154,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J21_RecalculateEndPoints_FromTheStoredPoints()
+		public void RecalculateEndPoints_FromTheStoredPoints()
 		{
 			SampleRunForm form = OpenRun();
 			Import(form, 2, Titration());
@@ -173,7 +173,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J22_ImportParsing_TakesSignedAndExponentNumbersInPairs_AndSecondsBecomeMinutes()
+		public void ImportParsing_TakesSignedAndExponentNumbersInPairs_AndSecondsBecomeMinutes()
 		{
 			SampleRunForm form = OpenRun();
 			string file = Path.Combine(folder.Path, "raw.txt");
@@ -188,7 +188,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J22_Import_OnACommaDecimalMachine_ReadsPointDecimals_EndsANumberAtASign_AndKeepsTheLastNumber()
+		public void Import_OnACommaDecimalMachine_ReadsPointDecimals_EndsANumberAtASign_AndKeepsTheLastNumber()
 		{
 			SampleRunForm form = OpenRun();
 			InGerman(() => Import(form, 1, "0.5, 2.5\n1-3.25\n1.5e0-7\n2, 8.5"));
@@ -198,7 +198,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J22_Import_OfAFileAnotherProgramHolds_FailsWithTheChannelsLeftFree()
+		public void Import_OfAFileAnotherProgramHolds_FailsWithTheChannelsLeftFree()
 		{
 			SampleRunForm form = OpenRun();
 			string file = Path.Combine(folder.Path, "held.txt");
@@ -213,7 +213,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J23_ExportTxt_OfARunOfNoSample_WritesTheChannelsPointsAfterAHeader_AndOpensTheFile()
+		public void ExportTxt_OfARunOfNoSample_WritesTheChannelsPointsAfterAHeader_AndOpensTheFile()
 		{
 			string sru = Path.Combine(folder.Path, "single.sru"), file = Path.Combine(folder.Path, "out.txt");
 			SampleRunForm form = NewSingleRun(NewSequence(seq, 1, 1, 15), sru);
@@ -237,7 +237,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J24_QuantitationSettings_OK_RecalculatesTheAssay()
+		public void QuantitationSettings_OK_RecalculatesTheAssay()
 		{
 			SampleRunForm form = OpenRun();
 			Import(form, 1, Titration());
@@ -259,7 +259,7 @@ namespace ProTitration.Tests
 
 		/// <summary>Text typed over a picked list value raises no selection event (the form validates it when the box is left).</summary>
 		[Fact]
-		public void J24_AListValueRetyped_ThenOK_GivesTheAssayOfTheTypedValues()
+		public void AListValueRetyped_ThenOK_GivesTheAssayOfTheTypedValues()
 		{
 			SampleRunForm form = OpenRun();
 			Import(form, 1, Titration());
@@ -279,7 +279,7 @@ namespace ProTitration.Tests
 
 		/// <summary>A number box left empty or holding text is refused when it is left, said why, and the dialog stays for the value retyped.</summary>
 		[Fact]
-		public void J24_ABoxLeftEmptyOrWithText_IsRefused_ThenTheRetypedValuesGoOnOK()
+		public void ABoxLeftEmptyOrWithText_IsRefused_ThenTheRetypedValuesGoOnOK()
 		{
 			SampleRunForm form = OpenRun();
 			Answer(f =>
@@ -300,7 +300,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J24_ApplyToAll_ReachesEveryRun_AndASavedSetQuaLoadsBack()
+		public void ApplyToAll_ReachesEveryRun_AndASavedSetQuaLoadsBack()
 		{
 			SampleRunForm form = OpenRun(2);
 			string file = Path.Combine(folder.Path, "a.set_qua");
@@ -339,7 +339,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J25_SimplePrint_OfARunOfNoSample_PageHasTitleCurveAndTable_AndTheScreenLayoutComesBack()
+		public void SimplePrint_OfARunOfNoSample_PageHasTitleCurveAndTable_AndTheScreenLayoutComesBack()
 		{
 			SampleRunForm form = NewSingleRun(NewSequence(seq, 1, 1, 15), Path.Combine(folder.Path, "single.sru"));
 			run = form.sampleRun;
@@ -368,7 +368,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J26_RenameADetectorInTheGrid_IsShownAndSaved()
+		public void RenameADetectorInTheGrid_IsShownAndSaved()
 		{
 			SampleRunForm form = OpenRun();
 			GridControl grid = form.titrationData_UC.gridControl_TitrationData;
@@ -405,7 +405,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J28_Peaks_HoverHighlights_ClickSelects_DraggingABaselineEndOverPeaksRemovesEachOne()
+		public void Peaks_HoverHighlights_ClickSelects_DraggingABaselineEndOverPeaksRemovesEachOne()
 		{
 			SampleRunForm form = OpenRun();
 			Import(form, 1, Titration());

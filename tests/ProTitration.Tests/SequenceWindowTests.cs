@@ -9,7 +9,7 @@ using Xunit;
 
 namespace ProTitration.Tests
 {
-	/// <summary>Sequence window jobs J09-J16 from its menus, with the dialogs answered as a user would.</summary>
+	/// <summary>Sequence window jobs from its menus, with the dialogs answered as a user would.</summary>
 	public sealed class SequenceWindowTests : WindowTests
 	{
 		/// <summary>Reads a run file on its own, as 開啟樣品測試 does.</summary>
@@ -29,7 +29,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J09_NewSequence_WritesStructureAndOneFilePerRun_GridShowsEachRun()
+		public void NewSequence_WritesStructureAndOneFilePerRun_GridShowsEachRun()
 		{
 			SequenceForm form = NewSequence(seq, 2, 3, 10);
 			Assert.True(File.Exists(Path.Combine(seq, "sequence_structure.bin")));
@@ -48,7 +48,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J10_J11_J13_MaxVolumeEditedInOneRow_IsSavedForEveryRunOfTheSample_AndReopens()
+		public void MaxVolumeEditedInOneRow_IsSavedForEveryRunOfTheSample_AndReopens()
 		{
 			NewSequence(seq, 2, 2, 10).Dispose();
 			SequenceForm form = OpenSequence(seq);
@@ -68,7 +68,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J12_AddInsertDeleteSample_AddRun_RowsAndFilesFollow_AndTheSequenceReopens()
+		public void AddInsertDeleteSample_AddRun_RowsAndFilesFollow_AndTheSequenceReopens()
 		{
 			SequenceForm form = NewSequence(seq, 1, 2, 10);
 			form.bandedGridView_Sequence.FocusedRowHandle = 0;
@@ -89,7 +89,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J12_DeleteRunThatIsNotTheLast_LaterRunsTakeTheFreedNames_AndTheSequenceReopens()
+		public void DeleteRunThatIsNotTheLast_LaterRunsTakeTheFreedNames_AndTheSequenceReopens()
 		{
 			SequenceForm form = NewSequence(seq, 1, 3, 10);
 			form.curSampleRunList[2].name = "third";
@@ -109,7 +109,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J13_RenameSample_AsksOnceAfterResizes_RenamesItsRunFiles_KeepsTheirDataAndAFileOfTheNewName()
+		public void RenameSample_AsksOnceAfterResizes_RenamesItsRunFiles_KeepsTheirDataAndAFileOfTheNewName()
 		{
 			NewSequence(seq, 2, 2, 10).Dispose();
 			SequenceForm form = OpenSequence(seq);
@@ -134,7 +134,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J13_GridValidators_MaxVolumeWithin0To200_SampleNameUniqueValidAndSavedFirst()
+		public void GridValidators_MaxVolumeWithin0To200_SampleNameUniqueValidAndSavedFirst()
 		{
 			SequenceForm form = NewSequence(seq, 2, 1, 10);
 			form.Refresh();
@@ -154,7 +154,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J14_NewAndOpenSampleRunFile_OpenTheRunWindow_TheRunFileRoundTrips()
+		public void NewAndOpenSampleRunFile_OpenTheRunWindow_TheRunFileRoundTrips()
 		{
 			SequenceForm form = NewSequence(seq, 1, 1, 10);
 			string sru = Path.Combine(folder.Path, "single.sru");
@@ -183,7 +183,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J15_SequenceConfigurations_DetectorCountAndChannel_TakenByEveryRunAndItsFile()
+		public void SequenceConfigurations_DetectorCountAndChannel_TakenByEveryRunAndItsFile()
 		{
 			NewSequence(seq, 2, 1, 10).Dispose();
 			SequenceForm form = OpenSequence(seq);
@@ -211,12 +211,12 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J16_Summary_ListsEveryDetectorWithTheRunsOwnDateTime_AndWritesTheReport()
+		public void Summary_ListsEveryDetectorWithTheRunsOwnDateTime_AndWritesTheReport()
 		{
 			SequenceForm form = NewSequence(seq, 1, 2, 10);
 			SampleRun run = form.curSampleRunList[1];
 			run.CheckToLoadedFormFile();
-			run.detectorDataList[0].endPointTitrationVolume = 8.5f; // what a titration (J17) leaves in the run
+			run.detectorDataList[0].endPointTitrationVolume = 8.5f; // what a titration leaves in the run
 			run.detectorDataList[0].endPointDetected = true;
 			run.detectorDataList.dateTimeRun = run.runDateTime = new DateTime(2024, 5, 6, 7, 8, 9);
 			run.MemberModified = true;

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ProTitration.Tests
 {
-	/// <summary>J17, J18, J20 on the board stand-in (2 mL samples of HCl against 0.1 M NaOH, pumped at the default
+	/// <summary>Sequence titration, measuring only and a run titrated alone, on the board stand-in (2 mL samples of HCl against 0.1 M NaOH, pumped at the default
 	/// 25 % = 2.5 mL/min), and the end point rules the runs rest on.</summary>
 	public sealed class TitrationTests : WindowTests
 	{
@@ -45,7 +45,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J17_SequenceTitration_RunsEachSample_FindsEveryDetectorsEndPoint_AndSavesTheRuns()
+		public void SequenceTitration_RunsEachSample_FindsEveryDetectorsEndPoint_AndSavesTheRuns()
 		{
 			Settings("0.005,0.01");
 			SequenceForm sequenceForm = NewSequence(seq, 2, 1, 15);
@@ -72,7 +72,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J18_MeasureOnly_RecordsEachStartingPH_WithoutTheMotor_AndEndsItsReadingThread()
+		public void MeasureOnly_RecordsEachStartingPH_WithoutTheMotor_AndEndsItsReadingThread()
 		{
 			Settings("0.01,0.02");
 			SequenceForm sequenceForm = NewSequence(seq, 1, 1, 15);
@@ -93,7 +93,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J20_StandAloneRun_NoAtTheStartPromptThenTitratedFromItsWindow_FindsTheEndPoints_AndSavesItsFile()
+		public void StandAloneRun_NoAtTheStartPromptThenTitratedFromItsWindow_FindsTheEndPoints_AndSavesItsFile()
 		{
 			Settings("0.005,0.01", true);
 			SampleRunForm form = NewSingleRun(NewSequence(seq, 1, 1, 15), Path.Combine(folder.Path, "single.sru"));
