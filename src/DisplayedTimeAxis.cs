@@ -5,7 +5,7 @@ using System.Threading;
 namespace ProTitration
 {
 	/// <summary>
-	/// Constructor half of the partial class DisplayedTimeAxis (DisplayedCurveList.2.cs): the
+	/// Constructor half of the partial class DisplayedTimeAxis (DisplayedTimeAxisList.cs): the
 	/// volume axis under the curves. Its parent is the DisplayedCurveList that owns it.
 	/// </summary>
 	public partial class DisplayedTimeAxis
