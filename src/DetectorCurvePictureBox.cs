@@ -301,8 +301,8 @@ namespace ProTitration {
                               || this.selectedObjectList[0].usage == enum_SelectedObject_Usage.Peak_graphicsPath_BaselineRight.ToString())
                              && (this.selectedObjectList[1].usage == enum_SelectedObject_Usage.Peak_graphicsPath_BaselineLeft.ToString() 
                               || this.selectedObjectList[1].usage == enum_SelectedObject_Usage.Peak_graphicsPath_BaselineRight.ToString())) {
-                                DetectorData detectorData_0 = (DetectorData)this.selectedObjectList[0].contextObject_1;
-                                DetectorData detectorData_1 = (DetectorData)this.selectedObjectList[1].contextObject_1;
+                                DetectorData detectorData_0 = (DetectorData)this.selectedObjectList[0].detectorData;
+                                DetectorData detectorData_1 = (DetectorData)this.selectedObjectList[1].detectorData;
                                 if (detectorData_0 == detectorData_1) {
                                     Peak peak_0 = (Peak)this.selectedObjectList[0].selectedObject;
                                     Peak peak_1 = (Peak)this.selectedObjectList[1].selectedObject;
@@ -381,7 +381,7 @@ namespace ProTitration {
                 // index steps back by that count so no remaining entry is skipped.
                 for (Int32 i = 0; i < selectedObjectList.Count; i++) {
                     SelectedObject selectedObject = (SelectedObject)selectedObjectList[i];
-                    DisplayedCurve displayedCurve = (DisplayedCurve)selectedObject.contextObject_0;
+                    DisplayedCurve displayedCurve = (DisplayedCurve)selectedObject.displayedCurve;
                     Int32 rcount = displayedCurve.MoveBaseLine(graphics, this.ClientRectangle, selectedObject, new Point(e.X, e.Y), detectorData, Screen.PrimaryScreen.Bounds, ref peakList_Remove_MoveBaseLine, ref peakList_CalcBasicPeakData_MoveBaseLine);
                     if (rcount > 0) {
                         i -= rcount;

@@ -1629,16 +1629,16 @@ namespace ProTitration
 					if (temPeak.graphicsPath_BaselineLeft != null && temPeak.graphicsPath_BaselineLeft.IsVisible(pointF_displayedCurveList_MappedPoint) == true)
 					{
 						SelectedObject new_SelectedObject = new SelectedObject(selectedObjectList, temPeak, DetectorCurvePictureBox.enum_SelectedObject_Usage.Peak_graphicsPath_BaselineLeft.ToString());
-						new_SelectedObject.contextObject_0 = this;
-						new_SelectedObject.contextObject_1 = detectorData;
+						new_SelectedObject.displayedCurve = this;
+						new_SelectedObject.detectorData = detectorData;
 						selectedObjectList.Add(new_SelectedObject);
 						toEnd_CheckPeaks = true;
 					}
 					if (temPeak.graphicsPath_BaselineRight != null && temPeak.graphicsPath_BaselineRight.IsVisible(pointF_displayedCurveList_MappedPoint) == true)
 					{
 						SelectedObject new_SelectedObject = new SelectedObject(selectedObjectList, temPeak, DetectorCurvePictureBox.enum_SelectedObject_Usage.Peak_graphicsPath_BaselineRight.ToString());
-						new_SelectedObject.contextObject_0 = this;
-						new_SelectedObject.contextObject_1 = detectorData;
+						new_SelectedObject.displayedCurve = this;
+						new_SelectedObject.detectorData = detectorData;
 						selectedObjectList.Add(new_SelectedObject);
 						toEnd_CheckPeaks = true;
 					}
@@ -1796,8 +1796,8 @@ namespace ProTitration
 											temPreviousPeak.ManualRecognized = true;
 											peakList_CalcBasicPeakData_MoveBaseLine.Add_MoveBaseLine(temPreviousPeak);
 											SelectedObject new_SelectedObject = new SelectedObject(detectorCurvePictureBox.selectedObjectList, temPreviousPeak, DetectorCurvePictureBox.enum_SelectedObject_Usage.Peak_graphicsPath_BaselineRight.ToString());
-											new_SelectedObject.contextObject_0 = this;
-											new_SelectedObject.contextObject_1 = detectorData;
+											new_SelectedObject.displayedCurve = this;
+											new_SelectedObject.detectorData = detectorData;
 											detectorCurvePictureBox.selectedObjectList.Add(new_SelectedObject);
 											toAdd--;
 											temPreviousPeak.graphicsPath_BaselineRight_Drawed = true;
@@ -1837,8 +1837,8 @@ namespace ProTitration
 										// whose paths are rebuilt below.
 										temPeak = temNextPeak;
 										SelectedObject new_SelectedObject = new SelectedObject(detectorCurvePictureBox.selectedObjectList, temPeak, DetectorCurvePictureBox.enum_SelectedObject_Usage.Peak_graphicsPath_BaselineLeft.ToString());
-										new_SelectedObject.contextObject_0 = this;
-										new_SelectedObject.contextObject_1 = detectorData;
+										new_SelectedObject.displayedCurve = this;
+										new_SelectedObject.detectorData = detectorData;
 										detectorCurvePictureBox.selectedObjectList.Add(new_SelectedObject);
 										toAdd--;
 										temPeak.graphicsPath_BaselineLeft_Drawed = true;
@@ -1889,8 +1889,8 @@ namespace ProTitration
 											temNextPeak.ManualRecognized = true;
 											peakList_CalcBasicPeakData_MoveBaseLine.Add_MoveBaseLine(temNextPeak);
 											SelectedObject new_SelectedObject = new SelectedObject(detectorCurvePictureBox.selectedObjectList, temNextPeak, DetectorCurvePictureBox.enum_SelectedObject_Usage.Peak_graphicsPath_BaselineLeft.ToString());
-											new_SelectedObject.contextObject_0 = this;
-											new_SelectedObject.contextObject_1 = detectorData;
+											new_SelectedObject.displayedCurve = this;
+											new_SelectedObject.detectorData = detectorData;
 											detectorCurvePictureBox.selectedObjectList.Add(new_SelectedObject);
 											toAdd--;
 											temNextPeak.graphicsPath_BaselineLeft_Drawed = true;
@@ -1927,8 +1927,8 @@ namespace ProTitration
 										peakList_CalcBasicPeakData_MoveBaseLine.Add_MoveBaseLine(temPreviousPeak);
 										temPeak = temPreviousPeak;
 										SelectedObject new_SelectedObject = new SelectedObject(detectorCurvePictureBox.selectedObjectList, temPeak, DetectorCurvePictureBox.enum_SelectedObject_Usage.Peak_graphicsPath_BaselineRight.ToString());
-										new_SelectedObject.contextObject_0 = this;
-										new_SelectedObject.contextObject_1 = detectorData;
+										new_SelectedObject.displayedCurve = this;
+										new_SelectedObject.detectorData = detectorData;
 										detectorCurvePictureBox.selectedObjectList.Add(new_SelectedObject);
 										toAdd--;
 										temPeak.graphicsPath_BaselineRight_Drawed = true;

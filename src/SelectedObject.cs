@@ -22,8 +22,8 @@ namespace ProTitration
 		}
 		public object selectedObject = null;
 		public string usage = "";
-		public object contextObject_0 = null;
-		public object contextObject_1 = null;
+		public object displayedCurve = null;
+		public object detectorData = null;
 		public object contextObject_2 = null;
 		 
 		public SelectedObject(object parent):base(parent)
