@@ -301,12 +301,12 @@ namespace ProTitration {
                               || this.selectedObjectList[0].usage == enum_SelectedObject_Usage.Peak_graphicsPath_BaselineRight.ToString())
                              && (this.selectedObjectList[1].usage == enum_SelectedObject_Usage.Peak_graphicsPath_BaselineLeft.ToString() 
                               || this.selectedObjectList[1].usage == enum_SelectedObject_Usage.Peak_graphicsPath_BaselineRight.ToString())) {
-                                DetectorData detectorData_0 = (DetectorData)this.selectedObjectList[0].detectorData;
-                                DetectorData detectorData_1 = (DetectorData)this.selectedObjectList[1].detectorData;
-                                if (detectorData_0 == detectorData_1) {
-                                    Peak peak_0 = (Peak)this.selectedObjectList[0].selectedObject;
-                                    Peak peak_1 = (Peak)this.selectedObjectList[1].selectedObject;
-                                    if (peak_0.function == Peak.enum_SupportedFunctions.Filtered || peak_1.function == Peak.enum_SupportedFunctions.Filtered) {
+                                DetectorData firstDetectorData = (DetectorData)this.selectedObjectList[0].detectorData;
+                                DetectorData secondDetectorData = (DetectorData)this.selectedObjectList[1].detectorData;
+                                if (firstDetectorData == secondDetectorData) {
+                                    Peak firstPeak = (Peak)this.selectedObjectList[0].selectedObject;
+                                    Peak secondPeak = (Peak)this.selectedObjectList[1].selectedObject;
+                                    if (firstPeak.function == Peak.enum_SupportedFunctions.Filtered || secondPeak.function == Peak.enum_SupportedFunctions.Filtered) {
                                         this.mouseStatus = enum_MouseStatus.MoveBaseLine;
                                         this.peakList_CalcBasicPeakData_MoveBaseLine = new PeakList(this.detectorData , PeakList.enum_Usage.Generic);
                                         this.peakList_Remove_MoveBaseLine = new PeakList(this.detectorData , PeakList.enum_Usage.Generic);
