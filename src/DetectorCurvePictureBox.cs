@@ -236,14 +236,14 @@ namespace ProTitration {
             /**********************************************
               New Peak
             **********************************************/ 
-            this.selectedObjectList = new SelectedObjectList((object)null);
+            this.selectedObjectList = new SelectedObjectList(null);
             // In NewPeak mode one click tries to add a peak at the point. Whether or not it
             // succeeds, the mode drops back to Pointer afterwards.
             if (this.mouseStatus == enum_MouseStatus.NewPeak) {
                 Graphics g = this.CreateGraphics();
                 if (GraphicRelateds.CheckToAddNewPeakToPointedDetectorData(g, this.ClientRectangle, this.detectorData, new Point(e.X, e.Y), this.selectedObjectList)) {
                     for (Int32 d = 0; d < this.sampleRun.detectorDataList.Count; d++) {
-                        DetectorData detectorData_Temp = (DetectorData)this.sampleRun.detectorDataList[d];
+                        DetectorData detectorData_Temp = this.sampleRun.detectorDataList[d];
                         this.detectorData.displayedCurveList.SetAll_haveToFillGraphPathOfPeaks();
                         if (this.detectorCurve_UC != null && !this.detectorCurve_UC.Disposing) {
                             this.Refresh();
@@ -380,7 +380,7 @@ namespace ProTitration {
                 // MoveBaseLine returns how many entries it removed from selectedObjectList. The
                 // index steps back by that count so no remaining entry is skipped.
                 for (Int32 i = 0; i < selectedObjectList.Count; i++) {
-                    SelectedObject selectedObject = (SelectedObject)selectedObjectList[i];
+                    SelectedObject selectedObject = selectedObjectList[i];
                     DisplayedCurve displayedCurve = (DisplayedCurve)selectedObject.displayedCurve;
                     Int32 rcount = displayedCurve.MoveBaseLine(graphics, this.ClientRectangle, selectedObject, new Point(e.X, e.Y), detectorData, Screen.PrimaryScreen.Bounds, ref peakList_Remove_MoveBaseLine, ref peakList_CalcBasicPeakData_MoveBaseLine);
                     if (rcount > 0) {
@@ -410,7 +410,7 @@ namespace ProTitration {
             //**********************************************
             else if (e.Button == MouseButtons.Left) {
                 // Any other left-button drag discards the current selection.
-                this.selectedObjectList = new SelectedObjectList((object)null);
+                this.selectedObjectList = new SelectedObjectList(null);
                 Rectangle rect = GraphicRelateds.GetNormalizedRectangle(this.mouseDownPoint.X , this.mouseDownPoint.Y , e.X , e.Y);
                 // Moves of 2 pixels or less in both directions still count as a click, not a
                 // rectangle drag.
@@ -464,7 +464,7 @@ namespace ProTitration {
                 return;
             }
 
-            this.selectedObjectList = new SelectedObjectList((object)null);
+            this.selectedObjectList = new SelectedObjectList(null);
             //**********************************************
             //  MouseUp of BaseLineMove Mode
             //**********************************************
@@ -486,7 +486,7 @@ namespace ProTitration {
                 // recalculated once, not once per removed peak.
                 DetectorDataList detectorDataList_Removed = null;
                 for (Int32 i = 0; i < this.peakList_Remove_MoveBaseLine.Count; i++) {
-                    Peak peak = (Peak)this.peakList_Remove_MoveBaseLine[i];
+                    Peak peak = this.peakList_Remove_MoveBaseLine[i];
                     DetectorData detectorData_Temp = (DetectorData)peak.Get_ParentObject("DetectorData");
                     if (detectorDataList_Removed == null) {
                         detectorDataList_Removed = new DetectorDataList(sampleRun);
@@ -497,7 +497,7 @@ namespace ProTitration {
                 }
                 if (detectorDataList_Removed != null) {
                     for (Int32 i = 0; i < detectorDataList_Removed.Count; i++) {
-                        ((DetectorData)detectorDataList_Removed[i]).peakList.CalcPercentAreaAndPercentHeightOfFilteredPeaks();
+                        detectorDataList_Removed[i].peakList.CalcPercentAreaAndPercentHeightOfFilteredPeaks();
                     }
                 }
                 // The variable is reused for the next pass, so the second recalculation runs only
@@ -509,7 +509,7 @@ namespace ProTitration {
                 **********************************************/ 
                 PRCS.enum_BaseLineType baseLinetype = PRCS.enum_BaseLineType.Baseline;
                 for (Int32 i = 0; i < this.peakList_CalcBasicPeakData_MoveBaseLine.Count; i++) {
-                    Peak peak = (Peak)this.peakList_CalcBasicPeakData_MoveBaseLine[i];
+                    Peak peak = this.peakList_CalcBasicPeakData_MoveBaseLine[i];
                     DetectorData detectorData_Temp = (DetectorData)peak.Get_ParentObject("DetectorData");
                     // Area and height of each changed peak are recalculated before the
                     // percentages, because the percentages are taken from those values.
@@ -523,7 +523,7 @@ namespace ProTitration {
                 }
                 if (detectorDataList_Removed != null) {
                     for (Int32 i = 0; i < detectorDataList_Removed.Count; i++) {
-                        ((DetectorData)detectorDataList_Removed[i]).peakList.CalcPercentAreaAndPercentHeightOfFilteredPeaks();
+                        detectorDataList_Removed[i].peakList.CalcPercentAreaAndPercentHeightOfFilteredPeaks();
                     }
                 }
 
@@ -533,7 +533,7 @@ namespace ProTitration {
                  * * detectorDatas belonging to same SampleRun
                  *******************/
                 for (Int32 i = 0; i < sampleRun.detectorDataList.Count; i++) {
-                    DetectorData detectorData_Temp = (DetectorData)sampleRun.detectorDataList[i];
+                    DetectorData detectorData_Temp = sampleRun.detectorDataList[i];
                     this.detectorData.displayedCurveList.SetAll_haveToFillGraphPathOfPeaks();
                     if (this.detectorCurve_UC != null && !this.detectorCurve_UC.Disposing) {
                         this.Refresh();
@@ -712,7 +712,7 @@ namespace ProTitration {
               Redraw for detectorDatas belonging to same SampleRun
             **********************************************/ 
             for (Int32 i = 0; i < detectorDataList.Count; i++) {
-                DetectorData detectorData_Temp = (DetectorData)detectorDataList[i];
+                DetectorData detectorData_Temp = detectorDataList[i];
                 if (detectorData_Temp.detectorCurve_UserControl != null && !detectorData_Temp.detectorCurve_UserControl.Disposing) {
                     base.Update();
                 }
