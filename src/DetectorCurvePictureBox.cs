@@ -661,16 +661,16 @@ namespace ProTitration {
                     return;
                 }
 
-                float x = 0;
-                float y = 0;
+                float x_Beg = 0;
+                float x_End = 0;
                 float translateX = 0;
                 try {
                     translateX = detectorDataList[0].displayedCurveList.displayedTimeAxis.translateMatrix.OffsetX;
-                    // x and y are pixel positions of the begin and end times, both shifted by the
+                    // x_Beg and x_End are pixel positions of the begin and end times, both shifted by the
                     // axis translation. Example: if begin maps to 40, end to 55 and OffsetX is 10,
                     // the strip runs from 50 to 65 and is 15 wide.
-                    x = translateX + detectorDataList[0].displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(detectorDataList[0].detectorPointList[beginvalue].time);
-                    y = translateX + detectorDataList[0].displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(detectorDataList[0].detectorPointList[endvalue].time);
+                    x_Beg = translateX + detectorDataList[0].displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(detectorDataList[0].detectorPointList[beginvalue].time);
+                    x_End = translateX + detectorDataList[0].displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(detectorDataList[0].detectorPointList[endvalue].time);
                 }
                 catch (Exception exc) {
                     MessageBox.Show(exc.Message);
@@ -678,15 +678,15 @@ namespace ProTitration {
                     MessageBox.Show("detectorDataList[0].displayedCurveList.displayedTimeAxis == null---" + (detectorDataList[0].displayedCurveList.displayedTimeAxis == null).ToString());
                     MessageBox.Show("detectorDataList[0].displayedCurveList.displayedTimeAxis.translateMatrix == null---" + (detectorDataList[0].displayedCurveList.displayedTimeAxis.translateMatrix == null).ToString());
                 }
-                Rectangle rect = new Rectangle((Int32)x, 0, (Int32)y - (Int32)x, this.Height);
+                Rectangle rect = new Rectangle((Int32)x_Beg, 0, (Int32)x_End - (Int32)x_Beg, this.Height);
 
                 // If an earlier call timed out, the strip is widened to start at the remembered
                 // index. For example, a missed call for 100..120 followed by this call for
                 // 120..140 repaints 100..140.
                 if (this.have_beginvalue_Latest) {
                     beginvalue = this.beginvalue_Latest;
-                    x = translateX + detectorDataList[0].displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(detectorDataList[0].detectorPointList[beginvalue].time);
-                    rect = new Rectangle((Int32)x, 0, (Int32)y - (Int32)x, this.Height);
+                    x_Beg = translateX + detectorDataList[0].displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(detectorDataList[0].detectorPointList[beginvalue].time);
+                    rect = new Rectangle((Int32)x_Beg, 0, (Int32)x_End - (Int32)x_Beg, this.Height);
                 }
                 this.have_beginvalue_Latest = false;
                 this.beginvalue_Latest = -1;
