@@ -502,19 +502,19 @@ namespace ProTitration
 			// the curve area, so labels at the edges and at the bottom are not cut off.
 			Region region_Clip = new Region(new RectangleF(rectangle.Left - 20, rectangle.Top, rectangle.Width + 40, rectangle.Height));
 			Rectangle displayedTimeAxis_LocatedRectangle = displayedCurveList.displayedTimeAxis.locatedRectangle;
-			Rectangle rect2 = new Rectangle(0, 0, displayedTimeAxis_LocatedRectangle.Width, displayedTimeAxis_LocatedRectangle.Height);
+			Rectangle timeAxisRectangle = new Rectangle(0, 0, displayedTimeAxis_LocatedRectangle.Width, displayedTimeAxis_LocatedRectangle.Height);
 
-			Rectangle region_Clip_Union_Rectangle = new Rectangle(0, rectangle.Bottom, rectangle.Width, rect2.Height);
+			Rectangle region_Clip_Union_Rectangle = new Rectangle(0, rectangle.Bottom, rectangle.Width, timeAxisRectangle.Height);
 			region_Clip.Union(region_Clip_Union_Rectangle);
 			gf.Clip = region_Clip;
 
-			int factor = 0;
-			int factor01 = 0;
+			int axisTextMaxHeight = 0;
+			int numberTextMaxHeight = 0;
 			int axis_Bottom_X = 0;
 			int partitionLen = 0;
 			int axis_Partition_X = 0;
-			int sub_Partition_Length = 0;
-			int axisTextBoxHeight = 0;
+			int axisText_X = 0;
+			int numberText_X = 0;
 			// With the axis on the left, the axis line sits on the right edge of this area and
 			// ticks point left. Otherwise the line is on the left edge and ticks point right. Tick
 			// length is one fifth of half the width; for example, width 100 gives 10 px.
@@ -523,27 +523,27 @@ namespace ProTitration
 				axis_Bottom_X = rectangle.Left + rectangle.Width;
 				partitionLen = (rectangle.Width / 2) * 2 / 10;
 				axis_Partition_X = axis_Bottom_X - partitionLen;
-				factor = (rectangle.Width) / 2 * 8 / 10;
-				axisTextBoxHeight = (rectangle.Width) / 2;
-				factor01 = (rectangle.Width) / 2 * 8 / 10;
-				sub_Partition_Length = (rectangle.Width) / 2 / 10;
+				axisTextMaxHeight = (rectangle.Width) / 2 * 8 / 10;
+				numberText_X = (rectangle.Width) / 2;
+				numberTextMaxHeight = (rectangle.Width) / 2 * 8 / 10;
+				axisText_X = (rectangle.Width) / 2 / 10;
 			}
 			else
 			{
 				axis_Bottom_X = rectangle.Left;
 				partitionLen = (rectangle.Width / 2) * 2 / 10;
 				axis_Partition_X = axis_Bottom_X;
-				factor = (rectangle.Width) / 2 * 8 / 10;
-				axisTextBoxHeight = axis_Bottom_X + partitionLen + (rectangle.Width / 2) / 10;
-				factor01 = (rectangle.Width) / 2 * 8 / 10;
-				sub_Partition_Length = rectangle.Width - (rectangle.Width) / 2 * 9 / 10;
+				axisTextMaxHeight = (rectangle.Width) / 2 * 8 / 10;
+				numberText_X = axis_Bottom_X + partitionLen + (rectangle.Width / 2) / 10;
+				numberTextMaxHeight = (rectangle.Width) / 2 * 8 / 10;
+				axisText_X = rectangle.Width - (rectangle.Width) / 2 * 9 / 10;
 			}
 
 			SizeF strSizef;
 			int axisTextFontHeight = 72;
 			Font fontLevel_axisTextFont = null;
 			string baseLineString = axisText;
-			// Steps the font down from 72 pt until the measured text height is below factor,
+			// Steps the font down from 72 pt until the measured text height is below axisTextMaxHeight,
 			// stopping at 1 pt. With vertical text, this height is the horizontal space the title
 			// takes up.
 			while (true)
@@ -555,7 +555,7 @@ namespace ProTitration
 				}
 				strSizef = gf.MeasureString(baseLineString, fontLevel_axisTextFont);
 
-				if (strSizef.Height < factor)
+				if (strSizef.Height < axisTextMaxHeight)
 					break;
 				fontLevel_axisTextFont.Dispose();
 				axisTextFontHeight--;
@@ -573,7 +573,7 @@ namespace ProTitration
 				// The number font is sized with the axis title string as well, because
 				// baseLineString still holds axisText at this point.
 				strSizef = gf.MeasureString(baseLineString, fontLevel_NumberFont);
-				if (strSizef.Height < factor01)
+				if (strSizef.Height < numberTextMaxHeight)
 					break;
 				fontLevel_NumberFont.Dispose();
 				numberTextFontHeight--;
@@ -590,15 +590,15 @@ namespace ProTitration
 			float displayedRange_Multier = 1;
 			if (displayedRange > 1)
 			{
-				double scale001 = 1;
+				double exponent = 1;
 				while (true)
 				{
-					if (((int)(displayedRange) / (int)(Math.Pow(10, scale001))) == 0)
+					if (((int)(displayedRange) / (int)(Math.Pow(10, exponent))) == 0)
 					{
-						displayedRange_Multier = (float)(1 / (Math.Pow(10, scale001 - 1)));
+						displayedRange_Multier = (float)(1 / (Math.Pow(10, exponent - 1)));
 						break;
 					}
-					scale001++;
+					exponent++;
 				}
 			}
 			else
@@ -606,15 +606,15 @@ namespace ProTitration
 				// Here the range is at most 1, so the loop always starts from 10 and never yields
 				// a multiplier below 10. The range is not 0 here (it returned above), so some
 				// product exceeds 1.
-				double scale002 = (double)1;
+				double exponent = (double)1;
 				while (true)
 				{
-					if (((double)(displayedRange)) * (double)(Math.Pow(10, scale002)) > 1)
+					if (((double)(displayedRange)) * (double)(Math.Pow(10, exponent)) > 1)
 					{
-						displayedRange_Multier = (float)(Math.Pow(10, scale002));
+						displayedRange_Multier = (float)(Math.Pow(10, exponent));
 						break;
 					}
-					scale002++;
+					exponent++;
 				}
 			}
 
@@ -630,7 +630,7 @@ namespace ProTitration
 			float scale_Movement = 0;
 			bool shorterScale = false;
 			int shorterScaleDevidedTime = 1;
-			int stldt = 0;
+			int shorterScaleStep = 0;
 			string old_BaseLineString = "";
 			// The first pass labels whole steps. Later passes shift all candidates by tenths of a
 			// step (0.1, 0.2 … 0.9) to fill gaps, until 61 labels have been drawn or the offsets
@@ -647,19 +647,19 @@ namespace ProTitration
 
 					float response = GetMappedDisplayedValue(scale);
 					float float_value = (float)scale;
-					int resAfterINterval = 3;
+					int roundingDigits = 3;
 
 					// Rounds to 3 decimals and adds 2 more decimals while the result is still 0,
 					// so small values keep a digit. For example, 0.0004 becomes 0 at 3 decimals
 					// and 0.0004 at 5.
 					while (scale != 0)
 					{
-						float_value = (float)Math.Round(scale, resAfterINterval);
+						float_value = (float)Math.Round(scale, roundingDigits);
 						if (float_value != 0)
 						{
 							break;
 						}
-						resAfterINterval += 2;
+						roundingDigits += 2;
 					}
 					baseLineString = float_value.ToString();
 					sizef_CurrentDisplayed = gf.MeasureString(baseLineString, fontLevel_NumberFont);
@@ -669,18 +669,18 @@ namespace ProTitration
 					// and top edges. The text is vertical, so the string width is its vertical
 					// extent.
 					if ((int)(response - sizef_CurrentDisplayed.Width / 2 + sizef_CurrentDisplayed.Width) > rectangle.Height)
-						rectf_Current = new RectangleF(axisTextBoxHeight, rectangle.Height - sizef_CurrentDisplayed.Width, sizef_CurrentDisplayed.Height, (float)sizef_CurrentDisplayed.Width);
+						rectf_Current = new RectangleF(numberText_X, rectangle.Height - sizef_CurrentDisplayed.Width, sizef_CurrentDisplayed.Height, (float)sizef_CurrentDisplayed.Width);
 
 					else if ((int)(response - sizef_CurrentDisplayed.Width / 2) < 0)
-						rectf_Current = new RectangleF(axisTextBoxHeight, 0, sizef_CurrentDisplayed.Height, (float)sizef_CurrentDisplayed.Width);
+						rectf_Current = new RectangleF(numberText_X, 0, sizef_CurrentDisplayed.Height, (float)sizef_CurrentDisplayed.Width);
 					else
-						rectf_Current = new RectangleF(axisTextBoxHeight, response - sizef_CurrentDisplayed.Width / 2, sizef_CurrentDisplayed.Height, (float)sizef_CurrentDisplayed.Width);
+						rectf_Current = new RectangleF(numberText_X, response - sizef_CurrentDisplayed.Width / 2, sizef_CurrentDisplayed.Height, (float)sizef_CurrentDisplayed.Width);
 
 					RectangleF rectf_Current_Centering = rectf_Current;
-					float f_0 = rectf_Current_Centering.Height;
-					float f_1 = rectf_Current_Centering.Top + rectf_Current_Centering.Height / 2F;
-					rectf_Current_Centering.Y = (float)(f_1 - f_0 / 2F);
-					rectf_Current_Centering.Height = f_0;
+					float height = rectf_Current_Centering.Height;
+					float centerY = rectf_Current_Centering.Top + rectf_Current_Centering.Height / 2F;
+					rectf_Current_Centering.Y = (float)(centerY - height / 2F);
+					rectf_Current_Centering.Height = height;
 
 					// Each label is drawn only if its box does not intersect any label already
 					// drawn; region_Displayed collects the boxes drawn so far.
@@ -760,14 +760,14 @@ namespace ProTitration
 				if (shorterScale == false)
 				{
 					shorterScaleDevidedTime *= 10;
-					stldt = 0;
+					shorterScaleStep = 0;
 					shorterScale = true;
 				}
 				else
 				{
-					stldt++;
-					scale_Movement = (1F / shorterScaleDevidedTime) * ((float)stldt);
-					if (stldt == shorterScaleDevidedTime)
+					shorterScaleStep++;
+					scale_Movement = (1F / shorterScaleDevidedTime) * ((float)shorterScaleStep);
+					if (shorterScaleStep == shorterScaleDevidedTime)
 					{
 						break;
 					}
@@ -780,8 +780,8 @@ namespace ProTitration
 			baseLineString = axisText;
 			strSizef = gf.MeasureString(baseLineString, fontLevel_axisTextFont);
 
-			RectangleF rectf_Test1 = new RectangleF((int)sub_Partition_Length, (float)(rectangle.Height / 2 - strSizef.Width / 2), strSizef.Height, (float)strSizef.Width);
-			GraphicRelateds.DrawString_Vertical(gf, baseLineString, fontLevel_axisTextFont, solidBrush, rectf_Test1, new StringFormat(StringFormatFlags.DirectionVertical));
+			RectangleF rectf_AxisText = new RectangleF((int)axisText_X, (float)(rectangle.Height / 2 - strSizef.Width / 2), strSizef.Height, (float)strSizef.Width);
+			GraphicRelateds.DrawString_Vertical(gf, baseLineString, fontLevel_axisTextFont, solidBrush, rectf_AxisText, new StringFormat(StringFormatFlags.DirectionVertical));
 			fontLevel_axisTextFont.Dispose();
 			fontLevel_NumberFont.Dispose();
 
@@ -840,15 +840,15 @@ namespace ProTitration
 				// The pointer is converted to curve-local y before mapping back to a value.
 				float scale = GetPointedValue(point.Y - locatedRectangle.Top);
 				float float_value = (float)scale;
-				int resAfterINterval = 3;
+				int roundingDigits = 3;
 				while (scale != 0)
 				{
-					float_value = (float)Math.Round(scale, resAfterINterval);
+					float_value = (float)Math.Round(scale, roundingDigits);
 					if (float_value != 0)
 					{
 						break;
 					}
-					resAfterINterval += 2;
+					roundingDigits += 2;
 				}
 				if (toStopDrawIfNoData == false)
 				{
