@@ -542,7 +542,7 @@ namespace ProTitration
 			SizeF strSizef;
 			int axisTextFontHeight = 72;
 			Font fontLevel_axisTextFont = null;
-			string baseLineString = axisText;
+			string measuredString = axisText;
 			// Steps the font down from 72 pt until the measured text height is below axisTextMaxHeight,
 			// stopping at 1 pt. With vertical text, this height is the horizontal space the title
 			// takes up.
@@ -553,7 +553,7 @@ namespace ProTitration
 				{
 					break;
 				}
-				strSizef = gf.MeasureString(baseLineString, fontLevel_axisTextFont);
+				strSizef = gf.MeasureString(measuredString, fontLevel_axisTextFont);
 
 				if (strSizef.Height < axisTextMaxHeight)
 					break;
@@ -571,8 +571,8 @@ namespace ProTitration
 					break;
 				}
 				// The number font is sized with the axis title string as well, because
-				// baseLineString still holds axisText at this point.
-				strSizef = gf.MeasureString(baseLineString, fontLevel_NumberFont);
+				// measuredString still holds axisText at this point.
+				strSizef = gf.MeasureString(measuredString, fontLevel_NumberFont);
 				if (strSizef.Height < numberTextMaxHeight)
 					break;
 				fontLevel_NumberFont.Dispose();
@@ -631,7 +631,7 @@ namespace ProTitration
 			bool shorterScale = false;
 			int shorterScaleDevidedTime = 1;
 			int shorterScaleStep = 0;
-			string old_BaseLineString = "";
+			string old_MeasuredString = "";
 			// The first pass labels whole steps. Later passes shift all candidates by tenths of a
 			// step (0.1, 0.2 … 0.9) to fill gaps, until 61 labels have been drawn or the offsets
 			// are used up.
@@ -661,8 +661,8 @@ namespace ProTitration
 						}
 						roundingDigits += 2;
 					}
-					baseLineString = float_value.ToString();
-					sizef_CurrentDisplayed = gf.MeasureString(baseLineString, fontLevel_NumberFont);
+					measuredString = float_value.ToString();
+					sizef_CurrentDisplayed = gf.MeasureString(measuredString, fontLevel_NumberFont);
 
 					RectangleF rectf_Current;
 					// Labels are centred on their tick but pushed inside the area at the bottom
@@ -688,7 +688,7 @@ namespace ProTitration
 					bool drawn_Current = false;
 					if (region_Displayed.IsEmpty(gf))
 					{
-						GraphicRelateds.DrawString_Vertical(gf, baseLineString, fontLevel_NumberFont, solidBrush, rectf_Current, new StringFormat(StringFormatFlags.DirectionVertical | StringFormatFlags.NoClip));
+						GraphicRelateds.DrawString_Vertical(gf, measuredString, fontLevel_NumberFont, solidBrush, rectf_Current, new StringFormat(StringFormatFlags.DirectionVertical | StringFormatFlags.NoClip));
 						region_Displayed = region_Current;
 
 						count++;
@@ -696,7 +696,7 @@ namespace ProTitration
 						// narrow for the rounding to tell ticks apart. The range is then reset to
 						// the data extent, layout is requested, the Graphics clip and transform are
 						// put back, and drawing stops with false.
-						if (baseLineString == old_BaseLineString)
+						if (measuredString == old_MeasuredString)
 						{
 							DisplayedBegin = minimum;
 							DisplayedEnd = maximum;
@@ -709,7 +709,7 @@ namespace ProTitration
 							gf.Transform = matrix_Backup;
 							return false;
 						}
-						old_BaseLineString = baseLineString;
+						old_MeasuredString = measuredString;
 						drawn_Current = true;
 					}
 					else
@@ -717,11 +717,11 @@ namespace ProTitration
 						region_Current.Intersect(region_Displayed);
 						if (region_Current.IsEmpty(gf))
 						{
-							GraphicRelateds.DrawString_Vertical(gf, baseLineString, fontLevel_NumberFont, solidBrush, rectf_Current, new StringFormat(StringFormatFlags.DirectionVertical));
+							GraphicRelateds.DrawString_Vertical(gf, measuredString, fontLevel_NumberFont, solidBrush, rectf_Current, new StringFormat(StringFormatFlags.DirectionVertical));
 							region_Displayed.Union(new Region(rectf_Current_Centering));
 
 							count++;
-							if (baseLineString == old_BaseLineString)
+							if (measuredString == old_MeasuredString)
 							{
 								DisplayedBegin = minimum;
 								DisplayedEnd = maximum;
@@ -734,7 +734,7 @@ namespace ProTitration
 								gf.Transform = matrix_Backup;
 								return false;
 							}
-							old_BaseLineString = baseLineString;
+							old_MeasuredString = measuredString;
 							drawn_Current = true;
 						}
 					}
@@ -777,11 +777,11 @@ namespace ProTitration
 			// The axis line and title are drawn after the ticks. The title is centred vertically
 			// using its measured width, because the text is rotated.
 			gf.DrawLine(new Pen(new SolidBrush(AxisColor), 1), axis_Bottom_X, 0, axis_Bottom_X, rectangle.Height);
-			baseLineString = axisText;
-			strSizef = gf.MeasureString(baseLineString, fontLevel_axisTextFont);
+			measuredString = axisText;
+			strSizef = gf.MeasureString(measuredString, fontLevel_axisTextFont);
 
 			RectangleF rectf_AxisText = new RectangleF((int)axisText_X, (float)(rectangle.Height / 2 - strSizef.Width / 2), strSizef.Height, (float)strSizef.Width);
-			GraphicRelateds.DrawString_Vertical(gf, baseLineString, fontLevel_axisTextFont, solidBrush, rectf_AxisText, new StringFormat(StringFormatFlags.DirectionVertical));
+			GraphicRelateds.DrawString_Vertical(gf, measuredString, fontLevel_axisTextFont, solidBrush, rectf_AxisText, new StringFormat(StringFormatFlags.DirectionVertical));
 			fontLevel_axisTextFont.Dispose();
 			fontLevel_NumberFont.Dispose();
 
