@@ -548,7 +548,7 @@ namespace ProTitration
 			// takes up.
 			while (true)
 			{
-				fontLevel_axisTextFont = new Font("Arial", axisTextFontHeight, FontStyle.Regular, GraphicsUnit.Point, ((byte)(136)));
+				fontLevel_axisTextFont = new Font("Arial", axisTextFontHeight, FontStyle.Regular, GraphicsUnit.Point, (byte)136);
 				if (axisTextFontHeight == 1)
 				{
 					break;
@@ -565,7 +565,7 @@ namespace ProTitration
 			Font fontLevel_NumberFont = null;
 			while (true)
 			{
-				fontLevel_NumberFont = new Font("Arial", numberTextFontHeight, FontStyle.Regular, GraphicsUnit.Point, ((byte)(136)));
+				fontLevel_NumberFont = new Font("Arial", numberTextFontHeight, FontStyle.Regular, GraphicsUnit.Point, (byte)136);
 				if (numberTextFontHeight == 1)
 				{
 					break;
@@ -606,10 +606,10 @@ namespace ProTitration
 				// Here the range is at most 1, so the loop always starts from 10 and never yields
 				// a multiplier below 10. The range is not 0 here (it returned above), so some
 				// product exceeds 1.
-				double exponent = (double)1;
+				double exponent = 1;
 				while (true)
 				{
-					if (((double)(displayedRange)) * (double)(Math.Pow(10, exponent)) > 1)
+					if (displayedRange * Math.Pow(10, exponent) > 1)
 					{
 						displayedRange_Multier = (float)(Math.Pow(10, exponent));
 						break;
@@ -639,14 +639,14 @@ namespace ProTitration
 			{
 				for (int i = beginScaler - 1; i <= endScaler + 1; i++)
 				{
-					float scale = ((float)i + scale_Movement) / displayedRange_Multier;
+					float scale = (i + scale_Movement) / displayedRange_Multier;
 					if (scale < displayedBegin || scale > displayedEnd)
 					{
 						continue;
 					}
 
 					float response = GetMappedDisplayedValue(scale);
-					float float_value = (float)scale;
+					float float_value = scale;
 					int roundingDigits = 3;
 
 					// Rounds to 3 decimals and adds 2 more decimals while the result is still 0,
@@ -669,17 +669,17 @@ namespace ProTitration
 					// and top edges. The text is vertical, so the string width is its vertical
 					// extent.
 					if ((int)(response - sizef_CurrentDisplayed.Width / 2 + sizef_CurrentDisplayed.Width) > rectangle.Height)
-						rectf_Current = new RectangleF(numberText_X, rectangle.Height - sizef_CurrentDisplayed.Width, sizef_CurrentDisplayed.Height, (float)sizef_CurrentDisplayed.Width);
+						rectf_Current = new RectangleF(numberText_X, rectangle.Height - sizef_CurrentDisplayed.Width, sizef_CurrentDisplayed.Height, sizef_CurrentDisplayed.Width);
 
 					else if ((int)(response - sizef_CurrentDisplayed.Width / 2) < 0)
-						rectf_Current = new RectangleF(numberText_X, 0, sizef_CurrentDisplayed.Height, (float)sizef_CurrentDisplayed.Width);
+						rectf_Current = new RectangleF(numberText_X, 0, sizef_CurrentDisplayed.Height, sizef_CurrentDisplayed.Width);
 					else
-						rectf_Current = new RectangleF(numberText_X, response - sizef_CurrentDisplayed.Width / 2, sizef_CurrentDisplayed.Height, (float)sizef_CurrentDisplayed.Width);
+						rectf_Current = new RectangleF(numberText_X, response - sizef_CurrentDisplayed.Width / 2, sizef_CurrentDisplayed.Height, sizef_CurrentDisplayed.Width);
 
 					RectangleF rectf_Current_Centering = rectf_Current;
 					float height = rectf_Current_Centering.Height;
 					float centerY = rectf_Current_Centering.Top + rectf_Current_Centering.Height / 2F;
-					rectf_Current_Centering.Y = (float)(centerY - height / 2F);
+					rectf_Current_Centering.Y = centerY - height / 2F;
 					rectf_Current_Centering.Height = height;
 
 					// Each label is drawn only if its box does not intersect any label already
@@ -742,11 +742,11 @@ namespace ProTitration
 					{
 						if (AxisLocatedLeft == true)
 						{
-							gf.DrawLine(new Pen(new SolidBrush(AxisColor), 1), (float)axis_Partition_X, response, (float)axis_Bottom_X, response);
+							gf.DrawLine(new Pen(new SolidBrush(AxisColor), 1), axis_Partition_X, response, axis_Bottom_X, response);
 						}
 						else
 						{
-							gf.DrawLine(new Pen(new SolidBrush(AxisColor), 1), (float)axis_Partition_X, response, (float)axis_Partition_X + (float)partitionLen, response);
+							gf.DrawLine(new Pen(new SolidBrush(AxisColor), 1), axis_Partition_X, response, axis_Partition_X + partitionLen, response);
 						}
 					}
 				}
@@ -766,7 +766,7 @@ namespace ProTitration
 				else
 				{
 					shorterScaleStep++;
-					scale_Movement = (1F / shorterScaleDevidedTime) * ((float)shorterScaleStep);
+					scale_Movement = (1F / shorterScaleDevidedTime) * shorterScaleStep;
 					if (shorterScaleStep == shorterScaleDevidedTime)
 					{
 						break;
@@ -780,7 +780,7 @@ namespace ProTitration
 			measuredString = axisText;
 			strSizef = gf.MeasureString(measuredString, fontLevel_axisTextFont);
 
-			RectangleF rectf_AxisText = new RectangleF((int)axisText_X, (float)(rectangle.Height / 2 - strSizef.Width / 2), strSizef.Height, (float)strSizef.Width);
+			RectangleF rectf_AxisText = new RectangleF(axisText_X, rectangle.Height / 2 - strSizef.Width / 2, strSizef.Height, strSizef.Width);
 			GraphicRelateds.DrawString_Vertical(gf, measuredString, fontLevel_axisTextFont, solidBrush, rectf_AxisText, new StringFormat(StringFormatFlags.DirectionVertical));
 			fontLevel_axisTextFont.Dispose();
 			fontLevel_NumberFont.Dispose();
@@ -839,7 +839,7 @@ namespace ProTitration
 
 				// The pointer is converted to curve-local y before mapping back to a value.
 				float scale = GetPointedValue(point.Y - locatedRectangle.Top);
-				float float_value = (float)scale;
+				float float_value = scale;
 				int roundingDigits = 3;
 				while (scale != 0)
 				{
@@ -956,7 +956,7 @@ namespace ProTitration
 			}
 			else
 			{
-				return (float)0;
+				return 0;
 			}
 		}
 
@@ -1023,7 +1023,7 @@ namespace ProTitration
 
 		public void simpleButton_ZoomIn_Click(object sender, EventArgs e)
 		{
-			this.ExpandDisplayedDataRange((float)0.5);
+			this.ExpandDisplayedDataRange(0.5f);
 			if (detectorCurvePictureBox != null)
 			{
 				this.detectorCurvePictureBox.haveToReArrangeLayOut.Set();
@@ -1033,7 +1033,7 @@ namespace ProTitration
 
 		public void simpleButton_ZoomOut_Click(object sender, EventArgs e)
 		{
-			this.ExpandDisplayedDataRange((float)2);
+			this.ExpandDisplayedDataRange(2f);
 			if (detectorCurvePictureBox != null)
 			{
 				this.detectorCurvePictureBox.haveToReArrangeLayOut.Set();
@@ -1052,7 +1052,7 @@ namespace ProTitration
 			DisplayedCurveList displayedCurveList = (DisplayedCurveList)this.Get_ParentObject("DisplayedCurveList");
 			// Curve segments use the configured line width; baselines use a 1 px pen, red for
 			// filtered peaks.
-			Pen axisColorPen = new Pen(new SolidBrush(AxisColor), (float)CurveLineWidth);
+			Pen axisColorPen = new Pen(new SolidBrush(AxisColor), CurveLineWidth);
 			Pen redPen = new Pen(new SolidBrush(Color.Red), 1);
 			Pen normalPen = new Pen(new SolidBrush(AxisColor), 1);
 			Pen tem1Pen = null;
@@ -1341,8 +1341,8 @@ namespace ProTitration
 							string str_Avaliable_Left_Side = "";
 							Font fontLevel_Peak = GraphicRelateds.CalculateVerticalPeakFontHeight(gf, currentPeakOfList, this.locatedRectangle.Height, ref y_Beg, ref y_Fin, primaryScreen_Bounds, this, ref str_Avaliable_Left_Side);
 							SolidBrush solidBrush = new SolidBrush(this.AxisColor);
-							RectangleF rectf_PeakData = new RectangleF(point1.X - (float)fontLevel_Peak.Size / 2, y_Beg, (float)fontLevel_Peak.Size * 2, y_Fin - y_Beg);
-							Rectangle rectanlge_Peak = new Rectangle((int)(point1.X - (float)fontLevel_Peak.Size / 2), y_Beg, (int)((float)fontLevel_Peak.Size * 2), y_Fin - y_Beg);
+							RectangleF rectf_PeakData = new RectangleF(point1.X - fontLevel_Peak.Size / 2, y_Beg, fontLevel_Peak.Size * 2, y_Fin - y_Beg);
+							Rectangle rectanlge_Peak = new Rectangle((int)(point1.X - fontLevel_Peak.Size / 2), y_Beg, (int)(fontLevel_Peak.Size * 2), y_Fin - y_Beg);
 							// Only labels touching the repainted part are drawn, but the label
 							// path is still built so hit tests work off-screen.
 							if (rectangle_Clip.IntersectsWith(rectanlge_Peak) == true)
@@ -1698,7 +1698,7 @@ namespace ProTitration
 				point.X = this.detectorCurvePictureBox.ClientRectangle.Width;
 			}
 			Peak currentPeak = (Peak)selectedObject.selectedObject;
-			Pen axisColorPen = new Pen(new SolidBrush(AxisColor), (float)CurveLineWidth);
+			Pen axisColorPen = new Pen(new SolidBrush(AxisColor), CurveLineWidth);
 			Pen redPen = new Pen(new SolidBrush(Color.Red), 1);
 			Rectangle rectangle_Clip = new Rectangle(clippedRectangle.Left - mainDetectorData.displayedCurveList.locatedRectangle.Left, clippedRectangle.Top - mainDetectorData.displayedCurveList.locatedRectangle.Top, clippedRectangle.Width, clippedRectangle.Height);
 			UpdateMappingData();
@@ -2013,7 +2013,7 @@ namespace ProTitration
 									string str_Avaliable_Left_Side = "";
 									Font fontLevel_Peak = GraphicRelateds.CalculateVerticalFontHeightFrom_PrimaryScreen_Bounds_And_AllowedLength(gf, temPeak, this.locatedRectangle.Height, ref y_Beg, ref y_Fin, primaryScreen_Bounds, this, ref str_Avaliable_Left_Side);
 									temPeak.graphicsPath_PeakData.Reset();
-									temPeak.graphicsPath_PeakData.AddString(str_Avaliable_Left_Side, fontLevel_Peak.FontFamily, (int)fontLevel_Peak.Style, fontLevel_Peak.Size, new RectangleF(point1.X - (float)fontLevel_Peak.Size / 2, y_Beg, fontLevel_Peak.Size, y_Fin - y_Beg), new StringFormat(StringFormatFlags.DirectionVertical));
+									temPeak.graphicsPath_PeakData.AddString(str_Avaliable_Left_Side, fontLevel_Peak.FontFamily, (int)fontLevel_Peak.Style, fontLevel_Peak.Size, new RectangleF(point1.X - fontLevel_Peak.Size / 2, y_Beg, fontLevel_Peak.Size, y_Fin - y_Beg), new StringFormat(StringFormatFlags.DirectionVertical));
 								}
 							}
 						}
@@ -2244,7 +2244,7 @@ namespace ProTitration
 								string str_Avaliable_Left_Side = "";
 								Font fontLevel_Peak = GraphicRelateds.CalculateVerticalFontHeightFrom_PrimaryScreen_Bounds_And_AllowedLength(gf, temPeak, this.locatedRectangle.Height, ref y_Beg, ref y_Fin, primaryScreen_Bounds, this, ref str_Avaliable_Left_Side);
 								temPeak.graphicsPath_PeakData.Reset();
-								temPeak.graphicsPath_PeakData.AddString(str_Avaliable_Left_Side, fontLevel_Peak.FontFamily, (int)fontLevel_Peak.Style, fontLevel_Peak.Size, new RectangleF(point1.X - (float)fontLevel_Peak.Size / 2, y_Beg, fontLevel_Peak.Size, y_Fin - y_Beg), new StringFormat(StringFormatFlags.DirectionVertical));
+								temPeak.graphicsPath_PeakData.AddString(str_Avaliable_Left_Side, fontLevel_Peak.FontFamily, (int)fontLevel_Peak.Style, fontLevel_Peak.Size, new RectangleF(point1.X - fontLevel_Peak.Size / 2, y_Beg, fontLevel_Peak.Size, y_Fin - y_Beg), new StringFormat(StringFormatFlags.DirectionVertical));
 							}
 						}
 						detectorCurve_DPB.Invalidate(rectangle_ToBeInvalidated);
