@@ -1943,16 +1943,16 @@ namespace ProTitration
 							}
 						}
 
-						float time_Begin_0 = detectorPointList[temPeak.indexInMatrix_Begin].Time;
-						float time_End_0 = detectorPointList[temPeak.indexInMatrix_End].Time;
-						bool toAlsoDrawLines1 = false;
-						PointF p = new PointF(0, 0);
+						float time_Begin = detectorPointList[temPeak.indexInMatrix_Begin].Time;
+						float time_End = detectorPointList[temPeak.indexInMatrix_End].Time;
+						bool toEndDrawing = false;
+						PointF pointTemp = new PointF(0, 0);
 						// Only the adjusted peak's paths are rebuilt, in the same order as in
 						// DisplayCurve, so its hit areas follow the drag at once.
 						temPeak.CreateGraphicsPaths();
 						DetectorPoint newDetectorPoint = null;
 						DetectorPoint oldDetectorPoint = null;
-						toAlsoDrawLines1 = false;
+						toEndDrawing = false;
 						for (int j = temPeak.indexInMatrix_Begin; j <= temPeak.indexInMatrix_End; j++)
 						{
 							newDetectorPoint = detectorPointList[j];
@@ -1972,30 +1972,30 @@ namespace ProTitration
 							}
 							PointF point0ForBoundary = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(oldDetectorPoint.Time), this.GetMappedDisplayedValue(oldDetectorPoint.Response));
 							PointF point1ForBoundary = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(newDetectorPoint.Time), this.GetMappedDisplayedValue(newDetectorPoint.Response));
-							cEO_RectangleClip.GetClippedLineToDraw(ref point0ForBoundary, ref point1ForBoundary, ref toAlsoDrawLines1, ref p, CEO_RectangleClip.enum_GetClippedLineToDraw_Usages.Generics);
+							cEO_RectangleClip.GetClippedLineToDraw(ref point0ForBoundary, ref point1ForBoundary, ref toEndDrawing, ref pointTemp, CEO_RectangleClip.enum_GetClippedLineToDraw_Usages.Generics);
 							temPeak.graphicsPath_Boundary.AddLine(point0ForBoundary, point1ForBoundary);
 							oldDetectorPoint = newDetectorPoint;
 						}
 						float response_End = detectorPointList[temPeak.indexInMatrix_End].Response;
-						toAlsoDrawLines1 = false;
-						PointF point0ForCurve = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(time_End_0), this.GetMappedDisplayedValue(response_End));
-						PointF point1ForCurve = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(time_End_0), this.GetMappedDisplayedValue(temPeak.baseLineEndResponse));
-						cEO_RectangleClip.GetClippedLineToDraw(ref point0ForCurve, ref point1ForCurve, ref toAlsoDrawLines1, ref p, CEO_RectangleClip.enum_GetClippedLineToDraw_Usages.BaseLineSection_Right);
+						toEndDrawing = false;
+						PointF point0ForCurve = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(time_End), this.GetMappedDisplayedValue(response_End));
+						PointF point1ForCurve = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(time_End), this.GetMappedDisplayedValue(temPeak.baseLineEndResponse));
+						cEO_RectangleClip.GetClippedLineToDraw(ref point0ForCurve, ref point1ForCurve, ref toEndDrawing, ref pointTemp, CEO_RectangleClip.enum_GetClippedLineToDraw_Usages.BaseLineSection_Right);
 						temPeak.graphicsPath_Boundary.AddLine(point0ForCurve, point1ForCurve);
 						temPeak.graphicsPath_BaselineRight.AddEllipse(new RectangleF(point1ForCurve.X - Peak.graphicsPath_BaselineEdgesRadious, point1ForCurve.Y - Peak.graphicsPath_BaselineEdgesRadious, Peak.graphicsPath_BaselineEdgesRadious * 2, Peak.graphicsPath_BaselineEdgesRadious * 2));
 						float response_Begin = detectorPointList[temPeak.indexInMatrix_Begin].Response;
-						toAlsoDrawLines1 = false;
-						point0ForCurve = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(time_Begin_0), this.GetMappedDisplayedValue(temPeak.baseLineBeginResponse));
-						point1ForCurve = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(time_End_0), this.GetMappedDisplayedValue(temPeak.baseLineEndResponse));
-						cEO_RectangleClip.GetClippedLineToDraw(ref point0ForCurve, ref point1ForCurve, ref toAlsoDrawLines1, ref p, CEO_RectangleClip.enum_GetClippedLineToDraw_Usages.Generics);
+						toEndDrawing = false;
+						point0ForCurve = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(time_Begin), this.GetMappedDisplayedValue(temPeak.baseLineBeginResponse));
+						point1ForCurve = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(time_End), this.GetMappedDisplayedValue(temPeak.baseLineEndResponse));
+						cEO_RectangleClip.GetClippedLineToDraw(ref point0ForCurve, ref point1ForCurve, ref toEndDrawing, ref pointTemp, CEO_RectangleClip.enum_GetClippedLineToDraw_Usages.Generics);
 						PointF tem_pointF = point0ForCurve;
 						point0ForCurve = point1ForCurve;
 						point1ForCurve = tem_pointF;
 						temPeak.graphicsPath_Boundary.AddLine(point0ForCurve, point1ForCurve);
-						toAlsoDrawLines1 = false;
-						point0ForCurve = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(time_Begin_0), this.GetMappedDisplayedValue(temPeak.baseLineBeginResponse));
-						point1ForCurve = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(time_Begin_0), this.GetMappedDisplayedValue(response_Begin));
-						cEO_RectangleClip.GetClippedLineToDraw(ref point0ForCurve, ref point1ForCurve, ref toAlsoDrawLines1, ref p, CEO_RectangleClip.enum_GetClippedLineToDraw_Usages.BaseLineSection_Left);
+						toEndDrawing = false;
+						point0ForCurve = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(time_Begin), this.GetMappedDisplayedValue(temPeak.baseLineBeginResponse));
+						point1ForCurve = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(time_Begin), this.GetMappedDisplayedValue(response_Begin));
+						cEO_RectangleClip.GetClippedLineToDraw(ref point0ForCurve, ref point1ForCurve, ref toEndDrawing, ref pointTemp, CEO_RectangleClip.enum_GetClippedLineToDraw_Usages.BaseLineSection_Left);
 						temPeak.graphicsPath_Boundary.AddLine(point0ForCurve, point1ForCurve);
 						temPeak.graphicsPath_BaselineLeft.AddEllipse(new RectangleF(point0ForCurve.X - Peak.graphicsPath_BaselineEdgesRadious, point0ForCurve.Y - Peak.graphicsPath_BaselineEdgesRadious, Peak.graphicsPath_BaselineEdgesRadious * 2, Peak.graphicsPath_BaselineEdgesRadious * 2));
 
@@ -2018,8 +2018,8 @@ namespace ProTitration
 							}
 						}
 
-						int x_Beg = (int)mainDetectorData.displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(time_Begin_0);
-						int x_End = (int)mainDetectorData.displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(time_End_0);
+						int x_Beg = (int)mainDetectorData.displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(time_Begin);
+						int x_End = (int)mainDetectorData.displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(time_End);
 						int left = x_Beg;
 						if (mainDetectorData.displayedCurveList.displayedTimeAxis.translateMatrix != null)
 						{
