@@ -1055,7 +1055,7 @@ namespace ProTitration
 			Pen axisColorPen = new Pen(new SolidBrush(AxisColor), CurveLineWidth);
 			Pen redPen = new Pen(new SolidBrush(Color.Red), 1);
 			Pen normalPen = new Pen(new SolidBrush(AxisColor), 1);
-			Pen tem1Pen = null;
+			Pen baseLinePen = null;
 			// Clip rectangle converted to list-local coordinates. It gives the time window to draw
 			// and, later, the test for whether a label intersects it.
 			Rectangle rectangle_Clip = new Rectangle(clippedRectangle.Left - displayedCurveList.locatedRectangle.Left, clippedRectangle.Top - displayedCurveList.locatedRectangle.Top, clippedRectangle.Width, clippedRectangle.Height);
@@ -1154,11 +1154,11 @@ namespace ProTitration
 
 				if (currentPeakOfList.function == Peak.enum_SupportedFunctions.Filtered)
 				{
-					tem1Pen = redPen;
+					baseLinePen = redPen;
 				}
 				else
 				{
-					tem1Pen = normalPen;
+					baseLinePen = normalPen;
 				}
 
 				float time_Begin = detectorPointList[currentPeakOfList.indexInMatrix_Begin].Time;
@@ -1224,7 +1224,7 @@ namespace ProTitration
 					{
 						try
 						{
-							gf.DrawLine(tem1Pen, point0ForCurve.X, point0ForCurve.Y, point1ForCurve.X, point1ForCurve.Y);
+							gf.DrawLine(baseLinePen, point0ForCurve.X, point0ForCurve.Y, point1ForCurve.X, point1ForCurve.Y);
 						}
 						catch
 						{
@@ -1252,7 +1252,7 @@ namespace ProTitration
 					{
 						try
 						{
-							gf.DrawLine(tem1Pen, point0ForCurve.X, point0ForCurve.Y, point1ForCurve.X, point1ForCurve.Y);
+							gf.DrawLine(baseLinePen, point0ForCurve.X, point0ForCurve.Y, point1ForCurve.X, point1ForCurve.Y);
 						}
 						catch
 						{
@@ -1276,7 +1276,7 @@ namespace ProTitration
 					{
 						try
 						{
-							gf.DrawLine(tem1Pen, point0ForCurve.X, point0ForCurve.Y, point1ForCurve.X, point1ForCurve.Y);
+							gf.DrawLine(baseLinePen, point0ForCurve.X, point0ForCurve.Y, point1ForCurve.X, point1ForCurve.Y);
 						}
 						catch
 						{
@@ -1301,31 +1301,31 @@ namespace ProTitration
 
 				Pen red2Pen = new Pen(new SolidBrush(Color.Red), 2);
 				Pen yellowPen = new Pen(new SolidBrush(Color.Yellow), 1);
-				Pen tem2Pen = null;
+				Pen outlinePen = null;
 				if (currentPeakOfList.function == Peak.enum_SupportedFunctions.Filtered)
 				{
-					tem2Pen = red2Pen;
+					outlinePen = red2Pen;
 				}
 				else
 				{
-					tem2Pen = yellowPen;
+					outlinePen = yellowPen;
 				}
 
 				// The outline and handles are drawn only while hovered; the flags are set by
 				// CheckToDisplayPeak_DrawPath.
 				if (currentPeakOfList.graphicsPath_Boundary_Drawed == true)
 				{
-					gf.DrawPath(tem2Pen, currentPeakOfList.graphicsPath_Boundary);
+					gf.DrawPath(outlinePen, currentPeakOfList.graphicsPath_Boundary);
 				}
 				if (currentPeakOfList.function == Peak.enum_SupportedFunctions.Filtered)
 				{
 					if (currentPeakOfList.graphicsPath_Boundary_Drawed == true || currentPeakOfList.graphicsPath_BaselineLeft_Drawed == true)
 					{
-						gf.DrawPath(tem2Pen, currentPeakOfList.graphicsPath_BaselineLeft);
+						gf.DrawPath(outlinePen, currentPeakOfList.graphicsPath_BaselineLeft);
 					}
 					if (currentPeakOfList.graphicsPath_Boundary_Drawed == true || currentPeakOfList.graphicsPath_BaselineRight_Drawed == true)
 					{
-						gf.DrawPath(tem2Pen, currentPeakOfList.graphicsPath_BaselineRight);
+						gf.DrawPath(outlinePen, currentPeakOfList.graphicsPath_BaselineRight);
 					}
 					if (PeakDataDisplayed == true)
 					{
