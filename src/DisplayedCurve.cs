@@ -1517,8 +1517,8 @@ namespace ProTitration
 				PointF basePoint = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetPointedValue(point.X - mainDetectorData.displayedCurveList.displayedTimeAxis.translateMatrix.OffsetX), this.GetPointedValue(point.Y));
 				int min_Begin_Matrix_Index = detectorPointList.GetNerestIndexInMatrix_Time(basePoint.X);
 				// The tentative begin is 5 handle radii left of the pointer.
-				PointF newPeakEnd = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetPointedValue(point.X - mainDetectorData.displayedCurveList.displayedTimeAxis.translateMatrix.OffsetX - Peak.graphicsPath_BaselineEdgesRadious * 5), this.GetPointedValue(point.Y));
-				int max_Begin_Matrix_Index = detectorPointList.GetNerestIndexInMatrix_Time(newPeakEnd.X);
+				PointF newPeakBegin = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetPointedValue(point.X - mainDetectorData.displayedCurveList.displayedTimeAxis.translateMatrix.OffsetX - Peak.graphicsPath_BaselineEdgesRadious * 5), this.GetPointedValue(point.Y));
+				int max_Begin_Matrix_Index = detectorPointList.GetNerestIndexInMatrix_Time(newPeakBegin.X);
 				// Scans back for the nearest peak ending before the pointer and moves the new
 				// begin past its end, so peaks do not overlap.
 				for (int i = detectorData.peakList.Count - 1; i >= 0; i--)
@@ -1540,8 +1540,8 @@ namespace ProTitration
 				int foundIndex = -1;
 				// The tentative end is 5 handle radii right of the pointer; it is limited to just
 				// before the next peak's begin.
-				PointF newPeakBegin = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetPointedValue(point.X - mainDetectorData.displayedCurveList.displayedTimeAxis.translateMatrix.OffsetX + Peak.graphicsPath_BaselineEdgesRadious * 5), this.GetPointedValue(point.Y));
-				int min_End_Matrix_Index = detectorPointList.GetNerestIndexInMatrix_Time(newPeakBegin.X);
+				PointF newPeakEnd = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetPointedValue(point.X - mainDetectorData.displayedCurveList.displayedTimeAxis.translateMatrix.OffsetX + Peak.graphicsPath_BaselineEdgesRadious * 5), this.GetPointedValue(point.Y));
+				int min_End_Matrix_Index = detectorPointList.GetNerestIndexInMatrix_Time(newPeakEnd.X);
 				for (int i = 0; i < detectorData.peakList.Count; i++)
 				{
 					Peak tempNewPeak = detectorData.peakList[i];
