@@ -1555,28 +1555,28 @@ namespace ProTitration
 						break;
 					}
 				}
-				Peak yipPeak = new Peak(detectorData.peakList);
-				yipPeak.indexInMatrix_Begin = max_Begin_Matrix_Index;
-				yipPeak.baseLineBeginResponse = detectorPointList[yipPeak.indexInMatrix_Begin].Response;
-				yipPeak.indexInMatrix_End = min_End_Matrix_Index;
-				yipPeak.baseLineEndResponse = detectorPointList[yipPeak.indexInMatrix_End].Response;
-				yipPeak.function = Peak.enum_SupportedFunctions.Filtered;
+				Peak newPeak = new Peak(detectorData.peakList);
+				newPeak.indexInMatrix_Begin = max_Begin_Matrix_Index;
+				newPeak.baseLineBeginResponse = detectorPointList[newPeak.indexInMatrix_Begin].Response;
+				newPeak.indexInMatrix_End = min_End_Matrix_Index;
+				newPeak.baseLineEndResponse = detectorPointList[newPeak.indexInMatrix_End].Response;
+				newPeak.function = Peak.enum_SupportedFunctions.Filtered;
 				SampleRunForm sampleRunForm = (SampleRunForm)this.Get_ParentObject("SampleRunForm");
 				// Inserting at the next peak's index keeps the peak list in time order, which the
 				// drawing and drag code rely on.
 				if (foundIndex != -1)
 				{
-					detectorData.peakList.Insert(foundIndex, yipPeak);
+					detectorData.peakList.Insert(foundIndex, newPeak);
 				}
 				else
 				{
-					detectorData.peakList.Add(yipPeak);
+					detectorData.peakList.Add(newPeak);
 				}
 				PRCS.enum_BaseLineType baseLineType = PRCS.enum_BaseLineType.Baseline;
 				// Peak figures are computed before percentages, which depend on all filtered
 				// peaks.
-				yipPeak.CalcBasicPeakData(detectorPointList, false, baseLineType);
-				yipPeak.function = Peak.enum_SupportedFunctions.Filtered;
+				newPeak.CalcBasicPeakData(detectorPointList, false, baseLineType);
+				newPeak.function = Peak.enum_SupportedFunctions.Filtered;
 				detectorData.peakList.CalcPercentAreaAndPercentHeightOfFilteredPeaks();
 				detectorDataList.tobeExclusivelyUsed.ReleaseMutex();
 				gf.Clip = regionBackup;
