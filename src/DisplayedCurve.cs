@@ -1429,8 +1429,8 @@ namespace ProTitration
 			Rectangle displayedTimeAxisLocatedRectangle = mainDetectorData.displayedCurveList.displayedTimeAxis.locatedRectangle;
 			// Pixel to values and back to list-local pixels, the space the peak paths are built
 			// in.
-			PointF pointF_detectorCurPictBox = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetPointedValue(point.X - displayedTimeAxisLocatedRectangle.Left), this.GetPointedValue(point.Y - this.locatedRectangle.Top));
-			PointF pointF_displayedCurveList_MappedPoint = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(pointF_detectorCurPictBox.X), this.GetMappedDisplayedValue(pointF_detectorCurPictBox.Y));
+			PointF pointedValue = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetPointedValue(point.X - displayedTimeAxisLocatedRectangle.Left), this.GetPointedValue(point.Y - this.locatedRectangle.Top));
+			PointF pointF_displayedCurveList_MappedPoint = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(pointedValue.X), this.GetMappedDisplayedValue(pointedValue.Y));
 
 			DetectorDataList detectorDataList = (DetectorDataList)mainDetectorData.parent;
 			DetectorData detectorData = null;
@@ -1597,8 +1597,8 @@ namespace ProTitration
 		public void CheckToSelectPointedObjects(Graphics gf, Rectangle clippedRectangle, DetectorData mainDetectorData, Point point, SelectedObjectList selectedObjectList, bool toToggleSelection)
 		{
 			Rectangle displayedTimeAxisLocatedRectangle = mainDetectorData.displayedCurveList.displayedTimeAxis.locatedRectangle;
-			PointF pointF_detectorCurPictBox = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetPointedValue(point.X - displayedTimeAxisLocatedRectangle.Left), this.GetPointedValue(point.Y - this.locatedRectangle.Top));
-			PointF pointF_displayedCurveList_MappedPoint = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(pointF_detectorCurPictBox.X), this.GetMappedDisplayedValue(pointF_detectorCurPictBox.Y));
+			PointF pointedValue = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetPointedValue(point.X - displayedTimeAxisLocatedRectangle.Left), this.GetPointedValue(point.Y - this.locatedRectangle.Top));
+			PointF pointF_displayedCurveList_MappedPoint = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(pointedValue.X), this.GetMappedDisplayedValue(pointedValue.Y));
 
 			DetectorDataList detectorDataList = (DetectorDataList)mainDetectorData.Get_ParentObject("DetectorDataList");
 			DetectorData detectorData = null;
@@ -1745,16 +1745,16 @@ namespace ProTitration
 					Peak temPeak = detectorData.peakList[i];
 					if (temPeak == currentPeak)
 					{
-						PointF pointF_detectorCurPictBox = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetPointedValue(point.X - mainDetectorData.displayedCurveList.displayedTimeAxis.translateMatrix.OffsetX), this.GetPointedValue(point.Y));
-						int nearestIndex = detectorPointList.GetNerestIndexInMatrix_Time(pointF_detectorCurPictBox.X);
+						PointF pointedValue = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetPointedValue(point.X - mainDetectorData.displayedCurveList.displayedTimeAxis.translateMatrix.OffsetX), this.GetPointedValue(point.Y));
+						int nearestIndex = detectorPointList.GetNerestIndexInMatrix_Time(pointedValue.X);
 						float nearestResponse = detectorPointList[nearestIndex].Response;
 						// Snaps the end onto the curve when the pointer is within one handle
 						// radius, converted to value units, of the curve's response at that time.
 						float minPicJudgingArea = Math.Abs(this.GetPointedValue(Peak.graphicsPath_BaselineEdgesRadious) - this.GetPointedValue(0));
-						float dif = Math.Abs(pointF_detectorCurPictBox.Y - nearestResponse);
+						float dif = Math.Abs(pointedValue.Y - nearestResponse);
 						if (dif < minPicJudgingArea)
 						{
-							pointF_detectorCurPictBox = new PointF(pointF_detectorCurPictBox.X, nearestResponse);
+							pointedValue = new PointF(pointedValue.X, nearestResponse);
 						}
 
 						if (selectedObject.usage == DetectorCurvePictureBox.enum_SelectedObject_Usage.Peak_graphicsPath_BaselineLeft.ToString())
@@ -1763,7 +1763,7 @@ namespace ProTitration
 							// is dropped and the drag continues on the next peak's left end.
 							if (nearestIndex < temPeak.indexInMatrix_End)
 							{
-								temPeak.baseLineBeginResponse = pointF_detectorCurPictBox.Y;
+								temPeak.baseLineBeginResponse = pointedValue.Y;
 								temPeak.indexInMatrix_Begin = nearestIndex;
 								temPeak.ManualRecognized = true;
 								peakList_CalcBasicPeakData_MoveBaseLine.Add_MoveBaseLine(temPeak);
@@ -1791,7 +1791,7 @@ namespace ProTitration
 											{
 												break;
 											}
-											temPreviousPeak.baseLineEndResponse = pointF_detectorCurPictBox.Y;
+											temPreviousPeak.baseLineEndResponse = pointedValue.Y;
 											temPreviousPeak.indexInMatrix_End = nearestIndex;
 											temPreviousPeak.ManualRecognized = true;
 											peakList_CalcBasicPeakData_MoveBaseLine.Add_MoveBaseLine(temPreviousPeak);
@@ -1829,7 +1829,7 @@ namespace ProTitration
 									}
 									else if (nearestIndex >= temNextPeak.indexInMatrix_Begin && nearestIndex < temNextPeak.indexInMatrix_End)
 									{
-										temNextPeak.baseLineBeginResponse = pointF_detectorCurPictBox.Y;
+										temNextPeak.baseLineBeginResponse = pointedValue.Y;
 										temNextPeak.indexInMatrix_Begin = nearestIndex;
 										temNextPeak.ManualRecognized = true;
 										peakList_CalcBasicPeakData_MoveBaseLine.Add_MoveBaseLine(temNextPeak);
@@ -1858,7 +1858,7 @@ namespace ProTitration
 						{
 							if (nearestIndex > temPeak.indexInMatrix_Begin)
 							{
-								temPeak.baseLineEndResponse = pointF_detectorCurPictBox.Y;
+								temPeak.baseLineEndResponse = pointedValue.Y;
 								temPeak.indexInMatrix_End = nearestIndex;
 								temPeak.ManualRecognized = true;
 								peakList_CalcBasicPeakData_MoveBaseLine.Add_MoveBaseLine(temPeak);
@@ -1884,7 +1884,7 @@ namespace ProTitration
 											{
 												break;
 											}
-											temNextPeak.baseLineBeginResponse = pointF_detectorCurPictBox.Y;
+											temNextPeak.baseLineBeginResponse = pointedValue.Y;
 											temNextPeak.indexInMatrix_Begin = nearestIndex;
 											temNextPeak.ManualRecognized = true;
 											peakList_CalcBasicPeakData_MoveBaseLine.Add_MoveBaseLine(temNextPeak);
@@ -1921,7 +1921,7 @@ namespace ProTitration
 									}
 									else if (nearestIndex > temPreviousPeak.indexInMatrix_Begin && nearestIndex <= temPreviousPeak.indexInMatrix_End)
 									{
-										temPreviousPeak.baseLineEndResponse = pointF_detectorCurPictBox.Y;
+										temPreviousPeak.baseLineEndResponse = pointedValue.Y;
 										temPreviousPeak.indexInMatrix_End = nearestIndex;
 										temPreviousPeak.ManualRecognized = true;
 										peakList_CalcBasicPeakData_MoveBaseLine.Add_MoveBaseLine(temPreviousPeak);
@@ -2048,8 +2048,8 @@ namespace ProTitration
 			detectorDataList.tobeExclusivelyUsed.WaitOne();
 
 			Rectangle displayedTimeAxisLocatedRectangle = mainDetectorData.displayedCurveList.displayedTimeAxis.locatedRectangle;
-			PointF pointF_detectorCurPictBox = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetPointedValue(point.X - displayedTimeAxisLocatedRectangle.Left), this.GetPointedValue(point.Y - this.locatedRectangle.Top));
-			PointF pointF_displayedCurveList_MappedPoint = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(pointF_detectorCurPictBox.X), this.GetMappedDisplayedValue(pointF_detectorCurPictBox.Y));
+			PointF pointedValue = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetPointedValue(point.X - displayedTimeAxisLocatedRectangle.Left), this.GetPointedValue(point.Y - this.locatedRectangle.Top));
+			PointF pointF_displayedCurveList_MappedPoint = new PointF(mainDetectorData.displayedCurveList.displayedTimeAxis.GetMappedDisplayedValue(pointedValue.X), this.GetMappedDisplayedValue(pointedValue.Y));
 			bool returnValue = false;
 			DetectorData detectorData = null;
 			if (this.detectorCurvePictureBox != null)
