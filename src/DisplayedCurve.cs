@@ -1338,8 +1338,8 @@ namespace ProTitration
 						{
 							int y_Beg = (int)point1.Y;
 							int y_Fin = (int)point0.Y;
-							string str_Avaliable_Left_Side = "";
-							Font fontLevel_Peak = GraphicRelateds.CalculateVerticalPeakFontHeight(gf, currentPeakOfList, this.locatedRectangle.Height, ref y_Beg, ref y_Fin, primaryScreen_Bounds, this, ref str_Avaliable_Left_Side);
+							string peakLabel = "";
+							Font fontLevel_Peak = GraphicRelateds.CalculateVerticalPeakFontHeight(gf, currentPeakOfList, this.locatedRectangle.Height, ref y_Beg, ref y_Fin, primaryScreen_Bounds, this, ref peakLabel);
 							SolidBrush solidBrush = new SolidBrush(this.AxisColor);
 							RectangleF rectf_PeakData = new RectangleF(point1.X - fontLevel_Peak.Size / 2, y_Beg, fontLevel_Peak.Size * 2, y_Fin - y_Beg);
 							Rectangle rectanlge_Peak = new Rectangle((int)(point1.X - fontLevel_Peak.Size / 2), y_Beg, (int)(fontLevel_Peak.Size * 2), y_Fin - y_Beg);
@@ -1347,11 +1347,11 @@ namespace ProTitration
 							// path is still built so hit tests work off-screen.
 							if (rectangle_Clip.IntersectsWith(rectanlge_Peak) == true)
 							{
-								gf.DrawString(str_Avaliable_Left_Side, fontLevel_Peak, solidBrush, rectf_PeakData, new StringFormat(StringFormatFlags.DirectionVertical));
+								gf.DrawString(peakLabel, fontLevel_Peak, solidBrush, rectf_PeakData, new StringFormat(StringFormatFlags.DirectionVertical));
 							}
 							if (haveToFillGraphPathOfPeaks.WaitOne(0, true) || currentPeakOfList.haveToFillGraphPath == true)
 							{
-								currentPeakOfList.graphicsPath_PeakData.AddString(str_Avaliable_Left_Side, fontLevel_Peak.FontFamily, (int)fontLevel_Peak.Style, fontLevel_Peak.Size, rectf_PeakData, new StringFormat(StringFormatFlags.DirectionVertical));
+								currentPeakOfList.graphicsPath_PeakData.AddString(peakLabel, fontLevel_Peak.FontFamily, (int)fontLevel_Peak.Style, fontLevel_Peak.Size, rectf_PeakData, new StringFormat(StringFormatFlags.DirectionVertical));
 							}
 						}
 					}
@@ -2010,10 +2010,10 @@ namespace ProTitration
 								{
 									int y_Beg = (int)point1.Y;
 									int y_Fin = (int)point0.Y;
-									string str_Avaliable_Left_Side = "";
-									Font fontLevel_Peak = GraphicRelateds.CalculateVerticalFontHeightFrom_PrimaryScreen_Bounds_And_AllowedLength(gf, temPeak, this.locatedRectangle.Height, ref y_Beg, ref y_Fin, primaryScreen_Bounds, this, ref str_Avaliable_Left_Side);
+									string peakLabel = "";
+									Font fontLevel_Peak = GraphicRelateds.CalculateVerticalFontHeightFrom_PrimaryScreen_Bounds_And_AllowedLength(gf, temPeak, this.locatedRectangle.Height, ref y_Beg, ref y_Fin, primaryScreen_Bounds, this, ref peakLabel);
 									temPeak.graphicsPath_PeakData.Reset();
-									temPeak.graphicsPath_PeakData.AddString(str_Avaliable_Left_Side, fontLevel_Peak.FontFamily, (int)fontLevel_Peak.Style, fontLevel_Peak.Size, new RectangleF(point1.X - fontLevel_Peak.Size / 2, y_Beg, fontLevel_Peak.Size, y_Fin - y_Beg), new StringFormat(StringFormatFlags.DirectionVertical));
+									temPeak.graphicsPath_PeakData.AddString(peakLabel, fontLevel_Peak.FontFamily, (int)fontLevel_Peak.Style, fontLevel_Peak.Size, new RectangleF(point1.X - fontLevel_Peak.Size / 2, y_Beg, fontLevel_Peak.Size, y_Fin - y_Beg), new StringFormat(StringFormatFlags.DirectionVertical));
 								}
 							}
 						}
@@ -2241,10 +2241,10 @@ namespace ProTitration
 							{
 								int y_Beg = (int)point1.Y;
 								int y_Fin = (int)point0.Y;
-								string str_Avaliable_Left_Side = "";
-								Font fontLevel_Peak = GraphicRelateds.CalculateVerticalFontHeightFrom_PrimaryScreen_Bounds_And_AllowedLength(gf, temPeak, this.locatedRectangle.Height, ref y_Beg, ref y_Fin, primaryScreen_Bounds, this, ref str_Avaliable_Left_Side);
+								string peakLabel = "";
+								Font fontLevel_Peak = GraphicRelateds.CalculateVerticalFontHeightFrom_PrimaryScreen_Bounds_And_AllowedLength(gf, temPeak, this.locatedRectangle.Height, ref y_Beg, ref y_Fin, primaryScreen_Bounds, this, ref peakLabel);
 								temPeak.graphicsPath_PeakData.Reset();
-								temPeak.graphicsPath_PeakData.AddString(str_Avaliable_Left_Side, fontLevel_Peak.FontFamily, (int)fontLevel_Peak.Style, fontLevel_Peak.Size, new RectangleF(point1.X - fontLevel_Peak.Size / 2, y_Beg, fontLevel_Peak.Size, y_Fin - y_Beg), new StringFormat(StringFormatFlags.DirectionVertical));
+								temPeak.graphicsPath_PeakData.AddString(peakLabel, fontLevel_Peak.FontFamily, (int)fontLevel_Peak.Style, fontLevel_Peak.Size, new RectangleF(point1.X - fontLevel_Peak.Size / 2, y_Beg, fontLevel_Peak.Size, y_Fin - y_Beg), new StringFormat(StringFormatFlags.DirectionVertical));
 							}
 						}
 						detectorCurve_DPB.Invalidate(rectangle_ToBeInvalidated);
