@@ -1363,7 +1363,7 @@ namespace ProTitration
 					currentPeakOfList.haveToFillGraphPath = false;
 				}
 			}
-			// Two releases match the two WaitOne calls at 911 and 949.
+			// Two releases match the two WaitOne calls above.
 			detectorDataList.tobeExclusivelyUsed.ReleaseMutex();
 			detectorDataList.tobeExclusivelyUsed.ReleaseMutex();
 			gf.Clip = regionBackup;
