@@ -149,7 +149,7 @@ public class DisplayedCurveList : CC_CollectionBase, DevExpress.Data.IXtraListNo
 		base.DeSerialize(stream,formatter);
 		
 
-		SampleRunForm sampleRun = (SampleRunForm)Get_ParentObject("SampleRunForm");
+		SampleRunForm sampleRunForm = (SampleRunForm)Get_ParentObject("SampleRunForm");
 
         displayedRangeSaved = (bool)formatter.Deserialize(stream);
         backColor = (Color)formatter.Deserialize(stream);
