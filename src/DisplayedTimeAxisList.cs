@@ -765,11 +765,11 @@ namespace ProTitration
         public void ExpandDisplayedDataRange(float factor) // 1보다 작으면 확대, 1보다 크면 축소, 1인 경우는 일관성을 위한것으로 이용하지 않는다.
         {
             
-            float halfRange=this.displayedEnd - this.displayedBegin;
-            halfRange *= factor;
+            float scaledRange=this.displayedEnd - this.displayedBegin;
+            scaledRange *= factor;
 
-            if(factor<1) this.DisplayedEnd=this.DisplayedBegin + halfRange;
-            else if(factor>1) this.DisplayedEnd += halfRange;
+            if(factor<1) this.DisplayedEnd=this.DisplayedBegin + scaledRange;
+            else if(factor>1) this.DisplayedEnd += scaledRange;
 
 
             this.UpdateMappingData();
