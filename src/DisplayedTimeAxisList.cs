@@ -462,7 +462,7 @@ namespace ProTitration
             // still does not fit.
             while(true)
             {
-                TitleFont=new Font("Arial",(float)TitleFontSize,FontStyle.Regular,GraphicsUnit.Point,(byte)136);
+                TitleFont=new Font("Arial",TitleFontSize,FontStyle.Regular,GraphicsUnit.Point,(byte)136);
 
                 if(TitleFontSize==1) break;
                 
@@ -478,7 +478,7 @@ namespace ProTitration
             String prev_String="";
             while(true)
             {
-                Volt_Font=new Font("Arial",(float)TitleFontSize,FontStyle.Regular,GraphicsUnit.Point,(byte)136);
+                Volt_Font=new Font("Arial",TitleFontSize,FontStyle.Regular,GraphicsUnit.Point,(byte)136);
                 
                 if(TitleFontSize==1) break;
                 
@@ -516,7 +516,7 @@ namespace ProTitration
                 {
                     if(((int)delta/(int)Math.Pow(10d, i))==0)
                     {
-                        Resolution=1f/ ((float)Math.Pow(10d,(i-1d)));
+                        Resolution=1f/ (float)Math.Pow(10d,(i-1d));
                         break;
                     }
                     else 
@@ -922,7 +922,7 @@ namespace ProTitration
             }
             else
             {
-                this.DisplayedBegin=(float)this.hScrollBar.Value;
+                this.DisplayedBegin=this.hScrollBar.Value;
                 this.DisplayedEnd=displayedBegin + Range_ForDisplayed;
             }
             
