@@ -360,7 +360,7 @@ namespace ProTitration
 			Font font = null;
 			while (true)
 			{
-				font = new Font(familyName, fontHeight, fontStyle, GraphicsUnit.Point, ((byte)(136)));
+				font = new Font(familyName, fontHeight, fontStyle, GraphicsUnit.Point, (byte)136);
 				if (fontHeight == 1)
 					break;
 				SizeF sizef = gf.MeasureString(text, font);
@@ -415,7 +415,7 @@ namespace ProTitration
 				text += peak.Assay_ByArea.ToString("0.###");
 			text = text.Trim();
 
-			Font font = new Font("Arial", Math.Max(1, Math.Min(primaryScreen_Bounds.Width, primaryScreen_Bounds.Height) / 60), FontStyle.Regular, GraphicsUnit.Pixel, ((byte)(136)));
+			Font font = new Font("Arial", Math.Max(1, Math.Min(primaryScreen_Bounds.Width, primaryScreen_Bounds.Height) / 60), FontStyle.Regular, GraphicsUnit.Pixel, (byte)136);
 			if (y_Beg < 0)
 				y_Beg = 0;
 			if (y_Fin > allowedLength)
