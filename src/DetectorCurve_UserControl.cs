@@ -93,7 +93,6 @@ namespace ProTitration
 
 			this.detectorCurve_DPB = new DetectorCurvePictureBox(detectorData);
 			this.detectorCurve_DPB.detectorCurve_UC = this;
-			this.detectorCurve_DPB = detectorCurve_DPB;
 			this.Controls.Add(this.detectorCurve_DPB);
 
 			// The time axis draws into this picture box, so it has to be bound before any range
