@@ -302,37 +302,37 @@ namespace ProTitration
 
 				Rectangle peakInfoRectangle_PeakTemp = new Rectangle(peakInformationTableRectangle_Peak.Left, 
 					actualY, peakInformationTableRectangle_Peak.Width, peakInformationLinesHeight);
-				dataString = ((Peak)peakList[i]).IndexInList_1_Based.ToString();
+				dataString = peakList[i].IndexInList_1_Based.ToString();
 				e.Graphics.DrawString(dataString, GraphicRelateds.GetFont(e.Graphics, peakInfoRectangle_PeakTemp, dataString), fontBrush, peakInfoRectangle_PeakTemp);
 
 				Rectangle peakInfoRectangle_RTTemp = new Rectangle(peakInformationTableRectangle_RT.Left, 
 					actualY, peakInformationTableRectangle_RT.Width, peakInformationLinesHeight);
-				dataString = Math.Round(((Peak)peakList[i]).Time, 2).ToString();
+				dataString = Math.Round(peakList[i].Time, 2).ToString();
 				e.Graphics.DrawString(dataString, GraphicRelateds.GetFont(e.Graphics, peakInfoRectangle_RTTemp, dataString), fontBrush, peakInfoRectangle_RTTemp);
 
 				Rectangle peakInfoRectangle_AreaTemp = new Rectangle(peakInformationTableRectangle_Area.Left, 
 					actualY, peakInformationTableRectangle_Area.Width, peakInformationLinesHeight);
-				dataString = Math.Round(((Peak)peakList[i]).Area, 3).ToString();
+				dataString = Math.Round(peakList[i].Area, 3).ToString();
 				e.Graphics.DrawString(dataString, GraphicRelateds.GetFont(e.Graphics, peakInfoRectangle_AreaTemp, dataString), fontBrush, peakInfoRectangle_AreaTemp);
 
 				Rectangle peakInfoRectangle_PercAreaTemp = new Rectangle(peakInformationTableRectangle_PercArea.Left, 
 					actualY, peakInformationTableRectangle_PercArea.Width, peakInformationLinesHeight);
-				dataString = Math.Round(((Peak)peakList[i]).PercentArea, 3).ToString();
+				dataString = Math.Round(peakList[i].PercentArea, 3).ToString();
 				e.Graphics.DrawString(dataString, GraphicRelateds.GetFont(e.Graphics, peakInfoRectangle_PercAreaTemp, dataString), fontBrush, peakInfoRectangle_PercAreaTemp);
 
 				Rectangle peakInfoRectangle_HeightTemp = new Rectangle(peakInformationTableRectangle_Height.Left, 
 					actualY, peakInformationTableRectangle_Height.Width, peakInformationLinesHeight);
-				dataString = Math.Round(((Peak)peakList[i]).Height, 3).ToString();
+				dataString = Math.Round(peakList[i].Height, 3).ToString();
 				e.Graphics.DrawString(dataString, GraphicRelateds.GetFont(e.Graphics, peakInfoRectangle_HeightTemp, dataString), fontBrush, peakInfoRectangle_HeightTemp);
 
 				Rectangle peakInfoRectangle_PercHeightTemp = new Rectangle(peakInformationTableRectangle_PercHeight.Left, 
 					actualY, peakInformationTableRectangle_PercHeight.Width, peakInformationLinesHeight);
-				dataString = Math.Round(((Peak)peakList[i]).PercentHeight, 3).ToString();
+				dataString = Math.Round(peakList[i].PercentHeight, 3).ToString();
 				e.Graphics.DrawString(dataString, GraphicRelateds.GetFont(e.Graphics, peakInfoRectangle_PercHeightTemp, dataString), fontBrush, peakInfoRectangle_PercHeightTemp);
 
 				Rectangle peakInfoRectangle_NameTemp = new Rectangle(peakInformationTableRectangle_Name.Left, 
 					actualY, peakInformationTableRectangle_Name.Width, peakInformationLinesHeight);
-				dataString = ((Peak)peakList[i]).Name.ToString();
+				dataString = peakList[i].Name.ToString();
 				e.Graphics.DrawString(dataString, GraphicRelateds.GetFont(e.Graphics, peakInfoRectangle_NameTemp, dataString), fontBrush, peakInfoRectangle_NameTemp);
 
 				actualY = actualY + peakInformationLinesHeight;
