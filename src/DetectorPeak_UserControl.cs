@@ -311,23 +311,23 @@ namespace ProTitration
 
 		private void DetectorPeak_UserControl_SizeChanged(object sender, System.EventArgs e)
 		{
-			// d is the height of the top bar dock. The grid is placed just below it, so it never
+			// barHeight is the height of the top bar dock. The grid is placed just below it, so it never
 			// sits under the menu bar.
-			int d = this.barDockControlTop.Size.Height;
+			int barHeight = this.barDockControlTop.Size.Height;
 
 			// With exactly one detector the grid is 7 pixels narrower and also leaves space at the
-			// bottom. For example, with client 592x344 and d = 24 it becomes 585x294. With any
+			// bottom. For example, with client 592x344 and barHeight = 24 it becomes 585x294. With any
 			// other count it takes the full width and 344-24 = 320 in height. detectorDataList
 			// must be set before the first resize, or this line throws.
 			if (this.detectorDataList.Count==1)
 			{
-				this.gridControl_DetectorPeak.Size = new Size(this.ClientSize.Width-7, this.ClientSize.Height-(d*2+2));
-				this.gridControl_DetectorPeak.Location = new Point(0,d);
+				this.gridControl_DetectorPeak.Size = new Size(this.ClientSize.Width-7, this.ClientSize.Height-(barHeight*2+2));
+				this.gridControl_DetectorPeak.Location = new Point(0,barHeight);
 			}
 			else
 			{
-				this.gridControl_DetectorPeak.Size = new Size(this.ClientSize.Width, this.ClientSize.Height-d);
-				this.gridControl_DetectorPeak.Location = new Point(0,d);
+				this.gridControl_DetectorPeak.Size = new Size(this.ClientSize.Width, this.ClientSize.Height-barHeight);
+				this.gridControl_DetectorPeak.Location = new Point(0,barHeight);
 			}
 		}
 
@@ -357,9 +357,9 @@ namespace ProTitration
 			this.UpdatePhrases();
 			// Same layout as the multi-detector branch of the SizeChanged handler. The position is
 			// set again here because DO_Load_gridControl_DetectorPeak moves the grid to (0,0).
-			int d = this.barDockControlTop.Size.Height;
-			this.gridControl_DetectorPeak.Size = new Size(this.ClientSize.Width, this.ClientSize.Height-d);
-			this.gridControl_DetectorPeak.Location = new Point(0,d);
+			int barHeight = this.barDockControlTop.Size.Height;
+			this.gridControl_DetectorPeak.Size = new Size(this.ClientSize.Width, this.ClientSize.Height-barHeight);
+			this.gridControl_DetectorPeak.Location = new Point(0,barHeight);
 		}
 
 		public void UpdatePhrases()
@@ -896,10 +896,10 @@ namespace ProTitration
 
 		private void gridControl_DetectorPeak_SizeChanged(object sender, System.EventArgs e)
 		{
-			int je = this.barDockControlTop.Size.Height;
+			int barHeight = this.barDockControlTop.Size.Height;
 			// The detail area height follows the grid: client height minus 1.5 bar heights. For
 			// example, 320 - (int)(24*1.5) = 284.
-			this.bandedGridView_DetectorPeak.DetailHeight = this.gridControl_DetectorPeak.ClientSize.Height - (int) (je*1.5);
+			this.bandedGridView_DetectorPeak.DetailHeight = this.gridControl_DetectorPeak.ClientSize.Height - (int) (barHeight*1.5);
 
 		}
 
