@@ -535,14 +535,14 @@ namespace ProTitration
 			// below its columns. Common is 60+100+50 = 210.
 			gridBand.MinWidth += colNumber.Width;
 
-			DevExpress.XtraGrid.Views.BandedGrid.BandedGridColumn colINJECTION = new DevExpress.XtraGrid.Views.BandedGrid.BandedGridColumn();
-			colINJECTION.FieldName = "Name";
+			DevExpress.XtraGrid.Views.BandedGrid.BandedGridColumn colName = new DevExpress.XtraGrid.Views.BandedGrid.BandedGridColumn();
+			colName.FieldName = "Name";
 			index++;
-			colINJECTION.VisibleIndex = index;
-			colINJECTION.Width = 100;
-			colINJECTION.Caption = "Name";
-			gridBand.Columns.Add(colINJECTION);
-			gridBand.MinWidth += colINJECTION.Width;
+			colName.VisibleIndex = index;
+			colName.Width = 100;
+			colName.Caption = "Name";
+			gridBand.Columns.Add(colName);
+			gridBand.MinWidth += colName.Width;
 
 			DevExpress.XtraGrid.Views.BandedGrid.BandedGridColumn colTime = new DevExpress.XtraGrid.Views.BandedGrid.BandedGridColumn();
 			colTime.FieldName = "Time";
