@@ -141,10 +141,10 @@ namespace ProTitration
 		protected override void OnInsertComplete ( int index, object value )
         {
             base.OnInsertComplete(index, value);
-            Peak Peak = value as Peak;
-            if (Peak != null)
+            Peak peak = value as Peak;
+            if (peak != null)
             {
-                Peak.OwnerList = this;
+                peak.OwnerList = this;
             }
            	OnRecordChanged( new ListChangedEventArgs(ListChangedType.ItemAdded, index ) );
         }
