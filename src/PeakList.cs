@@ -174,8 +174,7 @@ namespace ProTitration
 
         public int Add ( Peak peak )
         {
-            int retValue = List.Add( peak );
-          	return retValue;
+            return List.Add( peak );
         }
         
         public int Add_Internal ( Peak peak )
