@@ -12,7 +12,7 @@ using Xunit;
 
 namespace ProTitration.Tests
 {
-	/// <summary>J27, the run window's peak pane: its grid, the PRCS dialog and the peak export, on a curve of two jumps each
+	/// <summary>The run window's peak pane: its grid, the PRCS dialog and the peak export, on a curve of two jumps each
 	/// followed by an electrode overshoot (peaks at 1.16 and 3.18 mL, areas 13.5 and 4.5, heights 1.24 and 0.46).</summary>
 	public sealed class PeakTests : WindowTests
 	{
@@ -70,7 +70,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J27_Pane_HasATabPerDetector_TabSetsTheExportedDetector_PrcsApplyShowsThePeaksInTheGrid()
+		public void Pane_HasATabPerDetector_TabSetsTheExportedDetector_PrcsApplyShowsThePeaksInTheGrid()
 		{
 			SampleRunForm form = Open(0);
 			PeakList_UserControl pane = All<PeakList_UserControl>(form).Single();
@@ -164,7 +164,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J27_PeakExport_Text_HasAPaddedLineOfTheSelectedPropertiesPerPeak_AndOpensTheFile()
+		public void PeakExport_Text_HasAPaddedLineOfTheSelectedPropertiesPerPeak_AndOpensTheFile()
 		{
 			Open(0);
 			DetectorData d = AddCurve(Run(0).detectorDataList[0]);
@@ -192,7 +192,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J28_DraggingABaselineEnd_ThePeakGridIsToldOfThePeaksRecomputedValues()
+		public void DraggingABaselineEnd_ThePeakGridIsToldOfThePeaksRecomputedValues()
 		{
 			SampleRunForm form = Open(0);
 			DetectorData d = AddCurve(Run(0).detectorDataList[0]);
@@ -216,7 +216,7 @@ namespace ProTitration.Tests
 		/// <summary>On a curve of four like jumps (peaks over points 43-63, 93-113, 143-163 and 193-213), a baseline end dragged in
 		/// one move over several peaks removes each of them; one dragged into the previous peak trims it and recomputes it.</summary>
 		[Fact]
-		public void J28_DraggingABaselineEnd_OverSeveralPeaks_RemovesEach_IntoThePreviousPeak_RecomputesIt()
+		public void DraggingABaselineEnd_OverSeveralPeaks_RemovesEach_IntoThePreviousPeak_RecomputesIt()
 		{
 			SampleRunForm form = Open(0);
 			DetectorData d = Run(0).detectorDataList[0];
@@ -251,7 +251,7 @@ namespace ProTitration.Tests
 		}
 
 		[Fact]
-		public void J27_EditingAPeaksNameOrColoredInTheGrid_RepaintsThePeakOnTheCurve()
+		public void EditingAPeaksNameOrColoredInTheGrid_RepaintsThePeakOnTheCurve()
 		{
 			SampleRunForm form = Open(0);
 			form.ClientSize = new Size(1200, 900); // the window is maximized (no window manager here to do it)
