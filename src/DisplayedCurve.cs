@@ -490,7 +490,6 @@ namespace ProTitration
 			{
 				return true;
 			}
-			Pen pen_YellowLine_3 = new Pen(new SolidBrush(Color.Black), 1);
 			Rectangle rectangle = new Rectangle(0, 0, locatedRectangle.Width, locatedRectangle.Height);
 
 			// The mapping must be current before any tick positions are computed from it.
@@ -580,7 +579,6 @@ namespace ProTitration
 			}
 
 			SolidBrush solidBrush = new SolidBrush(AxisColor);
-			Pen penOfAxisColor = new Pen(AxisColor);
 
 			// Chooses a multiplier so the visible range, multiplied by it, spans roughly 1 to 10
 			// units, which places ticks at whole units. For example, range 250: 250/10=25,

@@ -423,8 +423,6 @@ namespace ProTitration
 
             bool IsDisplaySpectra=false; 
             
-            Pen pen=new Pen(new SolidBrush(Color.Black), 1);
-            
             // The mapping is refreshed first so that tick positions match the current width and
             // range.
             this.UpdateMappingData();
@@ -490,8 +488,6 @@ namespace ProTitration
             
             SolidBrush Axis_SolidBrush=new SolidBrush(Color.Black);
             
-            Pen Axis_pen=new Pen(Color.Black);
-
             
             float delta = Math.Abs(this.displayedEnd - this.displayedBegin);
 
